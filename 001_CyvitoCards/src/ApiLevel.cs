@@ -1,0 +1,9 @@
+namespace Cyvito.Cards
+{
+    // Уровень доступа к карте
+    public enum ApiLevel
+    {
+        // Полный доступ
+        Full
+    }
+}

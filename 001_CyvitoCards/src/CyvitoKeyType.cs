@@ -1,0 +1,11 @@
+namespace Cyvito.Cards
+{
+    // Тип ключа
+    public enum CyvitoKeyType
+    {
+        // Билетный ключ
+        Ticket,
+        // Технический ключ
+        Tech
+    }
+}

@@ -1,0 +1,15 @@
+using Cyvito.Common;
+using Cyvito.Models;
+using Cyvito.Pages.Abstract;
+using Cyvito.Resources;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Cyvito.Pages
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    [Auth]
+    public partial class TicketDetailsPage : MainTemplatePage
+    {
+    }
+}

@@ -1,0 +1,31 @@
+using Newtonsoft.Json.Converters;
+using Xamarin.CommunityToolkit.UI.Views;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Cyvito.Constants;
+using Cyvito.Pages.Abstract;
+using Cyvito.ViewModels;
+using Cyvito.ViewModels.Helpers;
+using Cyvito.ViewModels.Templates;
+using Cyvito.CustomControls;
+using Plugin.PayCards;
+using Cyvito;
+
+namespace Cyvito.Pages
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class TutorialNewPage : Cyvito.Pages.Abstract.MainTemplatePage
+    {
+        /// <summary>
+        /// Page whose markup comes from the paired XAML file, compiled ahead of time because of the
+        /// XamlCompilation attribute; the base class supplies the shared main page template.
+        /// </summary>
+        public TutorialNewPage() 
+        {
+            // Must run first in the constructor, since it builds the XAML-declared views and named
+            // fields that any later code would use.
+            InitializeComponent();
+        }        
+    }
+}

@@ -1,0 +1,11 @@
+namespace Cyvito.Services
+{
+    public interface IStatusBarColor
+    {
+        /// <summary>
+        /// The colour arrives as a string; the platform implementation decides which formats it
+        /// accepts.
+        /// </summary>
+        void MakeMe(string color);
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Cyvito.UserControls
+{
+    /// <summary>
+    /// Adds no members, so in shared code it behaves exactly like Entry.
+    /// </summary>
+    public class RoundedEntry : Entry
+    {
+    }
+}

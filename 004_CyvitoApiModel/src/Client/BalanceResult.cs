@@ -1,0 +1,7 @@
+namespace Cyvito.ApiModel.Client
+{
+    public class BalanceResult
+    {
+        public decimal Balance { get; set; }
+    }
+}

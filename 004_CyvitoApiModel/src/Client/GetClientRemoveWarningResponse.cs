@@ -1,0 +1,7 @@
+namespace Cyvito.ApiModel.Client
+{
+    public class GetClientRemoveWarningResponse
+    {
+        public string Warning { get; set; }
+    }
+}

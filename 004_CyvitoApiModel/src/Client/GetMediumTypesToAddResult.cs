@@ -1,0 +1,7 @@
+namespace Cyvito.ApiModel.Client
+{
+    public class GetMediumTypesToAddResult
+    {
+        public int Medium_type { get; set; }
+    }
+}
