@@ -1,0 +1,11 @@
+namespace Cyvito.Cards
+{
+    // Источник сообщения журнала
+    public enum LoggerContext
+    {
+        // Ридер
+        Reader,
+        // Карта
+        Card
+    }
+}
