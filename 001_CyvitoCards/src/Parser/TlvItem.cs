@@ -346,9 +346,8 @@ namespace Cyvito.Cards.Parser
         }
 
         /// <summary>
-        /// Builds a default terminal value for a requested tag. The result is at most len bytes:
-        /// longer defaults are cut from the front, but shorter fixed defaults are returned as they
-        /// are and are not padded.
+        /// Builds a default terminal value for a requested tag. The result is exactly len bytes:
+        /// longer defaults are cut from the front, shorter ones padded with trailing zeros.
         /// </summary>
         public static byte[] ConstructValue(uint tag, int len)
         {
@@ -373,7 +372,7 @@ namespace Cyvito.Cards.Parser
                     };
                     break;
                 case TRANSACTION_TYPE_0x9c:
-                    v = new byte[] { 30 };
+                    v = new byte[] { 0x30 };
                     break;
                 case AMOUNT_AUTHORISED_NUMERIC_0x9f02:
                     v = Enumerable.Repeat((byte)0, 6).ToArray();
@@ -405,6 +404,7 @@ namespace Cyvito.Cards.Parser
             }
 
             if (len < v.Length) return v.Take(len).ToArray();
+            Array.Resize(ref v, len);
             return v;
         }
     }

@@ -173,7 +173,7 @@ namespace Cyvito.Droid.Services.Nfc
                         mi.Pupi = tag.GetId();
                     }
 
-                    mi.Protocol = techList.Contains(NfcTechNames.NfcA) ? WlProtocolType.ISO14443_A : techList.Contains(NfcTechNames.NfcB) ? WlProtocolType.ISO14443_B : WlProtocolType.UNKNOWN;
+                    mi.Protocol = techList.Contains(NfcTechNames.NfcA) ? WlProtocolType.TypeA : techList.Contains(NfcTechNames.NfcB) ? WlProtocolType.TypeB : WlProtocolType.Unknown;
 
                     tech.Connect();
                     // Per-transceive timeout in milliseconds. It matches the 6000 ms given to
@@ -212,8 +212,8 @@ namespace Cyvito.Droid.Services.Nfc
                     {
                         // A card that yields no bank data but is identified by its ISO 14443 UID
                         // is treated as a fob.
-                        if (mediumInfo.CardReadInfo.Status == CardReadStatus.OK
-                            && mediumInfo.CardReadInfo.Key?.IdType == KeyIdType.ISO14443_UID)
+                        if (mediumInfo.CardReadInfo.Status == CardReadStatus.Successfull
+                            && mediumInfo.CardReadInfo.Key?.IdType == KeyIdType.UidCard)
                         {
                             mediumInfo.UID = GetUIDTokenString(tag);
                             mediumInfo.MediumType = (int)DoorMediumType.Brelok;
@@ -268,7 +268,7 @@ namespace Cyvito.Droid.Services.Nfc
                     mi.Uid = tag.GetId();
 
                     var techList = tag.GetTechList();
-                    mi.Protocol = techList.Contains(NfcTechNames.NfcA) ? WlProtocolType.ISO14443_A : techList.Contains(NfcTechNames.NfcB) ? WlProtocolType.ISO14443_B : WlProtocolType.UNKNOWN;
+                    mi.Protocol = techList.Contains(NfcTechNames.NfcA) ? WlProtocolType.TypeA : techList.Contains(NfcTechNames.NfcB) ? WlProtocolType.TypeB : WlProtocolType.Unknown;
                     short sak = 0;
                     if (tag.GetTechList().Contains(NfcTechNames.NfcA))
                     {
@@ -313,7 +313,7 @@ namespace Cyvito.Droid.Services.Nfc
                     // Otherwise the library's key does.
                     var key = mediumInfo.CardReadInfo.EndRead == EndReadMethod.FromDevice ? mediumInfo.CardReadInfo.CyvitoKey : mediumInfo.CardReadInfo.Key;
 
-                    if (key?.IdType == KeyIdType.MifareClassicPan)
+                    if (key?.IdType == KeyIdType.Cyvito)
                     {
                         mediumInfo.MediumType = (int)DoorMediumType.Card;
                         mediumInfo.PAN = (mediumInfo.CardReadInfo.CyvitoKey as PrintableCardInfo).PrintNumber;
@@ -355,7 +355,7 @@ namespace Cyvito.Droid.Services.Nfc
 
                     mi.Uid = tag.GetId();
                     var techList = tag.GetTechList();
-                    mi.Protocol = techList.Contains(NfcTechNames.NfcA) ? WlProtocolType.ISO14443_A : techList.Contains(NfcTechNames.NfcB) ? WlProtocolType.ISO14443_B : WlProtocolType.UNKNOWN;
+                    mi.Protocol = techList.Contains(NfcTechNames.NfcA) ? WlProtocolType.TypeA : techList.Contains(NfcTechNames.NfcB) ? WlProtocolType.TypeB : WlProtocolType.Unknown;
                     short sak = 0;
                     if (tag.GetTechList().Contains(NfcTechNames.NfcA))
                     {
@@ -391,7 +391,7 @@ namespace Cyvito.Droid.Services.Nfc
 
                     mediumInfo.CardReadInfo = cReader.WaitNewCard(6000);
 
-                    if (mediumInfo.CardReadInfo.Key?.IdType == KeyIdType.MifareUltralightPan)
+                    if (mediumInfo.CardReadInfo.Key?.IdType == KeyIdType.Cyvito)
                     {
                         mediumInfo.MediumType = (int)DoorMediumType.Card;
                         mediumInfo.PAN = ((PrintableCardInfo)mediumInfo.CardReadInfo.CyvitoKey).PrintNumber;
@@ -475,8 +475,8 @@ namespace Cyvito.Droid.Services.Nfc
 
         public bool AuthMifareClassicSector(object deviceId, MfClassicKeyType keyType, byte sectorNo, byte[] key)
         {
-            // Any key type other than Key_A is authenticated as key B.
-            return keyType == MfClassicKeyType.Key_A? AuthenticateSectorWithKeyAFunction(sectorNo, key) :
+            // Any key type other than TypeA is authenticated as key B.
+            return keyType == MfClassicKeyType.TypeA? AuthenticateSectorWithKeyAFunction(sectorNo, key) :
                 AuthenticateSectorWithKeyBFunction(sectorNo, key);
         }
 
