@@ -133,7 +133,6 @@ namespace Cyvito
 			get { return _nfcReader.Value; }
 		}
 
-        static readonly Lazy<MobileApp> _currentMobileApp = new Lazy<MobileApp>(() => new MobileApp());
         public static MobileApp CurrentMobileApp
         {
             get { return _currentMobileApp.Value; }

@@ -65,7 +65,7 @@ namespace Cyvito.Helpers
         /// <summary>
         /// Throws when start + count exceeds b.Length.
         /// </summary>
-        public static byte[] GetArray(byte[] b, int start, int count)
+        public static byte[] GetArray(this byte[] b, int start, int count)
         {
             byte[] result = new byte[count];
             for (int n = 0; n < count; n++)
@@ -97,6 +97,11 @@ namespace Cyvito.Helpers
             }
             return result;
         }
+
+        /// <summary>
+        /// The extension form: first followed by the other arrays.
+        /// </summary>
+        public static byte[] ConcatArrays(this byte[] first, params byte[][] arrays) => ConcatArrays(arrays.Prepend(first).ToArray());
 
         /// <summary>
         /// An odd length throws InvalidOperationException and a non-hex pair throws
@@ -181,7 +186,7 @@ namespace Cyvito.Helpers
         /// bit first. "123456789" gives 0x29B1 and empty input gives 0xFFFF. The table is rebuilt
         /// on every call.
         /// </summary>
-        public static ushort Crc16Ccitt(byte[] bytes)
+        public static ushort Crc16Ccitt(this byte[] bytes)
         {
             ushort[] table = new ushort[256];
             ushort initialValue = 0xffff;

@@ -14,6 +14,7 @@ namespace Cyvito.Models
         Orange,
         PacificBlue,
         Pink,
-        Jalrafen
+        Jalrafen,
+        Unknown
     }
 }

@@ -1,6 +1,5 @@
 using Cyvito.Models;
 using Cyvito.Pages.Abstract;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -4,14 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.CommunityToolkit.Extensions;
 using Cyvito.ViewModels;
-using Cyvito.DataStores;
-using Cyvito.Tools.Enums;
-using Cyvito.Utils;
-using Cyvito.Database;
-using Cyvito.CyvitoExceptions;
-using Cyvito.Auth;
-using Cyvito.Utils.Validators;
-using Cyvito.Settings;
 using Cyvito.Behaviors;
 using Cyvito.Pages.Abstract;
 

@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Cyvito.Helpers;
 using Cyvito.ApiClient;
-using Cyvito.Utils;
 using Cyvito.UserControls;
 using Cyvito.Pages.Abstract;
 using Cyvito.Models;

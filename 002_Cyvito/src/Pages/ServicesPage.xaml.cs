@@ -1,5 +1,3 @@
-using Cyvito.Behaviors.Loader;
-using Cyvito.Enums;
 using Cyvito.Models;
 using Cyvito.Pages.Abstract;
 using Cyvito.Resources;

@@ -1,8 +1,5 @@
 namespace Cyvito.Pages
 {
-    using Cyvito.Common.Constants;
-    using Cyvito.Common.Constants.Icons;
-    using Cyvito.Common.Resources;
     using Cyvito.Pages.Abstract;
     using Cyvito.ViewModels;
 

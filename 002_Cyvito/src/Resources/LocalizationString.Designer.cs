@@ -599,6 +599,12 @@ namespace Cyvito.Resources {
             }
         }
         
+        public static string Common_CompanyNameALVARIX {
+            get {
+                return ResourceManager.GetString("Common_CompanyNameALVARIX", resourceCulture);
+            }
+        }
+        
         public static string Common_CompanyNameKontron {
             get {
                 return ResourceManager.GetString("Common_CompanyNameKontron", resourceCulture);

@@ -24,6 +24,9 @@ namespace Cyvito.Services
             Registered,
             UnAuthorized,
             Error,
+            Guest,
+            GuestAndRegistered,
+            TicketRecharge,
         }
 
         #region api options

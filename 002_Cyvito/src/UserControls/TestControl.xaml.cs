@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Cyvito.UserControls
 {
-    [XamlFilePath("UserControls\\TestControl.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TestControl : ContentView
     {

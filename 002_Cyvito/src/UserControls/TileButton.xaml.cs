@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Cyvito.UserControls
 {
-    [XamlFilePath("UserControls\\TileButton.xaml")]
     public partial class TileButton : ContentView
     {
         public TileButton()

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Cyvito.ApiModel.Client.Parking;
-using Cyvito.services;
+using Cyvito.Services;
 using Cyvito.ViewModels.Abstract;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;

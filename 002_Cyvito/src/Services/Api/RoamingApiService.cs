@@ -86,7 +86,7 @@ namespace Cyvito.Services.Api
 
             // The cache is keyed by number and password, so a changed password misses any cached
             // answer.
-            return await CacheService.GetWithCacheAsync(() => api.CheckLoginAppPhone(App.Lang, request), _expirationInstant, request.Mobnum, request.Password);
+            return await CacheService.GetWithCacheAsync(() => api.CheckLoginAppPhone(App.Lang, request), _expirationInstant, new object[] { request.Mobnum, request.Password });
         }
 
         public async System.Threading.Tasks.Task<ApiModel.Roaming.CheckLoginAppResponse> LoginByEmail(string email, string password)
@@ -99,7 +99,7 @@ namespace Cyvito.Services.Api
             };
 
             // Keyed by email and password, matching the phone login cache key.
-            return await CacheService.GetWithCacheAsync(() => api.CheckLoginAppEmail(App.Lang, request), _expirationInstant, request.Email, request.Password);
+            return await CacheService.GetWithCacheAsync(() => api.CheckLoginAppEmail(App.Lang, request), _expirationInstant, new object[] { request.Email, request.Password });
         }
 
         public async System.Threading.Tasks.Task<ApiModel.Roaming.CheckLoginAppResponse> LoginAnonymous()
@@ -113,7 +113,7 @@ namespace Cyvito.Services.Api
 
             // Keyed only by the default region, so one cached anonymous login serves every call
             // for that region.
-            return await CacheService.GetWithCacheAsync(() => api.CheckLoginApp(App.Lang, request), _expirationInstant, request.RegId);
+            return await CacheService.GetWithCacheAsync(() => api.CheckLoginApp(App.Lang, request), _expirationInstant, new object[] { request.RegId });
         }
 
         public async System.Threading.Tasks.Task ForgotPassword(string code, string phone, string password)

@@ -10,7 +10,7 @@ namespace Cyvito.Services.Api
             if (api == null) return true;
             // Any platform other than iOS is reported as Android.
             string platform = Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.iOS ? "iOS" : "Android";
-            var response = await CacheService.GetWithCacheAsync(() => api.CheckVersion(platform, version), _expirationInstant, version);
+            var response = await CacheService.GetWithCacheAsync(() => api.CheckVersion(platform, version), _expirationInstant, new object[] { version });
             // Only the exact reply "Ok" means supported; any other text means not.
             return response == "Ok";
         }

@@ -415,9 +415,10 @@ namespace Cyvito.ViewModels.Abstract
 
         /// <summary>
         /// Returns true only if the call, or its single retry, completes. Every failure path
-        /// returns false, and a null function returns false with no message.
+        /// returns false, and a null function returns false with no message. With
+        /// isExecutingEnabled false the call runs without raising IsBusy.
         /// </summary>
-        public async Task<bool> ExecuteBackgroundActionAsync(Func<Task> function, Action errorHandler = null, bool IsQuiet = false)
+        public async Task<bool> ExecuteBackgroundActionAsync(Func<Task> function, Action errorHandler = null, bool IsQuiet = false, bool isExecutingEnabled = true)
         {
             if (function == null)
                 return false;
@@ -434,7 +435,8 @@ namespace Cyvito.ViewModels.Abstract
             {
                 lock (lockObj)
                 {
-                    IsBusy = true;
+                    if (isExecutingEnabled)
+                        IsBusy = true;
                     _busyStack.Push(function);
                 }
 

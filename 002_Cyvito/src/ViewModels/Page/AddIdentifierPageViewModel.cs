@@ -104,7 +104,7 @@ namespace Cyvito.ViewModels.Page
                 if (SelectedIdentifierType == null)
                     return false;
 
-                if (SelectedIdentifierType.ViewType == ViewType.Series)
+                if (SelectedIdentifierType.ViewType == ViewType.SeriesNumber)
                     return true;
 
                 return false;
@@ -140,7 +140,7 @@ namespace Cyvito.ViewModels.Page
                 if (SelectedIdentifierType.Id == 17)
                     return false;
 
-                if (SelectedIdentifierType.ViewType == ViewType.Expiration)
+                if (SelectedIdentifierType.ViewType == ViewType.NumberExpire)
                     return true;
 
                 return false;
@@ -240,7 +240,7 @@ namespace Cyvito.ViewModels.Page
         /// </summary>
         void IsNumberValidUpdate() => IsNumberValid = SelectedIdentifierType?.ViewType == ViewType.None || cardNumberHelper.IsValid;
 
-        void IsSeriesValidUpdate() => IsSeriesValid = SelectedIdentifierType?.ViewType != ViewType.Series || cardSeriesHelper.IsValid;
+        void IsSeriesValidUpdate() => IsSeriesValid = SelectedIdentifierType?.ViewType != ViewType.SeriesNumber || cardSeriesHelper.IsValid;
 
         /// <summary>
         /// Apple Pay (type 17) skips the field checks because its data comes from the payment

@@ -10,7 +10,6 @@ using Cyvito.Models;
 using Cyvito.Resources;
 using Cyvito.Services;
 using Cyvito.ViewModels.Abstract;
-using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.Forms;
 
 namespace Cyvito.ViewModels.Page

@@ -283,7 +283,7 @@ namespace Cyvito.ViewModels.Page
 				var persData = await App.ClientService.PersData();
 				// With no personal data the e-mail stays null and the holder has to enter one.
 				Email = persData?.Email;
-			}, isShowSpinner: true))
+			}))
 			{
 				return false;
 			}

@@ -25,7 +25,7 @@ namespace Cyvito.ViewModels.Page
         public string BarcodeValue
         {
             get => barcodeValue;
-            set =>SetField(ref barcodeValue, value);
+            set =>SetProperty(ref barcodeValue, value);
         }
        
 
@@ -39,7 +39,7 @@ namespace Cyvito.ViewModels.Page
         public ICommand TicketTapped
         {
             get => ticketTapped;
-            set => SetField(ref ticketTapped, value);
+            set => SetProperty(ref ticketTapped, value);
         }
         public ICommand UseCommand { get; }
         

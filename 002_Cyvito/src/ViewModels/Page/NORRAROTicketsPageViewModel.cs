@@ -2,7 +2,6 @@ using Cyvito.ApiModel.Client;
 using Cyvito.Models;
 using Cyvito.Resources;
 using Cyvito.ViewModels.Abstract;
-using Cyvito.ViewModels.Base;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

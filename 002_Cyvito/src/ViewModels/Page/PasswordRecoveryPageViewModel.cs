@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 
 using Cyvito.ApiModel.Roaming;
-using Cyvito.ApiModel.Roaming.Request;
+using Cyvito.Services;
 using Cyvito.Helpers;
 using Cyvito.Resources;
 using Cyvito.ViewModels.Abstract;
@@ -88,8 +88,8 @@ namespace Cyvito.ViewModels.Page
 			{
 				var phoneNumber = PhoneNumber ?? "";
 				return phoneNumber.Length > 0
-					   || App.Auth.PhoneState == AuthPhoneState.EmptyAvl
-					   || App.Auth.PhoneState == AuthPhoneState.EmptyNotAvl;
+					   || App.Auth.PhoneState == (int)AuthPhoneState.EmptyAvl
+					   || App.Auth.PhoneState == (int)AuthPhoneState.EmptyNotAvl;
 			}
 		}
 

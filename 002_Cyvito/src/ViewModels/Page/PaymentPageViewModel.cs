@@ -299,7 +299,7 @@ namespace Cyvito.ViewModels.Page
 
                 // The phone box is shown only for mobile-phone payment. A method with a
                 // description shows it in an alert every time it is picked.
-                IsPhoneBoxVisible = SelectedItem.PaymentType == PaymentType.MobilePhone;
+                IsPhoneBoxVisible = SelectedItem.PaymentType == (int)PaymentType.MobilePhone;
 
                 if (!string.IsNullOrEmpty(SelectedItem.Description))
                 {
@@ -352,7 +352,7 @@ namespace Cyvito.ViewModels.Page
                         // Apple Pay is offered only on iOS, and only when the authorizer reports
                         // that it can pay and supports the card networks. Every other payment type
                         // is always kept.
-                        if (item.PaymentType != PaymentType.ApplePayPayment
+                        if (item.PaymentType != (int)PaymentType.ApplePayPayment
                         || ((Device.RuntimePlatform == Device.iOS) && canMakePayments && canMakePaymentsUsingNetworks))
                         {
                             newList.Add(new PaymentMethodViewModel
@@ -478,7 +478,7 @@ namespace Cyvito.ViewModels.Page
                 return;
             }
 
-            if (SelectedItem.PaymentType == PaymentType.ApplePayPayment)
+            if (SelectedItem.PaymentType == (int)PaymentType.ApplePayPayment)
             {
                 // Only the whole part of the amount goes to Apple Pay: 12.75 authorizes 12. The
                 // amount is passed as it is here; the multiply by 100 happens only when the
@@ -490,7 +490,7 @@ namespace Cyvito.ViewModels.Page
             // The country code is left-padded to three digits and then joined to the number: code
             // "7" with "9001234567" gives "0079001234567". This is null for every type other than
             // phone.
-            string phoneStr = SelectedItem.PaymentType == PaymentType.MobilePhone ? SelectedCountry.Code.PadLeft(3, '0') + PhoneNumber : null;
+            string phoneStr = SelectedItem.PaymentType == (int)PaymentType.MobilePhone ? SelectedCountry.Code.PadLeft(3, '0') + PhoneNumber : null;
             
             // One id ties together the try, result and fail log records of a single payment
             // attempt.
@@ -522,7 +522,7 @@ namespace Cyvito.ViewModels.Page
                 // The branch uses SelectedItem as it is when the response arrives. If the
                 // selection changes during the request, the response is handled as the newly
                 // selected type.
-                switch (SelectedItem.PaymentType)
+                switch ((PaymentType)SelectedItem.PaymentType)
                 {
                     case PaymentType.BankCardPayment:
                         await BankCardResult(paymentResult); break;

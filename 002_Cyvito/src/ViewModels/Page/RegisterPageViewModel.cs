@@ -9,7 +9,7 @@ using Xamarin.Forms;
 using System.Windows.Input;
 using Cyvito.Resources;
 using Cyvito.Services;
-using Hud = Cyvito.Services.Hud;
+using Region = Cyvito.ApiModel.Roaming.Region;
 namespace Cyvito.ViewModels.Page
 {
     /// <summary>

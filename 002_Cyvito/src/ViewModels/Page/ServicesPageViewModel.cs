@@ -1,6 +1,5 @@
 using MagicGradients;
 using Cyvito.ApiModel.Client;
-using Cyvito.Common;
 using Cyvito.Resources;
 using Cyvito.ViewModels.Abstract;
 using System;

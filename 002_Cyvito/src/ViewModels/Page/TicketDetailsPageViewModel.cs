@@ -5,7 +5,6 @@ using Cyvito.ApiClient.Abstract;
 using Cyvito.ApiModel.Client;
 using Cyvito.Resources;
 using Cyvito.ViewModels.Abstract;
-using Cyvito.ViewModels.Main;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -653,7 +652,7 @@ namespace Cyvito.ViewModels.Page
                 // Only PassWithNumber tickets fill the stop, vehicle, insurance-number and zone
                 // fields. For other ticket types those fields keep their defaults (null text,
                 // false flags), so the transport section stays hidden.
-                if (ticket.TicketType == TicketType.PassWithNumber)
+                if (ticket.TicketType == (int)TicketType.PassWithNumber)
                 {
                     StartStop = ticket.StartStop;
                     TicketName = ticket.TicketName;

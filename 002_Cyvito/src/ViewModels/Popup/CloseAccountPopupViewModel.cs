@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Cyvito.Abstraction;
 using Cyvito.Resources;
 using Cyvito.ViewModels.Abstract;
 using Xamarin.Forms;

@@ -234,7 +234,7 @@ namespace Cyvito.ViewModels.Popup
             {
                 switch (status)
                 {
-                    case NfcAdapterStatus.AdapterOK:
+                    case NfcAdapterStatus.Enabled:
                         // The reader is started before the handler is attached, and Dispose
                         // reverses both only while status is AdapterOK.
                         App.NfcReader.Start();
@@ -367,7 +367,7 @@ namespace Cyvito.ViewModels.Popup
             {
                 if (disposing)
                 {
-                    if (status == NfcAdapterStatus.AdapterOK)
+                    if (status == NfcAdapterStatus.Enabled)
                     {
                         App.NfcReader.Stop();
                         App.NfcReader.OnTagDiscovered -= NfcHandler;

@@ -52,12 +52,12 @@ namespace Cyvito.Droid.Services.Nfc
         {
             if (nfcAdapter == null)
             {
-                return NfcAdapterStatus.NotSupported;
+                return NfcAdapterStatus.NoAdapter;
             }
             else
             {
-                if (nfcAdapter.IsEnabled == false) { return NfcAdapterStatus.Disable; }
-                else { return NfcAdapterStatus.Enable;  }
+                if (nfcAdapter.IsEnabled == false) { return NfcAdapterStatus.Disabled; }
+                else { return NfcAdapterStatus.Enabled;  }
             }
         }
 

@@ -1,0 +1,60 @@
+using System.Text;
+
+namespace Cyvito.Helpers
+{
+    /// <summary>
+    /// Fits typed card text to a medium type's mask. In the mask "#" takes a digit and "*" a
+    /// letter or digit; any other character is written as it stands, e.g. "12345678" with mask
+    /// "#### ####" gives "1234 5678". Formatting formatted text gives the same text.
+    /// </summary>
+    public class CardNumberHelper
+    {
+        public string Mask { get; set; }
+
+        public string Text { get; set; }
+
+        /// <summary>
+        /// Characters that fit no slot are dropped, and so is text beyond the mask. Without a mask
+        /// the text is kept as typed.
+        /// </summary>
+        public string FormattedText
+        {
+            get
+            {
+                var text = Text ?? "";
+                if (string.IsNullOrEmpty(Mask))
+                    return text;
+
+                var result = new StringBuilder();
+                int i = 0;
+                foreach (char m in Mask)
+                {
+                    if (i >= text.Length)
+                        break;
+                    if (m == '#' || m == '*')
+                    {
+                        while (i < text.Length && !(m == '#' ? char.IsDigit(text[i]) : char.IsLetterOrDigit(text[i])))
+                            i++;
+                        if (i == text.Length)
+                            break;
+                        result.Append(text[i++]);
+                    }
+                    else
+                    {
+                        result.Append(m);
+                        if (text[i] == m)
+                            i++;
+                    }
+                }
+                return result.ToString();
+            }
+        }
+
+        /// <summary>
+        /// True when every slot of the mask is filled; without a mask, when any text is given.
+        /// </summary>
+        public bool IsValid => string.IsNullOrEmpty(Mask)
+            ? !string.IsNullOrEmpty(Text)
+            : FormattedText.Length == Mask.Length;
+    }
+}
