@@ -111,6 +111,13 @@ namespace Cyvito.Server
 
         public string Query(string name) => Http.Request.Query[name];
 
+        /// <summary>
+        /// A whole-number query or route value; a missing or malformed one is a refused request.
+        /// </summary>
+        public int Int(string name) =>
+            int.TryParse(Query(name) ?? Http.Request.RouteValues[name]?.ToString(), out var value) ? value
+                : throw new ApiError(400, "ERR_BAD_PARAMS", "A number is expected for " + name);
+
         public T Body<T>() => JsonConvert.DeserializeObject<T>(body) ?? throw new ApiError(400, "ERR_BAD_PARAMS", "The request has no body");
     }
 

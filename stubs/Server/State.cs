@@ -68,7 +68,8 @@ namespace Cyvito.Server
             reply.ClientId = token;
             reply.HomeReg = account.RegionId;
             reply.CurRegionName = Regions.FirstOrDefault(r => r.RgnId == account.RegionId)?.Name;
-            reply.ServiceList = new List<ApiInfo> { new ApiInfo { UrlType = 4, Url = Url } };
+            // No trailing slash: the app appends "/api/v3/service/GetReceipt/..." to it itself.
+            reply.ServiceList = new List<ApiInfo> { new ApiInfo { UrlType = 4, Url = Url.TrimEnd('/') } };
             return reply;
         }
 
@@ -92,7 +93,7 @@ namespace Cyvito.Server
         }
     }
 
-    public class Account
+    public partial class Account
     {
         private byte[] salt;
         private byte[] hash;
