@@ -39,7 +39,7 @@ namespace Cyvito.Server
         {
             web.MapGet("/api/Roaming/ListSettings", ServerApp.Reply(s, c => Settings(s.RoamingSettings)));
             web.MapGet("/api/Roaming/countrycode", ServerApp.Reply(s, c => s.Countries));
-            web.MapGet("/api/Roaming/ListRegion", ServerApp.Reply(s, c => s.Regions));
+            web.MapGet("/api/Roaming/ListRegion", ServerApp.Reply(s, c => s.RegionsIn(c.Query("lang"))));
             web.MapGet("/api/Roaming/listlanguages", ServerApp.Reply(s, c => s.Languages));
             foreach (var name in s.Links.Keys)
                 web.MapGet("/api/Roaming/" + name, ServerApp.Reply(s, c => s.Links[name]));

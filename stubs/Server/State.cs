@@ -52,10 +52,10 @@ namespace Cyvito.Server
 
         /// <summary>
         /// The registered client with this phone number (backend form, e.g. "994501234567") or
-        /// e-mail.
+        /// e-mail; a closed account is no longer found.
         /// </summary>
         public Account Find(string phoneOrEmail) =>
-            string.IsNullOrEmpty(phoneOrEmail) ? null : Accounts.FirstOrDefault(a => a.Phone == phoneOrEmail || a.Email == phoneOrEmail);
+            string.IsNullOrEmpty(phoneOrEmail) ? null : Accounts.FirstOrDefault(a => !a.Closed && (a.Phone == phoneOrEmail || a.Email == phoneOrEmail));
 
         /// <summary>
         /// Opens a session with a new token and answers as a login does.
