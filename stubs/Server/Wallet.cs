@@ -63,7 +63,7 @@ namespace Cyvito.Server
             }
         }
 
-        private static T Copy<T>(T value) => JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(value));
+        public static T Copy<T>(T value) => JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(value));
     }
 
     public partial class Account
