@@ -80,7 +80,9 @@ namespace Cyvito.Server
                 throw new ApiError(400, "ERR_TICKET", "This ticket is already activated or has expired");
             ticket.MediumId = card.Id;
             ticket.IsActivated = 1;
-            Record(account, 1, $"Activated: {ticket.TktName} on {card.Name} (#{card.Id})", 0).TktId = ticket.TktId;
+            var operation = Record(account, 1, $"Activated: {ticket.TktName} on {card.Name} (#{card.Id})", 0);
+            operation.TktId = ticket.TktId;
+            operation.HasTicket = 1;
         }
 
         private Stop Stop(int? id) => Stops.FirstOrDefault(x => x.Id == id) ?? throw new ApiError(400, "ERR_BAD_PARAMS", "No such stop");
