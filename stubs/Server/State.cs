@@ -52,10 +52,10 @@ namespace Cyvito.Server
 
         /// <summary>
         /// The registered client with this phone number (backend form, e.g. "994501234567") or
-        /// e-mail.
+        /// e-mail; a closed account is no longer found.
         /// </summary>
         public Account Find(string phoneOrEmail) =>
-            string.IsNullOrEmpty(phoneOrEmail) ? null : Accounts.FirstOrDefault(a => a.Phone == phoneOrEmail || a.Email == phoneOrEmail);
+            string.IsNullOrEmpty(phoneOrEmail) ? null : Accounts.FirstOrDefault(a => !a.Closed && (a.Phone == phoneOrEmail || a.Email == phoneOrEmail));
 
         /// <summary>
         /// Opens a session with a new token and answers as a login does.
@@ -68,7 +68,8 @@ namespace Cyvito.Server
             reply.ClientId = token;
             reply.HomeReg = account.RegionId;
             reply.CurRegionName = Regions.FirstOrDefault(r => r.RgnId == account.RegionId)?.Name;
-            reply.ServiceList = new List<ApiInfo> { new ApiInfo { UrlType = 4, Url = Url } };
+            // No trailing slash: the app appends "/api/v3/service/GetReceipt/..." to it itself.
+            reply.ServiceList = new List<ApiInfo> { new ApiInfo { UrlType = 4, Url = Url.TrimEnd('/') } };
             return reply;
         }
 
@@ -92,7 +93,7 @@ namespace Cyvito.Server
         }
     }
 
-    public class Account
+    public partial class Account
     {
         private byte[] salt;
         private byte[] hash;
