@@ -10,8 +10,6 @@ using GradientStop = MagicGradients.GradientStop;
 
 namespace Cyvito.Pages
 {
-    [Auth]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HistoryPage : MainTemplatePage
     {
         /// <summary>

@@ -9,16 +9,11 @@ namespace Cyvito.Pages
     public partial class HistoryPage : MainTemplatePage
     {
         /// <summary>
-        /// Builds the row template for history entries and hands it to the view model, which fills
-        /// the page's items with it.
+        /// Builds one history row; the page's DataTemplate calls it for each entry.
         /// </summary>
-        private async Task LoadDataTemplate()
+        private object LoadItemTemplate()
         {
-            // The short delay makes the method yield before building the template.
-            await Task.Delay(5);
-
             //The Ui template
-            DataTemplate DataTemplate = new DataTemplate(() =>
             {
 				var cell = new ViewCell();
 				var grid = new Grid()
@@ -223,10 +218,7 @@ namespace Cyvito.Pages
 				cell.View = grid;
 
 				return cell;
-			});
-
-            //Call the view model to populate the view's Items property
-            await this.viewModel.PopulateData(DataTemplate);
+			}
         }
     }
 }

@@ -2,11 +2,8 @@ using Cyvito.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Cyvito.ViewModels;
-using Cyvito.ApiModel.Dtos;
 using Cyvito.ApiModel;
 using Cyvito.ApiClient;
-using Cyvito.Dtos.v2;
-using Cyvito.Dtos.v2.Request;
 using Cyvito.Helpers;
 using Cyvito.Pages.Abstract;
 

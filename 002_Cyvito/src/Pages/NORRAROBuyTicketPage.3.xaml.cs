@@ -1,8 +1,6 @@
 using Cyvito.Behaviors;
 using Cyvito.Models;
 using Cyvito.Pages.Abstract;
-using Cyvito.Pages.Popups;
-using Cyvito.Services.Navigation;
 using Cyvito.UserControls;
 using Cyvito.ViewModels;
 using Xamarin.Forms;

@@ -8,8 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Cyvito.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [Auth]
     public partial class NORRAROBuyTicketPage : Abstract.MainTemplatePage
     {
         private static readonly Color DarkTextColor = Color.FromHex("#222222");

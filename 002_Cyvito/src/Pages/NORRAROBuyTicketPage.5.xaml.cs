@@ -6,8 +6,6 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using PanCardView.Enums;
-using static Cyvito.Models.Constants;
-using Cyvito.GlobalResources;
 using Xamarin.CommunityToolkit.Converters;
 using Cyvito.Behaviors;
 using Cyvito.UserControls;

@@ -1,5 +1,6 @@
 using Cyvito.Models;
 using System.CodeDom.Compiler;
+using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 #pragma warning disable RCS1018
@@ -8,22 +9,37 @@ namespace Cyvito.Pages
 {
     [Auth]
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Pages\\NORRAROBuyTicketPage.xaml")]
     public partial class NORRAROBuyTicketPage : Abstract.MainTemplatePage
     {
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")] private Cyvito.UserControls.CustomListView serviceList;
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")] private Cyvito.UserControls.CustomListView lineList;
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")] private Cyvito.UserControls.CustomListView tariffRouteList;
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")] private Cyvito.UserControls.CustomListView originList;
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")] private Cyvito.UserControls.CustomListView destinationList;
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")] private Cyvito.UserControls.CustomListView fareList;
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")] private Xamarin.Forms.CollectionView cartList;
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")] private Cyvito.UserControls.CustomListView paymentMethodList;
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")] private Xamarin.Forms.WebView PaymentWebView;
-
         public NORRAROBuyTicketPage()
         {
             InitializeComponent();
+
+            // Item templates come from the factories in the page's other parts.
+            stepCarousel.ItemTemplate = LoadDataTemplate();
+            serviceList.ItemTemplate = new DataTemplate(new adw().LoadDataTemplate);
+            lineList.ItemTemplate = new DataTemplate(new adx().LoadDataTemplate);
+            tariffRouteList.GroupHeaderTemplate = new DataTemplate(new ady().LoadDataTemplate);
+            tariffRouteList.ItemTemplate = new DataTemplate(new adw().LoadDataTemplate);
+            originList.ItemTemplate = CreateStoreTemplate();
+            destinationList.ItemTemplate = new DataTemplate(CreateStoreCell);
+            fareList.ItemTemplate = CreateTicketPriceTemplate();
+            paymentMethodList.ItemTemplate = CreateIconNameCellTemplate();
+            cartList.ItemTemplate = new TicketDataTemplateSelector
+            {
+                Ticket10 = new DataTemplate(CreateTicket10),
+                Ticket11 = new DataTemplate(CreateTicket11),
+                Ticket12 = new DataTemplate(CreateTicket12),
+                Ticket14 = new DataTemplate(CreateTicket14),
+                Ticket110 = new DataTemplate(CreateTicket110),
+                Ticket111 = new DataTemplate(CreateTicket111),
+                Ticket112 = new DataTemplate(CreateTicket112),
+                Ticket21 = CreateTicket21Template(),
+                Ticket31 = CreateTicket31Template(),
+                Ticket41 = CreateTicket41Template(),
+                Ticket51 = CreateTicket51Template(),
+                Ticket61 = CreateTicket61Template()
+            };
         }
     }
 }

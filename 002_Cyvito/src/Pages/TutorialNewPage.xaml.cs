@@ -3,12 +3,8 @@ using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Cyvito.Constants;
 using Cyvito.Pages.Abstract;
 using Cyvito.ViewModels;
-using Cyvito.ViewModels.Helpers;
-using Cyvito.ViewModels.Templates;
-using Cyvito.CustomControls;
 using Plugin.PayCards;
 using Cyvito;
 

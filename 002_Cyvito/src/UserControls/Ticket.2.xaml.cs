@@ -7,6 +7,15 @@ namespace Cyvito.UserControls
 {
     public partial class Ticket : ContentView
     {
+        // The named parts that InitializeComponent builds and the handlers in Ticket.xaml.cs use.
+        private Frame TicketFrame, LeftBarFrame, RightBarFrame, LeftBarHole, TicketsNumBar;
+        private BoxView LeftBarBox, RightBarBox, LeftBox, RightBox;
+        private Label ServiceLabel, LineLabel, FareLabel, FromLabel, ToLabel, PriceLabel,
+            ValidFromLabel1, ValidToLabel1, ValidFromLabel2, ValidToLabel2, TicketsNumLabel, TicketsLabel;
+        private StackLayout FromBlock, ToBlock;
+        private Button UseButton, ShowButton;
+        private CustomLabel LeftArrow, RightArrow;
+
         /// <summary>
         /// Builds the ticket card in code; later children overlay earlier ones in shared cells.
         /// </summary>

@@ -1,0 +1,14 @@
+using Cyvito.Pages.Abstract;
+using Xamarin.Forms.Xaml;
+
+namespace Cyvito.Pages
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class LoginPage : MainTemplatePage
+    {
+        public LoginPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
