@@ -23,5 +23,18 @@ namespace Cyvito.Pages
             // fields that any later code would use.
             InitializeComponent();
         }        
+
+        /// <summary>
+        /// The slides are the carousel's items, outside the page's tree, so they are given the
+        /// page's view model here for their bindings.
+        /// </summary>
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+            foreach (View slide in (View[])slidesCarousel.ItemsSource)
+            {
+                slide.BindingContext = BindingContext;
+            }
+        }
     }
 }
