@@ -3,12 +3,8 @@ using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Cyvito.Constants;
 using Cyvito.Pages.Abstract;
 using Cyvito.ViewModels;
-using Cyvito.ViewModels.Helpers;
-using Cyvito.ViewModels.Templates;
-using Cyvito.CustomControls;
 using Plugin.PayCards;
 using Cyvito;
 
@@ -27,5 +23,18 @@ namespace Cyvito.Pages
             // fields that any later code would use.
             InitializeComponent();
         }        
+
+        /// <summary>
+        /// The slides are the carousel's items, outside the page's tree, so they are given the
+        /// page's view model here for their bindings.
+        /// </summary>
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+            foreach (View slide in (View[])slidesCarousel.ItemsSource)
+            {
+                slide.BindingContext = BindingContext;
+            }
+        }
     }
 }
