@@ -1,0 +1,70 @@
+// Stand-in for Android.App.ActivityThread, the part of Android that runs an app's activities on
+// its main thread: it starts each activity the app asks for (only those its manifest declares),
+// runs its lifecycle on the main-thread loop, and records every intent the app starts in Intents.
+// An intent that names no activity class (a chooser, a settings screen) is recorded and printed;
+// no other app runs here to answer it.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+
+namespace Android.App
+{
+    public sealed class ActivityThread
+    {
+        readonly IReadOnlyDictionary<Type, bool> declaredActivities;
+        readonly List<Activity> activities = new List<Activity>();
+
+        // declaredActivities: each activity class of the manifest, and whether it is noHistory.
+        public ActivityThread(Looper looper, PackageInfo package, IReadOnlyDictionary<Type, bool> declaredActivities)
+        {
+            Looper = looper;
+            this.declaredActivities = declaredActivities;
+            Application.Context = new Application(package);
+            Current = this;
+        }
+
+        public static ActivityThread Current { get; private set; }
+
+        public Looper Looper { get; }
+
+        // Every intent the app started, in order.
+        public List<Intent> Intents { get; } = new List<Intent>();
+
+        public void StartActivity(Intent intent)
+        {
+            lock (Intents)
+                Intents.Add(intent);
+            if (intent.ComponentType == null)
+            {
+                Console.WriteLine($"intent: {intent}");
+                return;
+            }
+            if (!declaredActivities.ContainsKey(intent.ComponentType))
+                throw new InvalidOperationException($"Unable to find explicit activity class {intent.ComponentType}; have you declared this activity in your AndroidManifest.xml?");
+            Looper.Post(() => Launch(intent));
+        }
+
+        void Launch(Intent intent)
+        {
+            var previous = activities.LastOrDefault();
+            previous?.PerformPause();
+            var activity = (Activity)Activator.CreateInstance(intent.ComponentType);
+            activity.Intent = intent;
+            activities.Add(activity);
+            activity.PerformCreate();
+            activity.PerformStart();
+            activity.PerformResume();
+            if (previous == null)
+                return;
+            previous.PerformStop();
+            if (declaredActivities[previous.GetType()])
+            {
+                activities.Remove(previous);
+                previous.PerformDestroy();
+            }
+        }
+    }
+}

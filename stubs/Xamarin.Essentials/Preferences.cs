@@ -1,0 +1,78 @@
+// Stand-in for Xamarin.Essentials.Preferences: the app's preferences, kept in one JSON file
+// (preferences.json, a flat object key -> value) in the app's data folder, so a restart keeps them.
+// The folder is read at each use: CYVITO_DATA_DIR, else LocalApplicationData/Cyvito.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace Xamarin.Essentials
+{
+    public static class Preferences
+    {
+        static readonly object gate = new object();
+
+        static string DataDirectory
+        {
+            get
+            {
+                var dir = Environment.GetEnvironmentVariable("CYVITO_DATA_DIR");
+                return string.IsNullOrEmpty(dir)
+                    ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Cyvito")
+                    : dir;
+            }
+        }
+
+        static string FilePath => Path.Combine(DataDirectory, "preferences.json");
+
+        public static void Remove(string key) => Update(values => values.Remove(key));
+
+        public static void Clear() => Update(values => values.Clear());
+
+        public static string Get(string key, string defaultValue) =>
+            Read().TryGetValue(key, out var value) && value.ValueKind == JsonValueKind.String ? value.GetString() : defaultValue;
+
+        public static bool Get(string key, bool defaultValue) =>
+            Read().TryGetValue(key, out var value) && (value.ValueKind == JsonValueKind.True || value.ValueKind == JsonValueKind.False)
+                ? value.GetBoolean() : defaultValue;
+
+        public static int Get(string key, int defaultValue) =>
+            Read().TryGetValue(key, out var value) && value.ValueKind == JsonValueKind.Number && value.TryGetInt32(out var number)
+                ? number : defaultValue;
+
+        // As on the device, setting a null string removes the key.
+        public static void Set(string key, string value) => Update(values =>
+        {
+            if (value == null)
+                values.Remove(key);
+            else
+                values[key] = JsonSerializer.SerializeToElement(value);
+        });
+
+        public static void Set(string key, bool value) => Update(values => values[key] = JsonSerializer.SerializeToElement(value));
+
+        public static void Set(string key, int value) => Update(values => values[key] = JsonSerializer.SerializeToElement(value));
+
+        static Dictionary<string, JsonElement> Read()
+        {
+            lock (gate)
+            {
+                var path = FilePath;
+                return File.Exists(path)
+                    ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(path)) ?? new Dictionary<string, JsonElement>()
+                    : new Dictionary<string, JsonElement>();
+            }
+        }
+
+        static void Update(Action<Dictionary<string, JsonElement>> change)
+        {
+            lock (gate)
+            {
+                var values = Read();
+                change(values);
+                Directory.CreateDirectory(DataDirectory);
+                File.WriteAllText(FilePath, JsonSerializer.Serialize(values, new JsonSerializerOptions { WriteIndented = true }));
+            }
+        }
+    }
+}
