@@ -2,7 +2,9 @@
 // renderer's part and no more. After each action of the main-thread loop it sends Disappearing
 // to the pages that left the screen and Appearing to those that came on it (the main page, its
 // flyout and detail, the current page of each navigation page, or the top modal page instead),
-// and raises CurrentPageChanged for the page now on top (a toolkit popup while it shows).
+// and raises CurrentPageChanged for the page now on top. Toolkit popups come through BasePopup's
+// PlatformShow/PlatformDismiss hooks: shown over the current page, opened, and on top until
+// dismissed.
 // Alerts, action sheets and prompts are printed, kept in Dialogs, and answered from Answers
 // (the text of the button to press, or of the prompt's entry); with no answer queued they are
 // cancelled.
@@ -11,6 +13,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using Android.OS;
+using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms.Internals;
 
 namespace Xamarin.Forms.Platform.Android
@@ -23,7 +26,7 @@ namespace Xamarin.Forms.Platform.Android
 
         readonly Application application;
         readonly Looper looper;
-        readonly List<VisualElement> popups = new List<VisualElement>();
+        readonly List<BasePopup> popups = new List<BasePopup>();
         List<Page> shown = new List<Page>();
 
         internal Platform(Application application)
@@ -34,19 +37,23 @@ namespace Xamarin.Forms.Platform.Android
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (_, args) => OnAlert(args));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (_, args) => OnActionSheet(args));
             MessagingCenter.Subscribe<Page, PromptArguments>(this, Page.PromptSignalName, (_, args) => OnPrompt(args));
-            Current = this;
+            BasePopup.PlatformShow = popup => looper.Post(() => Show(popup));
+            BasePopup.PlatformDismiss = popup => looper.Post(() => popups.Remove(popup));
+            current = this;
         }
 
         // Raised on the main thread with the page (or popup) that is now on top.
         public static event Action<VisualElement> CurrentPageChanged;
 
-        public static Platform Current { get; private set; }
+        static Platform current;
 
-        public VisualElement CurrentPage { get; private set; }
+        VisualElement currentPage;
+
+        Page Root => application.MainPage?.Navigation.ModalStack.LastOrDefault() ?? application.MainPage;
 
         void Update()
         {
-            var root = application.MainPage?.Navigation.ModalStack.LastOrDefault() ?? application.MainPage;
+            var root = Root;
             var visible = new List<Page>();
             Collect(root, visible);
             foreach (var page in Enumerable.Reverse(shown).Except(visible))
@@ -60,12 +67,20 @@ namespace Xamarin.Forms.Platform.Android
                 page.SendAppearing();
             }
             shown = visible;
-            var top = popups.LastOrDefault() ?? Leaf(root);
-            if (top != CurrentPage)
+            var top = (VisualElement)popups.LastOrDefault() ?? Leaf(root);
+            if (top != currentPage)
             {
-                CurrentPage = top;
+                currentPage = top;
                 CurrentPageChanged?.Invoke(top);
             }
+        }
+
+        // A popup belongs to the page it shows over, as a dialog to its activity.
+        void Show(BasePopup popup)
+        {
+            popup.Parent = Leaf(Root);
+            popups.Add(popup);
+            popup.OnOpened();
         }
 
         static void Collect(Page page, List<Page> pages)
@@ -89,7 +104,7 @@ namespace Xamarin.Forms.Platform.Android
 
         void OnAlert(AlertArguments args)
         {
-            if (Current != this)
+            if (current != this)
                 return;
             var answer = Answer($"alert: {args.Title}: {args.Message} [{args.Accept}/{args.Cancel}]");
             looper.Post(() => args.SetResult(answer != null && answer == args.Accept));
@@ -97,7 +112,7 @@ namespace Xamarin.Forms.Platform.Android
 
         void OnActionSheet(ActionSheetArguments args)
         {
-            if (Current != this)
+            if (current != this)
                 return;
             var answer = Answer($"action sheet: {args.Title} [{string.Join("/", args.Buttons)}] [{args.Destruction}/{args.Cancel}]");
             looper.Post(() => args.SetResult(answer ?? args.Cancel));
@@ -105,7 +120,7 @@ namespace Xamarin.Forms.Platform.Android
 
         void OnPrompt(PromptArguments args)
         {
-            if (Current != this)
+            if (current != this)
                 return;
             var answer = Answer($"prompt: {args.Title}: {args.Message} [{args.Accept}/{args.Cancel}]");
             looper.Post(() => args.SetResult(answer));
