@@ -20,6 +20,8 @@ namespace Xamarin.Essentials
             return Task.CompletedTask;
         }
 
+        public static Task OpenAsync(Uri uri) => OpenAsync(uri?.ToString());
+
         public static async Task<bool> TryOpenAsync(string uri)
         {
             await OpenAsync(uri);
