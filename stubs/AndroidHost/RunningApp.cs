@@ -25,6 +25,10 @@ namespace AndroidHost
     public sealed class RunningApp
     {
         static readonly string[] AppAssemblies = { "Cyvito", "Cyvito.Droid", "Cyvito.Cards", "Cyvito.ApiClient", "Cyvito.ApiModel" };
+
+        // Loaded with the app's own assemblies: MonkeyCache, and sqlite-net, which keeps the table
+        // mappings of the app's types in statics.
+        static readonly string[] AppLibraries = { "MonkeyCache", "MonkeyCache.SQLite", "SQLite-net" };
         static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
 
         readonly List<string> pages = new List<string>();
@@ -209,7 +213,7 @@ namespace AndroidHost
             public bool Contains(string name) => File.Exists(Path.Combine(directory, name + ".dll"));
 
             protected override Assembly Load(AssemblyName name) =>
-                (AppAssemblies.Contains(name.Name) || name.Name.StartsWith("MonkeyCache")) && Contains(name.Name)
+                (AppAssemblies.Contains(name.Name) || AppLibraries.Contains(name.Name)) && Contains(name.Name)
                     ? LoadFromAssemblyPath(Path.Combine(directory, name.Name + ".dll"))
                     : null;
         }
