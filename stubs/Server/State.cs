@@ -65,7 +65,9 @@ namespace Cyvito.Server
             var token = Guid.NewGuid().ToString("N");
             Sessions[token] = new Session { Account = account, Expires = DateTime.UtcNow + TokenLifetime };
             var reply = LoginReply.ToObject<CheckLoginAppResponse>();
-            reply.ClientId = token;
+            // An anonymous client gets no client-API session: the app calls that API for
+            // registered clients only (ClientApiService.GetService).
+            reply.ClientId = account.IsAnonymous ? null : token;
             reply.HomeReg = account.RegionId;
             reply.CurRegionName = Regions.FirstOrDefault(r => r.RgnId == account.RegionId)?.Name;
             // No trailing slash: the app appends "/api/v3/service/GetReceipt/..." to it itself.

@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using AndroidHost;
+using Cyvito.Server;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
+using Xunit;
+using Platform = Xamarin.Forms.Platform.Android.Platform;
+
+namespace Cyvito.Tests
+{
+    // Tests that launch the app share the process-wide headless platform: they run one at a time.
+    [CollectionDefinition("app", DisableParallelization = true)]
+    public class AppCollection
+    {
+    }
+
+    /// <summary>
+    /// A local server, a data folder whose preferences point the app at it (Env Custom), and the
+    /// app launched as Android starts it. The test then acts as a user on the current page: it sets
+    /// what the page's entries bind to, runs the bound commands and answers the dialogs.
+    /// </summary>
+    public sealed class AppSession : IDisposable
+    {
+        public AppSession()
+        {
+            Platform.Answers.Clear();
+            lock (Platform.Dialogs) Platform.Dialogs.Clear();
+            Prefs(new { Env = "Custom", RoamingApi = Server.Url, VersionApi = Server.Url, RegionApi = Server.Url, IsFirstRun = false });
+        }
+
+        public ServerApp Server { get; } = ServerApp.Start(0);
+
+        public State State => Server.State;
+
+        public string DataDir { get; } = Directory.CreateTempSubdirectory("cyvito-").FullName;
+
+        public RunningApp App { get; private set; }
+
+        public VisualElement Page => App.CurrentPage;
+
+        public object Vm => Page.BindingContext;
+
+        // Writes these preferences over the stored ones (anonymous object or dictionary).
+        public void Prefs(object values)
+        {
+            var path = Path.Combine(DataDir, "preferences.json");
+            var prefs = File.Exists(path) ? JObject.Parse(File.ReadAllText(path)) : new JObject();
+            prefs.Merge(JObject.FromObject(values));
+            File.WriteAllText(path, prefs.ToString());
+        }
+
+        public JObject StoredPrefs => JObject.Parse(File.ReadAllText(Path.Combine(DataDir, "preferences.json")));
+
+        // Starts the app (ending a running one, as a restart does) and waits for the given page.
+        public async Task<VisualElement> Launch(string page)
+        {
+            App?.Stop();
+            Environment.SetEnvironmentVariable("CYVITO_DATA_DIR", DataDir);
+            App = RunningApp.Launch();
+            return await App.WaitForPage(page);
+        }
+
+        public Task<VisualElement> WaitFor(string page) => App.WaitForPage(page);
+
+        public Task Set(string property, object value) => App.RunAsync(() => Prop(Vm, property).SetValue(Vm, value));
+
+        public Task<T> Get<T>(string property) => App.RunAsync(() => (T)Prop(Vm, property).GetValue(Vm));
+
+        // Runs the command the view binds (as a tap does).
+        public Task Run(string command, object parameter = null) => App.RunAsync(() => ((ICommand)Prop(Vm, command).GetValue(Vm)).Execute(parameter));
+
+        // Queues the buttons (or prompt texts) the next dialogs are answered with.
+        public static void Answer(params string[] answers)
+        {
+            foreach (var a in answers)
+                Platform.Answers.Enqueue(a);
+        }
+
+        public static List<string> Dialogs
+        {
+            get
+            {
+                lock (Platform.Dialogs) return Platform.Dialogs.ToList();
+            }
+        }
+
+        // Waits until the condition, read on the main thread, holds.
+        public async Task Until(Func<bool> condition, int seconds = 20)
+        {
+            var end = DateTime.UtcNow.AddSeconds(seconds);
+            while (!await App.RunAsync(condition))
+            {
+                if (DateTime.UtcNow > end)
+                    throw new TimeoutException($"Condition not met on {Page?.GetType().Name}; dialogs: {string.Join(" | ", Dialogs)}", App.Crash);
+                await Task.Delay(100);
+            }
+        }
+
+        // The texts the current page shows (labels, buttons, entries), in tree order.
+        public Task<List<string>> Texts() => App.RunAsync(() => Descendants(Page).Select(e => e switch
+        {
+            Label l when l.IsVisible => l.Text ?? l.FormattedText?.ToString(),
+            Button b when b.IsVisible => b.Text,
+            Entry en when en.IsVisible => en.Text,
+            _ => null
+        }).Where(t => !string.IsNullOrEmpty(t)).ToList());
+
+        static IEnumerable<Element> Descendants(Element e)
+        {
+            yield return e;
+            foreach (var child in ((IElementController)e).LogicalChildren)
+                foreach (var d in Descendants(child))
+                    yield return d;
+        }
+
+        static System.Reflection.PropertyInfo Prop(object o, string name) =>
+            o.GetType().GetProperty(name) ?? throw new MissingMemberException(o.GetType().Name, name);
+
+        public void Dispose()
+        {
+            App?.Stop();
+            Server.Dispose();
+            Directory.Delete(DataDir, true);
+        }
+    }
+}
