@@ -67,6 +67,7 @@ namespace Xamarin.Forms.Platform.Android
                 page.SendAppearing();
             }
             shown = visible;
+            WebViewRenderer.Update(visible, looper);
             var top = (VisualElement)popups.LastOrDefault() ?? Leaf(root);
             if (top != currentPage)
             {
