@@ -55,6 +55,15 @@ namespace Cyvito.Tests
             File.WriteAllText(path, prefs.ToString());
         }
 
+        // A registered client on the server whose credentials the app has stored, as after a login
+        // (the fingerprint offer already answered), so the start logs it in.
+        public Account SignIn(string phone = "501234567", string password = "Secret12", string countryCode = "994")
+        {
+            var account = State.AddAccount(countryCode.PadLeft(3, '0') + phone, null, password, State.Regions[0].RgnId);
+            Prefs(new { CountryCode = countryCode, UserPhone = phone, UserPassword = password, IsFirstLogin = false });
+            return account;
+        }
+
         public JObject StoredPrefs => JObject.Parse(File.ReadAllText(Path.Combine(DataDir, "preferences.json")));
 
         // Starts the app (ending a running one, as a restart does) and waits for the given page.
