@@ -214,13 +214,15 @@ namespace Cyvito.Services
         /// <summary>
         /// Any exception, including one from the server logout call, is swallowed. Fields after the
         /// failing step then keep their old values, so a failed server logout leaves the local
-        /// credentials in place.
+        /// credentials in place. Without a session there is none to end on the server: the call
+        /// would log in first (ClientApiService.GetService), and a refused login logs out again.
         /// </summary>
         public async Task Logout()
         {
             try
             {
-                await App.ClientService.LogOut();
+                if (IsAppAuthorized)
+                    await App.ClientService.LogOut();
                 RoamingData = new CheckLoginAppResponse();
                 // ApiClient becomes null here. FinishLogin1 dereferences it, so it must be
                 // recreated before the next successful login.
