@@ -1,0 +1,155 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Plugin.Fingerprint;
+using Plugin.Fingerprint.Abstractions;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Cyvito.Tests
+{
+    // Issue 7: register, log in and recover a password, from the start against the local server.
+    [Collection("app")]
+    public class LoginTests
+    {
+        // Fills the register form (the offer accepted, the second region) and sends it; the code popup opens.
+        static async Task Register(AppSession s, string property, string value)
+        {
+            await ShellTests.Menu(s, "RegisterCommand", "RegisterPage");
+            await s.Until(() => ((dynamic)s.Vm).Regions != null);
+            await s.Set(property, value);
+            await s.Set("Password", "Secret12");
+            await s.Set("PasswordConfirm", "Secret12");
+            await s.Set("SelectedRegion", (await s.Get<System.Collections.IList>("Regions"))[1]);
+            await s.Set("IsOfferConfirmed", true);
+            await s.Run("Register");
+            await s.WaitFor("FinishRegistrationPopup");
+        }
+
+        // The code the server's gateway sent, typed into the popup and confirmed.
+        static async Task EnterCode(AppSession s, string to)
+        {
+            await s.Set("SmsCode", s.State.Messages.Last(m => m.To == to).Code);
+            await s.Run("FinishRegistration");
+        }
+
+        [Fact]
+        public async Task RegisterByPhoneRefusesAWrongCodeAndEndsLoggedInAtHome()
+        {
+            using var s = new AppSession();
+            await s.Launch("MainPage");
+            await Register(s, "PhoneNumber", "551112233");
+
+            await s.Set("SmsCode", "000000");
+            await s.Run("FinishRegistration");
+            await s.Until(() => AppSession.Dialogs.Any(d => d.Contains("Wrong code")));
+            Assert.Null(s.State.Find("994551112233"));
+            Assert.Equal("FinishRegistrationPopup", s.Page.GetType().Name);
+
+            await EnterCode(s, "994551112233");
+            await s.WaitFor("PayAsYouGoPage");
+            Assert.Equal(2, s.State.Find("994551112233").RegionId);
+            Assert.Equal("551112233", ShellTests.Pref("UserPhone"));
+        }
+
+        [Fact]
+        public async Task RegisterByEmailWhenTheServerSaysSoAndTheNextStartLogsInByEmail()
+        {
+            using var s = new AppSession();
+            s.State.RoamingSettings["CLIENT_LOGIN_ID"] = "email";
+            await s.Launch("MainPage");
+            await Register(s, "Email", "new@cyvito.example");
+            await EnterCode(s, "new@cyvito.example");
+            await s.WaitFor("PayAsYouGoPage");
+            Assert.NotNull(s.State.Find("new@cyvito.example"));
+
+            var sessions = s.State.Sessions.Count;
+            await s.Launch("PayAsYouGoPage");
+            Assert.True(s.State.Sessions.Count > sessions);
+        }
+
+        [Fact]
+        public async Task LoginWithPhoneAndCountryCodeShowsTheServersRefusalOfAWrongPassword()
+        {
+            using var s = new AppSession();
+            s.State.AddAccount("0447700900123", null, "Secret12", 1);
+            await s.Launch("MainPage");
+
+            async Task Login(string password)
+            {
+                await ShellTests.Menu(s, "LoginCommand", "LoginPage");
+                await s.Until(() => ((dynamic)s.Vm).Countries != null);
+                await s.Set("SelectedCountry", (await s.Get<IEnumerable<dynamic>>("Countries")).First(c => c.Code == "44"));
+                await s.Set("PhoneNumber", "7700900123");
+                await s.Set("Password", password);
+                await s.Run("LoginCommand");
+            }
+
+            await Login("Wrong123");
+            await s.WaitFor("MainPage");
+            Assert.Contains(AppSession.Dialogs, d => d.Contains("Wrong login or password"));
+            Assert.DoesNotContain(s.State.Sessions.Values, x => !x.Account.IsAnonymous);
+
+            await Login("Secret12");
+            await s.WaitFor("PayAsYouGoPage");
+            Assert.Equal("44", ShellTests.Pref("CountryCode"));
+        }
+
+        [Fact]
+        public async Task AfterLogOutTheFingerprintOnceEnabledLogsIn()
+        {
+            using var s = new AppSession();
+            s.SignIn();
+            s.Prefs(new { IsFirstLogin = true });
+            FingerprintSettings.Availability = FingerprintAvailability.Available;
+            FingerprintSettings.Recognised = true;
+            try
+            {
+                // The first home after a login offers the fingerprint.
+                AppSession.Answer("Yes");
+                await s.Launch("PayAsYouGoPage");
+                await s.Until(() => AppSession.Dialogs.Count == 1);
+                AppSession.Answer("Yes");
+                await ShellTests.Menu(s, "QuitCommand", "MainPage");
+
+                await ShellTests.Menu(s, "LoginCommand", "LoginPage");
+                await s.WaitFor("PayAsYouGoPage");
+                Assert.Equal("501234567", ShellTests.Pref("UserPhone"));
+            }
+            finally
+            {
+                FingerprintSettings.Availability = FingerprintAvailability.NoSensor;
+                FingerprintSettings.Recognised = false;
+            }
+        }
+
+        [Fact]
+        public async Task RecoveryWithTheSentCodeSetsTheNewPasswordAndLogsIn()
+        {
+            using var s = new AppSession();
+            var account = s.State.AddAccount("994501234567", null, "Secret12", 1);
+            await s.Launch("MainPage");
+            await ShellTests.Menu(s, "LoginCommand", "LoginPage");
+            await s.Run("ForgetPasswordCommand");
+            await s.WaitFor("PasswordRecoveryPage");
+            await s.Until(() => ((dynamic)s.Vm).SelectedCountry != null);
+            await s.Set("PhoneNumber", "501234567");
+            await s.Set("Password", "Changed12");
+            await s.Set("PasswordConfirm", "Changed12");
+            // A tap on the page's button.
+            await s.App.RunAsync(() => ((IButtonController)Descendants(s.Page).OfType<Button>()
+                .Single(b => b.Command == ((dynamic)s.Vm).RecoverPassword)).SendClicked());
+            await s.WaitFor("FinishRegistrationPopup");
+            Assert.True(account.CheckPassword("Secret12"));
+
+            await EnterCode(s, "994501234567");
+            await s.WaitFor("PayAsYouGoPage");
+            Assert.True(account.CheckPassword("Changed12"));
+            Assert.False(account.CheckPassword("Secret12"));
+            Assert.Equal("Changed12", ShellTests.Pref("UserPassword"));
+        }
+
+        static IEnumerable<Element> Descendants(Element e) =>
+            new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Descendants));
+    }
+}
