@@ -3,9 +3,10 @@ using System.Text;
 namespace Cyvito.Helpers
 {
     /// <summary>
-    /// Fits typed card text to a medium type's mask. In the mask "#" takes a digit and "*" a
-    /// letter or digit; any other character is written as it stands, e.g. "12345678" with mask
-    /// "#### ####" gives "1234 5678". Formatting formatted text gives the same text.
+    /// Fits typed card text to a medium type's mask. In the mask "0" takes a digit, "9" an
+    /// optional digit and any other character but a space a letter or digit; a space is written
+    /// as it stands, e.g. "12345678" with mask "0000 0000" gives "1234 5678". Formatting
+    /// formatted text gives the same text.
     /// </summary>
     public class CardNumberHelper
     {
@@ -31,9 +32,9 @@ namespace Cyvito.Helpers
                 {
                     if (i >= text.Length)
                         break;
-                    if (m == '#' || m == '*')
+                    if (m != ' ')
                     {
-                        while (i < text.Length && !(m == '#' ? char.IsDigit(text[i]) : char.IsLetterOrDigit(text[i])))
+                        while (i < text.Length && !(m == '0' || m == '9' ? char.IsDigit(text[i]) : char.IsLetterOrDigit(text[i])))
                             i++;
                         if (i == text.Length)
                             break;
@@ -51,10 +52,11 @@ namespace Cyvito.Helpers
         }
 
         /// <summary>
-        /// True when every slot of the mask is filled; without a mask, when any text is given.
+        /// True when every slot of the mask but the optional digits at its end is filled; without
+        /// a mask, when any text is given.
         /// </summary>
         public bool IsValid => string.IsNullOrEmpty(Mask)
             ? !string.IsNullOrEmpty(Text)
-            : FormattedText.Length == Mask.Length;
+            : FormattedText.Length >= Mask.TrimEnd('9', ' ').Length;
     }
 }

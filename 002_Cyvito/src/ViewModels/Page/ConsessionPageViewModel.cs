@@ -172,6 +172,7 @@ namespace Cyvito.ViewModels.Page
 			await ExecuteBackgroundActionAsync(async () =>
 			{
 				persData = await App.ClientService.PersData();
+				OnPropertyChanged(nameof(IsPrivButtonVisible));
 				// Every field is reset first, so a holder who lost a concession since the last
 				// load sees full fare with empty document and photo, not stale values.
 				Category = LocalizationString.Common_FullFare;
