@@ -1,6 +1,7 @@
-// Stand-in for the Android.Nfc types of Mono.Android that 005 uses: a phone with NFC switched on,
-// whose reader mode keeps the callback it is given. No tag is ever in the field yet (delivering a
-// card to the reader belongs to the NFC job), so connecting to a tag loses it.
+// Stand-in for the Android.Nfc types of Mono.Android that 005 uses: the phone's NFC adapter
+// (present or absent, on or off: NfcSettings), whose reader mode hands the reader callback the tag
+// of each card held to the phone (NfcSettings.Tap). The tag's techs answer from the card's image
+// file (NfcCard.cs, which describes the format).
 using System.Linq;
 using Android.App;
 using Android.Content;
@@ -23,15 +24,27 @@ namespace Android.Nfc
         {
         }
 
-        public bool IsEnabled => true;
+        public bool IsEnabled => NfcSettings.Enabled;
 
         internal IReaderCallback ReaderCallback { get; private set; }
 
-        public static NfcAdapter GetDefaultAdapter(Context context) => adapter;
+        NfcReaderFlags readerFlags;
 
-        public void EnableReaderMode(Activity activity, IReaderCallback callback, NfcReaderFlags flags, Bundle extras) => ReaderCallback = callback;
+        public static NfcAdapter GetDefaultAdapter(Context context) => NfcSettings.Present ? adapter : null;
+
+        public void EnableReaderMode(Activity activity, IReaderCallback callback, NfcReaderFlags flags, Bundle extras) => (ReaderCallback, readerFlags) = (callback, flags);
 
         public void DisableReaderMode(Activity activity) => ReaderCallback = null;
+
+        // Reader mode polls only the kinds of tag its flags name.
+        internal static void Discover(Tag tag)
+        {
+            var techs = tag.GetTechList();
+            if (NfcSettings.Present && NfcSettings.Enabled
+                && (adapter.readerFlags.HasFlag(NfcReaderFlags.NfcA) && techs.Contains("android.nfc.tech.NfcA")
+                    || adapter.readerFlags.HasFlag(NfcReaderFlags.NfcB) && techs.Contains("android.nfc.tech.NfcB")))
+                adapter.ReaderCallback?.OnTagDiscovered(tag);
+        }
 
         public interface IReaderCallback
         {
@@ -41,18 +54,13 @@ namespace Android.Nfc
 
     public sealed class Tag : Java.Lang.Object
     {
-        readonly byte[] id;
-        readonly string[] techList;
+        internal Tag(NfcCard card) => Card = card;
 
-        internal Tag(byte[] id, string[] techList)
-        {
-            this.id = id;
-            this.techList = techList;
-        }
+        internal NfcCard Card { get; }
 
-        public byte[] GetId() => id;
+        public byte[] GetId() => Card.Uid;
 
-        public string[] GetTechList() => techList;
+        public string[] GetTechList() => Card.Tech;
     }
 
     public class TagLostException : Java.IO.IOException
@@ -73,9 +81,14 @@ namespace Android.Nfc.Tech
 
         internal static bool Has(Tag tag, string tech) => tag.GetTechList().Contains("android.nfc.tech." + tech);
 
-        public void Connect() => throw new TagLostException();
+        public void Connect() => Tag.Card.Exchange();
 
-        public byte[] Transceive(byte[] data) => throw new TagLostException();
+        // A raw frame: only an ISO-DEP card answers one here.
+        public virtual byte[] Transceive(byte[] data)
+        {
+            Tag.Card.Exchange();
+            throw new Java.IO.IOException("Transceive failed");
+        }
 
         public void Close()
         {
@@ -88,11 +101,11 @@ namespace Android.Nfc.Tech
         {
         }
 
-        public short Sak => 0;
+        public short Sak => Tag.Card.Sak;
 
         public static NfcA Get(Tag tag) => Has(tag, nameof(NfcA)) ? new NfcA(tag) : null;
 
-        public byte[] GetAtqa() => new byte[2];
+        public byte[] GetAtqa() => Tag.Card.Atqa;
     }
 
     public sealed class NfcB : BasicTagTechnology
@@ -115,6 +128,8 @@ namespace Android.Nfc.Tech
         public void SetTimeout(int timeout)
         {
         }
+
+        public override byte[] Transceive(byte[] data) => Tag.Card.Answer(data);
     }
 
     public sealed class MifareClassic : BasicTagTechnology
@@ -125,11 +140,11 @@ namespace Android.Nfc.Tech
 
         public static MifareClassic Get(Tag tag) => Has(tag, nameof(MifareClassic)) ? new MifareClassic(tag) : null;
 
-        public byte[] ReadBlock(int blockIndex) => throw new TagLostException();
+        public byte[] ReadBlock(int blockIndex) => Tag.Card.ReadBlock(blockIndex);
 
-        public bool AuthenticateSectorWithKeyA(int sectorIndex, byte[] key) => throw new TagLostException();
+        public bool AuthenticateSectorWithKeyA(int sectorIndex, byte[] key) => Tag.Card.Authenticate(sectorIndex, key, true);
 
-        public bool AuthenticateSectorWithKeyB(int sectorIndex, byte[] key) => throw new TagLostException();
+        public bool AuthenticateSectorWithKeyB(int sectorIndex, byte[] key) => Tag.Card.Authenticate(sectorIndex, key, false);
     }
 
     public sealed class MifareUltralight : BasicTagTechnology
@@ -140,7 +155,7 @@ namespace Android.Nfc.Tech
 
         public static MifareUltralight Get(Tag tag) => Has(tag, nameof(MifareUltralight)) ? new MifareUltralight(tag) : null;
 
-        public byte[] ReadPages(int pageOffset) => throw new TagLostException();
+        public byte[] ReadPages(int pageOffset) => Tag.Card.ReadPages(pageOffset);
     }
 }
 

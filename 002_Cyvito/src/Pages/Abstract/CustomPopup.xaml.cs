@@ -40,8 +40,6 @@ namespace Cyvito.Pages.Abstract
 
         protected override void LightDismiss()
         {
-            // This is the only path here that disposes the view model. A dismiss via DismissEvent
-            // does not.
             ViewModel?.Dispose();
             base.LightDismiss();
         }
@@ -84,6 +82,8 @@ namespace Cyvito.Pages.Abstract
             {
                 ViewModel.DismissEvent -= DismissHandler;
                 await ViewModel.OnPageDisappearing();
+                // A dismissed popup is done with, as a popped page is.
+                ViewModel.Dispose();
             }
             lock (lockObj)
             {
