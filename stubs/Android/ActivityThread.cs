@@ -2,7 +2,8 @@
 // its main thread: it starts each activity the app asks for (only those its manifest declares),
 // runs its lifecycle on the main-thread loop, and records every intent the app starts in Intents.
 // An intent that names no activity class (a chooser, a settings screen) is recorded and printed;
-// no other app runs here to answer it.
+// no other app runs here to answer it. A service the manifest declares is created when the
+// system first binds it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +17,7 @@ namespace Android.App
     {
         readonly IReadOnlyDictionary<Type, bool> declaredActivities;
         readonly List<Activity> activities = new List<Activity>();
+        readonly Dictionary<Type, Service> services = new Dictionary<Type, Service>();
 
         // declaredActivities: each activity class of the manifest, and whether it is noHistory.
         public ActivityThread(Looper looper, PackageInfo package, IReadOnlyDictionary<Type, bool> declaredActivities)
@@ -32,6 +34,26 @@ namespace Android.App
 
         // Every intent the app started, in order.
         public List<Intent> Intents { get; } = new List<Intent>();
+
+        // Each service class of the manifest, by the action of its intent filter.
+        public Dictionary<string, Type> DeclaredServices { get; } = new Dictionary<string, Type>();
+
+        // The app's service for this action, created at the first bind; on the main thread.
+        internal Service BindService(string action)
+        {
+            var type = DeclaredServices[action];
+            if (!services.TryGetValue(type, out var service))
+                services[type] = service = (Service)Activator.CreateInstance(type);
+            return service;
+        }
+
+        // The user leaves the app (Home): its top activity is paused and stopped.
+        public void PressHome() => Looper.Post(() =>
+        {
+            var top = activities.Last();
+            top.PerformPause();
+            top.PerformStop();
+        });
 
         public void StartActivity(Intent intent)
         {

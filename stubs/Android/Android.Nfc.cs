@@ -1,7 +1,10 @@
 // Stand-in for the Android.Nfc types of Mono.Android that 005 uses: a phone with NFC switched on,
 // whose reader mode keeps the callback it is given. No tag is ever in the field yet (delivering a
-// card to the reader belongs to the NFC job), so connecting to a tag loses it.
+// card to the reader belongs to the NFC job), so connecting to a tag loses it. In card emulation,
+// HostCardEmulation stands in for the phone's NFC controller facing a reader.
+using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -152,11 +155,35 @@ namespace Android.Nfc.CardEmulators
         Deselected = 1
     }
 
-    // The system binds this service when a reader selects one of its AIDs; nothing does so yet.
     public abstract class HostApduService : Service
     {
         public abstract byte[] ProcessCommandApdu(byte[] commandApdu, Bundle extras);
 
         public abstract void OnDeactivated(DeactivationReason reason);
+    }
+
+    // A reader in the field (a test playing the gate reader) sends an APDU with Transceive: the
+    // system hands it, on the main thread, to the app's HCE service (the one the manifest declares
+    // for HOST_APDU_SERVICE) and returns its answer.
+    public static class HostCardEmulation
+    {
+        public static Task<byte[]> Transceive(byte[] commandApdu)
+        {
+            var thread = ActivityThread.Current;
+            var answer = new TaskCompletionSource<byte[]>(TaskCreationOptions.RunContinuationsAsynchronously);
+            thread.Looper.Post(() =>
+            {
+                try
+                {
+                    var service = (HostApduService)thread.BindService("android.nfc.cardemulation.action.HOST_APDU_SERVICE");
+                    answer.SetResult(service.ProcessCommandApdu(commandApdu, null));
+                }
+                catch (Exception e)
+                {
+                    answer.SetException(e);
+                }
+            });
+            return answer.Task;
+        }
     }
 }

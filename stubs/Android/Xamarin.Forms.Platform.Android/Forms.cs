@@ -2,7 +2,7 @@
 // Xamarin.Forms platform. Init must run on the app's main thread (its Looper): it sets
 // Device.PlatformServices (RuntimePlatform "Android", BeginInvokeOnMainThread and timers on that
 // loop) and Device.Info, and registers the system resources. LoadApplication does a renderer's
-// part (Platform.cs).
+// part (Platform.cs). The activity stopped (the user left the app) sends the application Sleep.
 using Android.OS;
 using Android.Content;
 using Xamarin.Forms.Internals;
@@ -27,10 +27,19 @@ namespace Xamarin.Forms.Platform.Android
 {
     public class FormsAppCompatActivity : AndroidX.AppCompat.App.AppCompatActivity
     {
+        Application application;
+
         protected void LoadApplication(Application application)
         {
+            this.application = application;
             new Platform(application);
             application.SendStart();
+        }
+
+        protected override void OnStop()
+        {
+            base.OnStop();
+            application?.SendSleep();
         }
     }
 }
