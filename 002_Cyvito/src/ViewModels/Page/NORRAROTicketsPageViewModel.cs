@@ -43,7 +43,8 @@ namespace Cyvito.ViewModels.Page
 		{
 			PageTitle = LocalizationString.TicketsPage_Title;
 			BottomMenuSelectedIndex = 0;
-			TicketSelectedCommand = new Command(async () => await App.Nav.GoToNORRAROTicketDetailPage(SelectedTicket) );
+			// The list runs it on every selection change, also when OnPageAppearing clears the selection.
+			TicketSelectedCommand = new Command(async () => { if (SelectedTicket != null) await App.Nav.GoToNORRAROTicketDetailPage(SelectedTicket); });
 			BuyTicketsCommand = new Command(async () => await App.Nav.GoToNORRAROBuyTicketPage());
 			// The detail page asks for a reload through this message. It is removed again in
 			// Dispose.
