@@ -2,7 +2,10 @@
 // (present or absent, on or off: NfcSettings), whose reader mode hands the reader callback the tag
 // of each card held to the phone (NfcSettings.Tap). The tag's techs answer from the card's image
 // file (NfcCard.cs, which describes the format).
+// In card emulation, HostCardEmulation stands in for the phone's NFC controller facing a reader.
+using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -167,11 +170,35 @@ namespace Android.Nfc.CardEmulators
         Deselected = 1
     }
 
-    // The system binds this service when a reader selects one of its AIDs; nothing does so yet.
     public abstract class HostApduService : Service
     {
         public abstract byte[] ProcessCommandApdu(byte[] commandApdu, Bundle extras);
 
         public abstract void OnDeactivated(DeactivationReason reason);
+    }
+
+    // A reader in the field (a test playing the gate reader) sends an APDU with Transceive: the
+    // system hands it, on the main thread, to the app's HCE service (the one the manifest declares
+    // for HOST_APDU_SERVICE) and returns its answer.
+    public static class HostCardEmulation
+    {
+        public static Task<byte[]> Transceive(byte[] commandApdu)
+        {
+            var thread = ActivityThread.Current;
+            var answer = new TaskCompletionSource<byte[]>(TaskCreationOptions.RunContinuationsAsynchronously);
+            thread.Looper.Post(() =>
+            {
+                try
+                {
+                    var service = (HostApduService)thread.BindService("android.nfc.cardemulation.action.HOST_APDU_SERVICE");
+                    answer.SetResult(service.ProcessCommandApdu(commandApdu, null));
+                }
+                catch (Exception e)
+                {
+                    answer.SetException(e);
+                }
+            });
+            return answer.Task;
+        }
     }
 }
