@@ -70,7 +70,13 @@ namespace Android.App
                 looper.Post(action);
         }
 
-        public virtual void StartActivityForResult(Intent intent, int requestCode) => ActivityThread.Current.StartActivity(intent);
+        // The document picker (DocumentsUI.cs) answers a request for content.
+        public virtual void StartActivityForResult(Intent intent, int requestCode)
+        {
+            ActivityThread.Current.StartActivity(intent);
+            if (DocumentsUI.Answers(intent, out var result, out var data))
+                ActivityThread.Current.Looper.Post(() => OnActivityResult(requestCode, result, data));
+        }
 
         public virtual void OnCreate(Bundle savedInstanceState, PersistableBundle persistentState)
         {

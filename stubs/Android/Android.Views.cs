@@ -1,11 +1,12 @@
 // Stand-in for the Android.Views, Android.Widget, Android.Graphics, Android.Util, Android.Provider,
 // Android.Runtime and Android.Media types of Mono.Android that 005 uses. Nothing is drawn on the
-// headless host: a toast is printed, the status bar colour is only kept, and bitmaps can't be
-// decoded (the picture picker's resizing belongs to a later job).
+// headless host: a toast is printed, the status bar colour is only kept, and bitmaps are
+// decoded, scaled and encoded by SkiaSharp.
 using System;
 using System.IO;
 using Android.Content;
 using Android.OS;
+using SkiaSharp;
 
 namespace Android.Views
 {
@@ -80,32 +81,39 @@ namespace Android.Graphics
 
     public sealed class Bitmap : Java.Lang.Object
     {
-        Bitmap()
-        {
-        }
+        readonly SKBitmap pixels;
 
-        public int Width => throw new NotSupportedException();
+        internal Bitmap(SKBitmap pixels) => this.pixels = pixels;
 
-        public int Height => throw new NotSupportedException();
+        public int Width => pixels.Width;
 
-        public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) => throw new NotSupportedException();
+        public int Height => pixels.Height;
 
-        public void Recycle()
-        {
-        }
+        public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) =>
+            new Bitmap(src.pixels.Resize(new SKImageInfo(dstWidth, dstHeight), filter ? new SKSamplingOptions(SKFilterMode.Linear) : SKSamplingOptions.Default));
 
-        public bool Compress(CompressFormat format, int quality, Stream stream) => throw new NotSupportedException();
+        public void Recycle() => pixels.Dispose();
+
+        public bool Compress(CompressFormat format, int quality, Stream stream) => pixels.Encode(stream, format.Format, quality);
 
         public sealed class CompressFormat : Java.Lang.Object
         {
-            public static CompressFormat Png { get; } = new CompressFormat();
+            CompressFormat(SKEncodedImageFormat format) => Format = format;
+
+            internal SKEncodedImageFormat Format { get; }
+
+            public static CompressFormat Png { get; } = new CompressFormat(SKEncodedImageFormat.Png);
         }
     }
 
     public static class BitmapFactory
     {
-        public static Bitmap DecodeByteArray(byte[] data, int offset, int length, Options opts) =>
-            throw new NotSupportedException("The headless host decodes no images.");
+        // Null for data that is no image, as on Android.
+        public static Bitmap DecodeByteArray(byte[] data, int offset, int length, Options opts)
+        {
+            var pixels = SKBitmap.Decode(new ReadOnlySpan<byte>(data, offset, length));
+            return pixels == null ? null : new Bitmap(pixels);
+        }
 
         public class Options : Java.Lang.Object
         {
