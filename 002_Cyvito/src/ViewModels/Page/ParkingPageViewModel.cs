@@ -21,7 +21,7 @@ namespace Cyvito.ViewModels.Page
         private readonly object timerLock = new object();
         private bool timerIsActive = false;
         private ObservableCollection<ParkingTicketViewModel> items = new ObservableCollection<ParkingTicketViewModel>();
-        private TicketViewModel selectedItem;
+        private ParkingTicketViewModel selectedItem;
         private ICommand ticketSelectedCommand;
         private ICommand startCommand;
         private ICommand vehiclesCommand = new Command(async () =>
@@ -66,7 +66,7 @@ namespace Cyvito.ViewModels.Page
             }
         }
 
-        public TicketViewModel SelectedItem
+        public ParkingTicketViewModel SelectedItem
         {
             get
             {
