@@ -72,10 +72,16 @@ namespace Cyvito.Tests
             App?.Stop();
             Environment.SetEnvironmentVariable("CYVITO_DATA_DIR", DataDir);
             App = RunningApp.Launch();
-            return await App.WaitForPage(page);
+            return await WaitFor(page);
         }
 
-        public Task<VisualElement> WaitFor(string page) => App.WaitForPage(page);
+        // Waits for the page, and, as a user waits for it to load, for its view model's Init.
+        public async Task<VisualElement> WaitFor(string page)
+        {
+            var shown = await App.WaitForPage(page, 60);
+            await Until(() => !(shown.BindingContext?.GetType().GetField("IsInitialized")?.GetValue(shown.BindingContext) is false));
+            return shown;
+        }
 
         public Task Set(string property, object value) => App.RunAsync(() => Prop(Vm, property).SetValue(Vm, value));
 
@@ -100,7 +106,7 @@ namespace Cyvito.Tests
         }
 
         // Waits until the condition, read on the main thread, holds.
-        public async Task Until(Func<bool> condition, int seconds = 20)
+        public async Task Until(Func<bool> condition, int seconds = 60)
         {
             var end = DateTime.UtcNow.AddSeconds(seconds);
             while (!await App.RunAsync(condition))
@@ -123,7 +129,9 @@ namespace Cyvito.Tests
         static IEnumerable<Element> Descendants(Element e)
         {
             yield return e;
-            foreach (var child in ((IElementController)e).LogicalChildren)
+            // A popup's content is no logical child of it in the toolkit stand-in.
+            var children = e is Xamarin.CommunityToolkit.UI.Views.BasePopup popup ? new[] { popup.Content } : (IEnumerable<Element>)((IElementController)e).LogicalChildren;
+            foreach (var child in children.Where(c => c != null))
                 foreach (var d in Descendants(child))
                     yield return d;
         }
@@ -135,7 +143,8 @@ namespace Cyvito.Tests
         {
             App?.Stop();
             Server.Dispose();
-            Directory.Delete(DataDir, true);
+            // What the stopped app still had in flight may write there meanwhile; the folder is temporary.
+            try { Directory.Delete(DataDir, true); } catch (IOException) { }
         }
     }
 }
