@@ -467,11 +467,10 @@ namespace Cyvito.ViewModels.Page
                 return;
             }
 
-            // Leading zeros, signs and dots are stripped before parsing, so "-50" becomes "50" and
-            // "007" becomes "7". A negative amount therefore cannot reach the service, and "0.5"
-            // turns into "5", not half a unit. The trimmed text is written back to Sum, which
-            // updates the entry field.
-            Sum = Sum?.TrimStart('0', '-', '+', '.');
+            // Signs are stripped before parsing, so "-50" becomes "50" and a negative amount
+            // cannot reach the service. The trimmed text is written back to Sum, which updates
+            // the entry field.
+            Sum = Sum?.TrimStart('-', '+');
             if (!decimal.TryParse(Sum, out var sumDecimal))
             {
                 await App.MessageBox.DisplayAlertAsync(LocalizationString.Common_Error, LocalizationString.PaymentPage_UncorrectDialogMessage, LocalizationString.Common_Ok);
@@ -499,7 +498,7 @@ namespace Cyvito.ViewModels.Page
             {
                 //это id для group by по всем связанным записям
                 {"doPaymentLogId", $"{doPaymentLogId}"},
-                {"sum", $"{(int)sumDecimal * 100}"},
+                {"sum", $"{(int)(sumDecimal * 100)}"},
                 {"paymentMethodId", SelectedItem.PaymentMethodId},
                 {"phoneStr", phoneStr},
             };
@@ -507,9 +506,8 @@ namespace Cyvito.ViewModels.Page
             await ExecuteBackgroundActionAsync(async () =>
             {
                 App.Log.LogEvent(LogEvent.DoPaymentTry, logParams);
-                // The amount is sent in hundredths. The cast truncates before the multiply, so
-                // 12.75 is sent as 1200, not 1275.
-                var paymentResult = await App.ClientService.DoPayment((int)sumDecimal * 100, SelectedItem.PaymentMethodId, phoneStr, null);
+                // The amount is sent in hundredths: 12.75 is sent as 1275.
+                var paymentResult = await App.ClientService.DoPayment((int)(sumDecimal * 100), SelectedItem.PaymentMethodId, phoneStr, null);
                 // The result record copies the try parameters so that both records carry the same
                 // id. Copying also keeps the shared dictionary unchanged for the fail callback.
                 App.Log.LogEvent(LogEvent.DoPaymentResult, new Dictionary<string, string>(logParams)

@@ -1,0 +1,95 @@
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Cyvito.Tests
+{
+    // Issue 12: the wallet top-up (PaymentPage) and the linked card with auto top-up
+    // (ChangePaymentSourcePage), from the menu of a signed-in client.
+    [Collection("app")]
+    public class TopUpTests
+    {
+        // Runs a command of the flyout menu, as a tap on its item does.
+        static Task Menu(AppSession s, string command) => s.App.RunAsync(() =>
+        {
+            var vm = ((FlyoutPage)Application.Current.MainPage).Flyout.BindingContext;
+            ((ICommand)vm.GetType().GetProperty(command).GetValue(vm)).Execute(null);
+        });
+
+        // Opens PaymentPage, waits for its methods and balances, picks the method of that type and
+        // enters the amount.
+        static async Task TopUpForm(AppSession s, int paymentType, string sum)
+        {
+            await Menu(s, "PaymentCommand");
+            await s.WaitFor("PaymentPage");
+            await s.Until(() => ((dynamic)s.Vm).BalanceItems.Count > 0);
+            await s.App.RunAsync(() =>
+            {
+                dynamic vm = s.Vm;
+                foreach (var item in vm.Items)
+                    if (item.PaymentType == paymentType)
+                        vm.ItemSelectedCommand.Execute(item);
+            });
+            await s.Set("Sum", sum);
+        }
+
+        [Fact]
+        public async Task TopUpByBankCardAndPhoneCreditsTheWalletWithItsCentsAndTheLimitRefuses()
+        {
+            using var s = new AppSession();
+            var account = s.SignIn();
+            account.Balance = 5;
+            await s.Launch("PayAsYouGoPage");
+
+            await TopUpForm(s, 1, "600");
+            await s.Run("RunAggregator");
+            await s.Until(() => AppSession.Dialogs.Any(d => d.Contains(s.State.PayLimitMessage)));
+            Assert.Equal(5, account.Balance);
+
+            // The bank's page takes the money; its return ends the page.
+            await s.Set("Sum", "12.34");
+            await s.Run("RunAggregator");
+            await s.WaitFor("PayAsYouGoPage");
+            Assert.Equal(17.34m, account.Balance);
+            await s.Until(() => ((dynamic)s.Vm).BalanceStr == "Balance: 17.34 ₼");
+
+            // A phone charge has no page: the amount keeps its leading zero.
+            await TopUpForm(s, 2, "0.5");
+            await s.Run("RunAggregator");
+            await s.WaitFor("PayAsYouGoPage");
+            Assert.Equal(17.84m, account.Balance);
+        }
+
+        [Fact]
+        public async Task LinkACardSetAutoTopUpAndUnlinkIt()
+        {
+            using var s = new AppSession();
+            var account = s.SignIn();
+            await s.Launch("PayAsYouGoPage");
+            await Menu(s, "PaymentCommand");
+            await s.WaitFor("PaymentPage");
+            await s.Until(() => (bool)((dynamic)s.Vm).IsLinkedCardAvailable);
+            await s.Run("ChangePaymentSource");
+            await s.WaitFor("ChangePaymentSourcePage");
+            await s.Until(() => (bool)((dynamic)s.Vm).IsAutoPayAvailable);
+
+            // The card is linked on the bank's page.
+            await s.Run("CardAddCommand");
+            await s.Until(() => ((dynamic)s.Vm).CardNum == "**** 1111");
+
+            await s.Set("IsChecked", true);
+            await s.Set("Balance", 5m);
+            await s.Set("Topup", 10m);
+            await s.Run("SaveCommand");
+            await s.Until(() => AppSession.Dialogs.Any(d => d.Contains("Updated successfully")));
+            Assert.Equal((1, 5m, 10m), (account.Autopay.Autopay, account.Autopay.Threshold, account.Autopay.Amount));
+
+            AppSession.Answer("Yes");
+            await s.Run("CardRemoveCommand");
+            await s.Until(() => account.Autopay.CardNum == null);
+            Assert.Equal(0, account.Autopay.Autopay);
+        }
+    }
+}
