@@ -12,19 +12,25 @@ namespace Cyvito.Tests
     public class TopUpTests
     {
         // Runs a command of the flyout menu, as a tap on its item does.
-        static Task Menu(AppSession s, string command) => s.App.RunAsync(() =>
+        internal static Task Menu(AppSession s, string command) => s.App.RunAsync(() =>
         {
             var vm = ((FlyoutPage)Application.Current.MainPage).Flyout.BindingContext;
             ((ICommand)vm.GetType().GetProperty(command).GetValue(vm)).Execute(null);
         });
+
+        // Waits for the page, and for its view model's Init (and so its calls) to be done.
+        internal static async Task Loaded(AppSession s, string page)
+        {
+            await s.WaitFor(page);
+            await s.Until(() => ((dynamic)s.Vm).IsInitialized);
+        }
 
         // Opens PaymentPage, waits for its methods and balances, picks the method of that type and
         // enters the amount.
         static async Task TopUpForm(AppSession s, int paymentType, string sum)
         {
             await Menu(s, "PaymentCommand");
-            await s.WaitFor("PaymentPage");
-            await s.Until(() => ((dynamic)s.Vm).BalanceItems.Count > 0);
+            await Loaded(s, "PaymentPage");
             await s.App.RunAsync(() =>
             {
                 dynamic vm = s.Vm;
@@ -69,19 +75,17 @@ namespace Cyvito.Tests
             var account = s.SignIn();
             await s.Launch("PayAsYouGoPage");
             await Menu(s, "PaymentCommand");
-            await s.WaitFor("PaymentPage");
-            await s.Until(() => (bool)((dynamic)s.Vm).IsLinkedCardAvailable);
+            await Loaded(s, "PaymentPage");
+            Assert.True(((dynamic)s.Vm).IsLinkedCardAvailable);
             await s.Run("ChangePaymentSource");
-            await s.WaitFor("ChangePaymentSourcePage");
-            await s.Until(() => (bool)((dynamic)s.Vm).IsAutoPayAvailable);
+            await Loaded(s, "ChangePaymentSourcePage");
 
-            // The card is linked on the bank's page.
-            await s.Run("CardAddCommand");
-            await s.Until(() => ((dynamic)s.Vm).CardNum == "**** 1111");
-
+            // The card is linked on the bank's page; the form keeps what was entered.
             await s.Set("IsChecked", true);
             await s.Set("Balance", 5m);
             await s.Set("Topup", 10m);
+            await s.Run("CardAddCommand");
+            await s.Until(() => ((dynamic)s.Vm).CardNum == "**** 1111");
             await s.Run("SaveCommand");
             await s.Until(() => AppSession.Dialogs.Any(d => d.Contains("Updated successfully")));
             Assert.Equal((1, 5m, 10m), (account.Autopay.Autopay, account.Autopay.Threshold, account.Autopay.Amount));
