@@ -135,7 +135,8 @@ namespace Cyvito.ViewModels.Hidden
                 return;
             }
 
-            if (string.IsNullOrEmpty (EnvNames[SelectedEnvIndex])) {
+            // The "-" entries only separate groups of the list; they are no environment.
+            if (string.IsNullOrEmpty (EnvNames[SelectedEnvIndex]) || EnvNames[SelectedEnvIndex] == "-") {
                 return;
             }
 
