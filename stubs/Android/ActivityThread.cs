@@ -2,7 +2,8 @@
 // its main thread: it starts each activity the app asks for (only those its manifest declares),
 // runs its lifecycle on the main-thread loop, and records every intent the app starts in Intents.
 // An intent that names no activity class (a chooser, a settings screen) is recorded and printed;
-// no other app runs here to answer it.
+// no other app runs here to answer it. A service is started for an intent action its manifest
+// entry declares (StartService).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,6 +33,13 @@ namespace Android.App
 
         // Every intent the app started, in order.
         public List<Intent> Intents { get; } = new List<Intent>();
+
+        // The service class the manifest declares for each intent action.
+        public Dictionary<string, Type> Services { get; } = new Dictionary<string, Type>();
+
+        // Creates the service declared for the action and hands it to call, on the main thread.
+        public void StartService(string action, Action<Service> call) =>
+            Looper.Post(() => call((Service)Activator.CreateInstance(Services[action])));
 
         public void StartActivity(Intent intent)
         {

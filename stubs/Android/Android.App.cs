@@ -1,6 +1,8 @@
 // Stand-in for the Android.App types of Mono.Android that 005 and its MainActivity use. An
-// activity's lifecycle is run by ActivityThread (ActivityThread.cs); notifications are printed.
+// activity's lifecycle is run by ActivityThread (ActivityThread.cs); notifications are printed
+// and kept in NotificationManager.Shown.
 using System;
+using System.Collections.Generic;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
@@ -166,9 +168,9 @@ namespace Android.App
     {
         public NotificationDefaults Defaults { get; set; }
 
-        internal string Title { get; set; }
+        public string Title { get; internal set; }
 
-        internal string Text { get; set; }
+        public string Text { get; internal set; }
 
         public abstract class Style : Java.Lang.Object
         {
@@ -227,7 +229,14 @@ namespace Android.App
 
         public static NotificationManager FromContext(Context context) => new NotificationManager();
 
-        public void Notify(int id, Notification notification) =>
+        // Every notification the app posted, in order.
+        public static readonly List<Notification> Shown = new List<Notification>();
+
+        public void Notify(int id, Notification notification)
+        {
             Console.WriteLine($"notification {id}: {notification.Title}: {notification.Text}");
+            lock (Shown)
+                Shown.Add(notification);
+        }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the Google Play services (Android.Gms.*), Firebase.Messaging, AndroidX and
-// Xamarin.Android.Net bindings that 005 uses. The SMS retriever listens for nothing yet and no
-// push message arrives (those belong to the registration and notification jobs); HTTP goes
-// through .NET's own handler.
+// Xamarin.Android.Net bindings that 005 uses. The SMS retriever listens for nothing yet (that
+// belongs to the registration job); Firebase Cloud Messaging hands a new token or a message that
+// a test gives it (FirebaseMessagingService.DeliverNewToken, DeliverMessage) to the app's
+// messaging service; HTTP goes through .NET's own handler.
 using System.Collections.Generic;
 using Android.App;
 using Android.Content;
@@ -55,6 +56,16 @@ namespace Firebase.Messaging
 {
     public class FirebaseMessagingService : Service
     {
+        const string MessagingEvent = "com.google.firebase.MESSAGING_EVENT";
+
+        // Firebase's side: the running app's messaging service (the one its manifest declares for
+        // MESSAGING_EVENT) gets the token, or the message, on the main thread.
+        public static void DeliverNewToken(string token) =>
+            ActivityThread.Current.StartService(MessagingEvent, service => ((FirebaseMessagingService)service).OnNewToken(token));
+
+        public static void DeliverMessage(RemoteMessage message) =>
+            ActivityThread.Current.StartService(MessagingEvent, service => ((FirebaseMessagingService)service).OnMessageReceived(message));
+
         public virtual void OnNewToken(string token)
         {
         }
@@ -66,15 +77,24 @@ namespace Firebase.Messaging
 
     public class RemoteMessage : Java.Lang.Object
     {
+        readonly Notification notification;
+
+        // A message with a notification body, or (null) a data-only message.
+        public RemoteMessage(string notificationBody = null)
+        {
+            if (notificationBody != null)
+                notification = new Notification { Body = notificationBody };
+        }
+
         public string From { get; }
 
         public IDictionary<string, string> Data { get; } = new Dictionary<string, string>();
 
-        public Notification GetNotification() => null;
+        public Notification GetNotification() => notification;
 
         public class Notification : Java.Lang.Object
         {
-            public string Body { get; }
+            public string Body { get; internal set; }
         }
     }
 }

@@ -108,6 +108,9 @@ namespace AndroidHost
                     LongVersionCode = (long)manifest.Root.Attribute(AndroidNs + "versionCode")
                 };
                 activityThread = new ActivityThread(looper, package, activities);
+                foreach (var service in application.Elements("service"))
+                    foreach (var action in service.Descendants("action"))
+                        activityThread.Services[(string)action.Attribute(AndroidNs + "name")] = ActivityClass(service);
                 activityThread.StartActivity(new Intent(Android.App.Application.Context, ActivityClass(launcher)));
                 ready.SetResult();
                 looper.Loop();
