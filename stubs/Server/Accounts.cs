@@ -54,12 +54,12 @@ namespace Cyvito.Server
             return Login(account);
         }
 
-        public CheckLoginAppResponse LoginWithPassword(string phoneOrEmail, string password)
+        public CheckLoginAppResponse LoginWithPassword(string phoneOrEmail, string password, string lang = null)
         {
             var account = Find(phoneOrEmail);
             if (account == null || !account.CheckPassword(password))
                 throw new ApiError(400, "ERR_LOGIN", "Wrong login or password");
-            return Login(account);
+            return Login(account, lang);
         }
 
         /// <summary>
@@ -151,12 +151,12 @@ namespace Cyvito.Server
             web.MapPost("/api/Roaming/CheckLoginAppPhone", ServerApp.Reply(s, c =>
             {
                 var request = c.Body<CheckLoginAppPhoneRequest>();
-                return s.LoginWithPassword(request.Mobnum, request.Password);
+                return s.LoginWithPassword(request.Mobnum, request.Password, c.Query("lang"));
             }));
             web.MapPost("/api/Roaming/CheckLoginAppEmail", ServerApp.Reply(s, c =>
             {
                 var request = c.Body<CheckLoginAppEmailRequest>();
-                return s.LoginWithPassword(request.Email, request.Password);
+                return s.LoginWithPassword(request.Email, request.Password, c.Query("lang"));
             }));
             web.MapPost("/api/Roaming/forgotpwd", ServerApp.Reply(s, c =>
             {

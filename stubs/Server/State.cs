@@ -58,9 +58,10 @@ namespace Cyvito.Server
             string.IsNullOrEmpty(phoneOrEmail) ? null : Accounts.FirstOrDefault(a => !a.Closed && (a.Phone == phoneOrEmail || a.Email == phoneOrEmail));
 
         /// <summary>
-        /// Opens a session with a new token and answers as a login does.
+        /// Opens a session with a new token and answers as a login does, with the region's name
+        /// in the caller's language.
         /// </summary>
-        public CheckLoginAppResponse Login(Account account)
+        public CheckLoginAppResponse Login(Account account, string lang = null)
         {
             var token = Guid.NewGuid().ToString("N");
             Sessions[token] = new Session { Account = account, Expires = DateTime.UtcNow + TokenLifetime };
@@ -69,7 +70,7 @@ namespace Cyvito.Server
             // registered clients only (ClientApiService.GetService).
             reply.ClientId = account.IsAnonymous ? null : token;
             reply.HomeReg = account.RegionId;
-            reply.CurRegionName = Regions.FirstOrDefault(r => r.RgnId == account.RegionId)?.Name;
+            reply.CurRegionName = RegionsIn(lang).FirstOrDefault(r => r.RgnId == account.RegionId)?.Name;
             // No trailing slash: the app appends "/api/v3/service/GetReceipt/..." to it itself.
             reply.ServiceList = new List<ApiInfo> { new ApiInfo { UrlType = 4, Url = Url.TrimEnd('/') } };
             return reply;

@@ -58,7 +58,7 @@ namespace Cyvito.ViewModels.Popup
                 // was accepted.
                 try
                 {
-                    await App.ClientService.LogOut();
+                    await App.Auth.Logout();
                 }
                 catch
                 {

@@ -1,0 +1,149 @@
+using System.Collections;
+using System.Linq;
+using System.Threading.Tasks;
+using Cyvito.Server;
+using Plugin.Fingerprint;
+using Plugin.Fingerprint.Abstractions;
+using Xamarin.CommunityToolkit.UI.Views;
+using Xamarin.Forms;
+using Xunit;
+using static Cyvito.Tests.ProfileTests;
+
+namespace Cyvito.Tests
+{
+    // Issue 16: settings (language, theme, password, push preferences, close account, fingerprint).
+    [Collection("app")]
+    public class SettingsTests
+    {
+        static async Task<AppSession> OpenSettings(Account[] account = null)
+        {
+            var s = new AppSession();
+            var a = s.SignIn();
+            if (account != null)
+                account[0] = a;
+            await s.Launch("PayAsYouGoPage");
+            await Menu(s, "SettingsCommand");
+            await s.WaitFor("SettingsPage");
+            return s;
+        }
+
+        // Picks the item of the popup's list whose property has this value.
+        static Task Pick(AppSession s, string list, string selected, string key, string value) => s.App.RunAsync(() =>
+            s.Vm.GetType().GetProperty(selected).SetValue(s.Vm, ((IEnumerable)Prop(s.Vm, list)).Cast<object>().First(x => $"{Prop(x, key)}" == value)));
+
+        static Task<object> MenuRegion(AppSession s) => s.App.RunAsync(() => Prop(((FlyoutPage)Application.Current.MainPage).Flyout.BindingContext, "CurRegion"));
+
+        [Fact]
+        public async Task AnotherLanguageGoesWithTheNextRequestsAndTheMenuNamesTheRegionInIt()
+        {
+            using var s = await OpenSettings();
+            Assert.Equal("Baku", await MenuRegion(s));
+            await s.Run("ChangeLanguage");
+            await s.WaitFor("ChangeLanguagePopup");
+            await s.Until(() => ((IList)Prop(s.Vm, "Languages")).Count == 2);
+            await Pick(s, "Languages", "SelectedLanguage", "Code", "ru-ru");
+            await s.Run("SaveCommand");
+            await s.WaitFor("PayAsYouGoPage");
+            Assert.Equal("Баку", await MenuRegion(s));
+
+            // The next start logs in in that language.
+            await s.Launch("PayAsYouGoPage");
+            Assert.Equal("ru-RU", (string)s.StoredPrefs["CurrentCulture"]);
+            Assert.Equal("Баку", await MenuRegion(s));
+        }
+
+        [Fact]
+        public async Task AnotherThemeIsAppliedWithTheStatusBarAndKeptAfterARestart()
+        {
+            using var s = await OpenSettings();
+            await s.Run("ChangeTheme");
+            await s.WaitFor("ChangeThemePopup");
+            await s.Until(() => ((IList)Prop(s.Vm, "Themes")).Count > 0);
+            await Pick(s, "Themes", "SelectedTheme", "Key", "Maroon");
+            await s.Run("SaveCommand");
+            await s.WaitFor("PayAsYouGoPage");
+            var maroon = await s.App.RunAsync(() => (Color)Application.Current.Resources["ThemeMainColorMaroon"]);
+            async Task Applied()
+            {
+                await s.Until(() => $"{((Android.App.Activity)Xamarin.Essentials.Platform.CurrentActivity).Window.StatusBarColor}" == maroon.ToHex());
+                Assert.Equal(maroon, await s.App.RunAsync(() => Application.Current.Resources["ThemeMainColor"]));
+            }
+            await Applied();
+
+            await s.Launch("PayAsYouGoPage");
+            await Applied();
+        }
+
+        [Fact]
+        public async Task AChangedPasswordReplacesTheOldOne()
+        {
+            var account = new Account[1];
+            using var s = await OpenSettings(account);
+            await s.Run("ChangePassword");
+            await s.WaitFor("ChangePasswordPopup");
+            await s.Set("OldPassword", "Secret12");
+            await s.Set("NewPassword", "NewSecret34");
+            await s.Set("NewPasswordRepeat", "NewSecret34");
+            AppSession.Answer("OK");
+            await s.Run("UpdateAccountCommand");
+            await s.WaitFor("SettingsPage");
+
+            Assert.Throws<ApiError>(() => s.State.LoginWithPassword(account[0].Phone, "Secret12"));
+            // The app logs in again with the new one.
+            await s.Launch("PayAsYouGoPage");
+            Assert.Equal("NewSecret34", (string)s.StoredPrefs["UserPassword"]);
+        }
+
+        [Fact]
+        public async Task APushPreferenceToggledIsSavedOnTheServer()
+        {
+            var account = new Account[1];
+            using var s = await OpenSettings(account);
+            await s.Run("ChangePush");
+            await s.WaitFor("PushSettingsPopup");
+            await s.Until(() => Prop(s.Vm, "Items") != null);
+            // Rows by name: News (off), Purchases, Top-ups.
+            await s.App.RunAsync(() => Tree(((BasePopup)s.Page).Content).OfType<CheckBox>().First().IsChecked = true);
+            await s.Until(() => s.State.Notices(account[0]).Single(x => x.Name == "News").NtfPush == 1);
+        }
+
+        [Fact]
+        public async Task ClosingTheAccountLeavesTheRequestOnTheServerAndLogsTheAppOut()
+        {
+            var account = new Account[1];
+            using var s = await OpenSettings(account);
+            await s.Run("CloseAccount");
+            await s.WaitFor("CloseAccountPopup");
+            await s.Until(() => Prop(s.Vm, "ConfirmationText") != null);
+            AppSession.Answer("OK");
+            await s.Run("CloseAccountCommand");
+            await s.WaitFor("MainPage");
+            Assert.Equal(account[0], s.State.RemoveRequests.Single().Account);
+
+            // The next start doesn't log the closed account in again.
+            await s.Launch("MainPage");
+            Assert.Null((string)s.StoredPrefs["UserPassword"]);
+            Assert.DoesNotContain(AppSession.Dialogs, d => d.Contains("Wrong login"));
+        }
+
+        [Fact]
+        public async Task TheFingerprintSwitchNeedsAnAvailableSensor()
+        {
+            using var s = await OpenSettings();
+            await s.Until(() => (bool)Prop(s.Vm, "IsOnScreen"));
+            Assert.False(await s.Get<bool>("IsFingerprintVisible"));
+            try
+            {
+                (FingerprintSettings.Availability, FingerprintSettings.Recognised) = (FingerprintAvailability.Available, true);
+                await Menu(s, "SettingsCommand");
+                await s.Until(() => (bool)Prop(s.Vm, "IsFingerprintVisible"));
+                await s.Set("IsFingerprintChecked", true);
+                await s.Until(() => (bool?)s.StoredPrefs["IsFingerPrint"] == true);
+            }
+            finally
+            {
+                (FingerprintSettings.Availability, FingerprintSettings.Recognised) = (FingerprintAvailability.NoSensor, false);
+            }
+        }
+    }
+}
