@@ -53,25 +53,29 @@ namespace Xamarin.Essentials
 
         public static void Set(string key, int value) => Update(values => values[key] = JsonSerializer.SerializeToElement(value));
 
-        static Dictionary<string, JsonElement> Read()
+        static Dictionary<string, JsonElement> Read(string path = null)
         {
             lock (gate)
             {
-                var path = FilePath;
+                path ??= FilePath;
                 return File.Exists(path)
                     ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(path)) ?? new Dictionary<string, JsonElement>()
                     : new Dictionary<string, JsonElement>();
             }
         }
 
+        // Reads and writes back the same file, even if the folder setting changes meanwhile; the
+        // new content replaces the file at once, so a reader never sees it half written.
         static void Update(Action<Dictionary<string, JsonElement>> change)
         {
             lock (gate)
             {
-                var values = Read();
+                var path = FilePath;
+                var values = Read(path);
                 change(values);
-                Directory.CreateDirectory(DataDirectory);
-                File.WriteAllText(FilePath, JsonSerializer.Serialize(values, new JsonSerializerOptions { WriteIndented = true }));
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                File.WriteAllText(path + ".new", JsonSerializer.Serialize(values, new JsonSerializerOptions { WriteIndented = true }));
+                File.Move(path + ".new", path, true);
             }
         }
     }

@@ -11,6 +11,7 @@ using Firebase.Messaging;
 using Xamarin.Forms;
 using Xunit;
 using Launcher = Xamarin.Essentials.Launcher;
+using Preferences = Xamarin.Essentials.Preferences;
 
 namespace Cyvito.Tests
 {
@@ -27,6 +28,13 @@ namespace Cyvito.Tests
 
         internal static Task<List<object>> Items(AppSession s, string list) => s.App.RunAsync(() => ((IEnumerable)Prop(s.Vm, list)).Cast<object>().ToList());
 
+        // Starts the app and waits until the page has loaded, so no request of it outlives the test.
+        internal static async Task Start(AppSession s, string page)
+        {
+            await s.Launch(page);
+            await s.Until(() => (bool)Prop(s.Vm, "IsOnScreen"));
+        }
+
         internal static IEnumerable<Element> Tree(Element e) => ((IElementController)e).LogicalChildren.SelectMany(Tree).Prepend(e);
 
         [Fact]
@@ -37,7 +45,7 @@ namespace Cyvito.Tests
             (a.Balance, a.Name) = (12.5m, "Aysel");
             s.State.ClientSettings["CLIENT_BONUS_AVL"] = "Y";
             s.State.Funds(a)[0].BonusAmount = 3;
-            await s.Launch("PayAsYouGoPage");
+            await Start(s, "PayAsYouGoPage");
             await Menu(s, "ProfileCommand");
             await s.WaitFor("UserProfilePage");
 
@@ -64,7 +72,7 @@ namespace Cyvito.Tests
             s.State.Record(a, 2, "Top-up", 10);
             s.State.Record(a, 2, "Old top-up", 5).Op_time = DateTime.Now.AddDays(-10);
             s.State.AddBasket(a, new AddBasketRequest { BasketItems = new[] { new AddBasketRequest.Basketitem { TrfId = 101, Cnt = 1 } }, SrcId1 = 0, Amount1 = 0.5m });
-            await s.Launch("PayAsYouGoPage");
+            await Start(s, "PayAsYouGoPage");
             await Menu(s, "HistoryCommand");
             await s.WaitFor("HistoryPage");
             // Today's range leaves out the older top-up; the list has a blank row at each end.
@@ -125,8 +133,8 @@ namespace Cyvito.Tests
         {
             using var s = new AppSession();
             s.SignIn();
-            await s.Launch("PayAsYouGoPage");
-            var install = (string)s.StoredPrefs["InstallId"];
+            await Start(s, "PayAsYouGoPage");
+            var install = Preferences.Get("InstallId", null);
             Assert.False(s.State.Devices.ContainsKey(install));
             var shown = NotificationManager.Shown.Count;
 
@@ -137,11 +145,11 @@ namespace Cyvito.Tests
             FirebaseMessagingService.DeliverMessage(dataOnly);
             await s.Until(() => NotificationManager.Shown.Count == shown + 2);
             Assert.Equal(new[] { "Your ticket is ready", "Top-up received" }, NotificationManager.Shown.Skip(shown).Select(n => n.Text));
-            var kept = (string)s.StoredPrefs["LastNotifications"];
+            var kept = Preferences.Get("LastNotifications", null);
             Assert.Contains("Your ticket is ready", kept);
             Assert.Contains("Top-up received", kept);
 
-            await s.Launch("PayAsYouGoPage");
+            await Start(s, "PayAsYouGoPage");
             await s.Until(() => s.State.Devices.ContainsKey(install));
             Assert.Equal(("token-1", "fcm"), (s.State.Devices[install].Handle, s.State.Devices[install].Platform));
 

@@ -1,10 +1,12 @@
 using System.Collections;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Cyvito.Server;
 using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
 using Xamarin.CommunityToolkit.UI.Views;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
 using static Cyvito.Tests.ProfileTests;
@@ -15,16 +17,13 @@ namespace Cyvito.Tests
     [Collection("app")]
     public class SettingsTests
     {
-        static async Task<AppSession> OpenSettings(Account[] account = null)
+        static async Task<Account> OpenSettings(AppSession s)
         {
-            var s = new AppSession();
-            var a = s.SignIn();
-            if (account != null)
-                account[0] = a;
-            await s.Launch("PayAsYouGoPage");
+            var account = s.SignIn();
+            await Start(s, "PayAsYouGoPage");
             await Menu(s, "SettingsCommand");
             await s.WaitFor("SettingsPage");
-            return s;
+            return account;
         }
 
         // Picks the item of the popup's list whose property has this value.
@@ -36,26 +35,36 @@ namespace Cyvito.Tests
         [Fact]
         public async Task AnotherLanguageGoesWithTheNextRequestsAndTheMenuNamesTheRegionInIt()
         {
-            using var s = await OpenSettings();
+            using var s = new AppSession();
+            await OpenSettings(s);
             Assert.Equal("Baku", await MenuRegion(s));
             await s.Run("ChangeLanguage");
             await s.WaitFor("ChangeLanguagePopup");
             await s.Until(() => ((IList)Prop(s.Vm, "Languages")).Count == 2);
             await Pick(s, "Languages", "SelectedLanguage", "Code", "ru-ru");
-            await s.Run("SaveCommand");
-            await s.WaitFor("PayAsYouGoPage");
-            Assert.Equal("Баку", await MenuRegion(s));
+            try
+            {
+                await s.Run("SaveCommand");
+                await s.WaitFor("PayAsYouGoPage");
+                Assert.Equal("Баку", await MenuRegion(s));
 
-            // The next start logs in in that language.
-            await s.Launch("PayAsYouGoPage");
-            Assert.Equal("ru-RU", (string)s.StoredPrefs["CurrentCulture"]);
-            Assert.Equal("Баку", await MenuRegion(s));
+                // The next start logs in in that language.
+                await Start(s, "PayAsYouGoPage");
+                Assert.Equal("ru-RU", Preferences.Get("CurrentCulture", null));
+                Assert.Equal("Баку", await MenuRegion(s));
+            }
+            finally
+            {
+                // The app sets the process's default culture, which the next tests' launches share.
+                CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = null;
+            }
         }
 
         [Fact]
         public async Task AnotherThemeIsAppliedWithTheStatusBarAndKeptAfterARestart()
         {
-            using var s = await OpenSettings();
+            using var s = new AppSession();
+            await OpenSettings(s);
             await s.Run("ChangeTheme");
             await s.WaitFor("ChangeThemePopup");
             await s.Until(() => ((IList)Prop(s.Vm, "Themes")).Count > 0);
@@ -70,15 +79,15 @@ namespace Cyvito.Tests
             }
             await Applied();
 
-            await s.Launch("PayAsYouGoPage");
+            await Start(s, "PayAsYouGoPage");
             await Applied();
         }
 
         [Fact]
         public async Task AChangedPasswordReplacesTheOldOne()
         {
-            var account = new Account[1];
-            using var s = await OpenSettings(account);
+            using var s = new AppSession();
+            var account = await OpenSettings(s);
             await s.Run("ChangePassword");
             await s.WaitFor("ChangePasswordPopup");
             await s.Set("OldPassword", "Secret12");
@@ -88,48 +97,49 @@ namespace Cyvito.Tests
             await s.Run("UpdateAccountCommand");
             await s.WaitFor("SettingsPage");
 
-            Assert.Throws<ApiError>(() => s.State.LoginWithPassword(account[0].Phone, "Secret12"));
+            Assert.Throws<ApiError>(() => s.State.LoginWithPassword(account.Phone, "Secret12"));
             // The app logs in again with the new one.
-            await s.Launch("PayAsYouGoPage");
-            Assert.Equal("NewSecret34", (string)s.StoredPrefs["UserPassword"]);
+            await Start(s, "PayAsYouGoPage");
+            Assert.Equal("NewSecret34", Preferences.Get("UserPassword", null));
         }
 
         [Fact]
         public async Task APushPreferenceToggledIsSavedOnTheServer()
         {
-            var account = new Account[1];
-            using var s = await OpenSettings(account);
+            using var s = new AppSession();
+            var account = await OpenSettings(s);
             await s.Run("ChangePush");
             await s.WaitFor("PushSettingsPopup");
             await s.Until(() => Prop(s.Vm, "Items") != null);
             // Rows by name: News (off), Purchases, Top-ups.
             await s.App.RunAsync(() => Tree(((BasePopup)s.Page).Content).OfType<CheckBox>().First().IsChecked = true);
-            await s.Until(() => s.State.Notices(account[0]).Single(x => x.Name == "News").NtfPush == 1);
+            await s.Until(() => s.State.Notices(account).Single(x => x.Name == "News").NtfPush == 1 && !(bool)Prop(s.Vm, "IsBusy"));
         }
 
         [Fact]
         public async Task ClosingTheAccountLeavesTheRequestOnTheServerAndLogsTheAppOut()
         {
-            var account = new Account[1];
-            using var s = await OpenSettings(account);
+            using var s = new AppSession();
+            var account = await OpenSettings(s);
             await s.Run("CloseAccount");
             await s.WaitFor("CloseAccountPopup");
             await s.Until(() => Prop(s.Vm, "ConfirmationText") != null);
             AppSession.Answer("OK");
             await s.Run("CloseAccountCommand");
             await s.WaitFor("MainPage");
-            Assert.Equal(account[0], s.State.RemoveRequests.Single().Account);
+            Assert.Equal(account, s.State.RemoveRequests.Single().Account);
 
             // The next start doesn't log the closed account in again.
-            await s.Launch("MainPage");
-            Assert.Null((string)s.StoredPrefs["UserPassword"]);
+            await Start(s, "MainPage");
+            Assert.Null(Preferences.Get("UserPassword", null));
             Assert.DoesNotContain(AppSession.Dialogs, d => d.Contains("Wrong login"));
         }
 
         [Fact]
         public async Task TheFingerprintSwitchNeedsAnAvailableSensor()
         {
-            using var s = await OpenSettings();
+            using var s = new AppSession();
+            await OpenSettings(s);
             await s.Until(() => (bool)Prop(s.Vm, "IsOnScreen"));
             Assert.False(await s.Get<bool>("IsFingerprintVisible"));
             try
@@ -138,7 +148,7 @@ namespace Cyvito.Tests
                 await Menu(s, "SettingsCommand");
                 await s.Until(() => (bool)Prop(s.Vm, "IsFingerprintVisible"));
                 await s.Set("IsFingerprintChecked", true);
-                await s.Until(() => (bool?)s.StoredPrefs["IsFingerPrint"] == true);
+                await s.Until(() => Preferences.Get("IsFingerPrint", false));
             }
             finally
             {
