@@ -3,7 +3,7 @@
 // runs its lifecycle on the main-thread loop, and records every intent the app starts in Intents.
 // An intent that names no activity class (a chooser, a settings screen) is recorded and printed;
 // no other app runs here to answer it. A service the manifest declares is created when the
-// system first binds it.
+// system first binds or starts it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -54,6 +54,10 @@ namespace Android.App
             top.PerformPause();
             top.PerformStop();
         });
+
+        // Starts the service declared for the action and hands it to call, on the main thread.
+        public void StartService(string action, Action<Service> call) =>
+            Looper.Post(() => call(BindService(action)));
 
         public void StartActivity(Intent intent)
         {
