@@ -114,6 +114,15 @@ namespace Cyvito.ViewModels.Page
                 RemoveTicketHandler(ticket); 
             });
 
+            // The cart's count and sum follow its lines and each line's count.
+            void basketChanged() { OnPropertyChanged(nameof(BasketCountStr)); OnPropertyChanged(nameof(BasketSumStr)); }
+            TicketItems.CollectionChanged += (s, e) =>
+            {
+                foreach (TicketViewModel t in e.NewItems ?? new List<TicketViewModel>())
+                    t.PropertyChanged += (o, a) => basketChanged();
+                basketChanged();
+            };
+
         }
 
         public override async Task<bool> Init()
@@ -565,6 +574,9 @@ namespace Cyvito.ViewModels.Page
             // origin, destination or date.
             if (TariffRouteSelectedItem.Type == typeof(ListTicketFlatResponse))
             {
+                // The cart line is built from the selected fare, which the tariff is here.
+                FareSelectedItem = new FareViewModel { Id = TariffRouteSelectedItem.Id, Name = TariffRouteSelectedItem.Name, Price = TariffRouteSelectedItem.Price };
+
                 // A cart line matches on service, stops and fare name. A stop that is null here
                 // matches any stop. A match increments the count and never adds a duplicate line.
                 TicketViewModel ticket = (TicketItems?.Count > 0)
@@ -836,7 +848,7 @@ namespace Cyvito.ViewModels.Page
                                 return;
                             }
 
-                            if (PaymentMethodSelectedItem.Id == bonus.BsId && BasketSum > bonus.MaxBuyPct)
+                            if (PaymentMethodSelectedItem.Id == bonus.BsId && BasketSum > BasketSum * bonus.MaxBuyPct / 100)
                             {
                                 await App.MessageBox.DisplayAlertAsync("", string.Format(LocalizationString.BuyTicketPage_CantSpendSoMuch, bonus.MaxBuyPct, bonus.BsName), LocalizationString.Common_Ok);
                                 return;
@@ -1084,8 +1096,8 @@ namespace Cyvito.ViewModels.Page
                                     return;
                                 }
 
-                                if ((srcId1 == 1 && payId1 == bonus.BsId && splitValue1 > bonus.MaxBuyPct) ||
-                                    (srcId2 == 1 && payId2 == bonus.BsId && splitValue2 > bonus.MaxBuyPct))
+                                if ((srcId1 == 1 && payId1 == bonus.BsId && splitValue1 > BasketSum * bonus.MaxBuyPct / 100) ||
+                                    (srcId2 == 1 && payId2 == bonus.BsId && splitValue2 > BasketSum * bonus.MaxBuyPct / 100))
                                 {
                                     await App.MessageBox.DisplayAlertAsync("", string.Format(LocalizationString.BuyTicketPage_CantSpendSoMuch, bonus.MaxBuyPct, bonus.BsName), LocalizationString.Common_Ok);
                                     isCancel = true;
