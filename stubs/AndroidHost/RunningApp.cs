@@ -194,6 +194,8 @@ namespace AndroidHost
                     done.SetException(e);
                 }
             });
+            // Nothing more runs on the loop of an app that has ended (or crashed).
+            exited.Task.ContinueWith(_ => done.TrySetException(new InvalidOperationException("The app has ended.", Crash)));
             return done.Task;
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -70,6 +71,8 @@ namespace Cyvito.Tests
         public async Task<VisualElement> Launch(string page)
         {
             App?.Stop();
+            // A new process starts in the system's culture, whatever the last one chose.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = null;
             Environment.SetEnvironmentVariable("CYVITO_DATA_DIR", DataDir);
             App = RunningApp.Launch();
             return await WaitFor(page);
@@ -89,6 +92,18 @@ namespace Cyvito.Tests
 
         // Runs the command the view binds (as a tap does).
         public Task Run(string command, object parameter = null) => App.RunAsync(() => ((ICommand)Prop(Vm, command).GetValue(Vm)).Execute(parameter));
+
+        // Runs a command of the side menu, as a tap on its item does, and waits for the page it opens.
+        public async Task Menu(string command, string page = null)
+        {
+            await App.RunAsync(() =>
+            {
+                var menu = ((FlyoutPage)Application.Current.MainPage).Flyout.BindingContext;
+                ((ICommand)Prop(menu, command).GetValue(menu)).Execute(null);
+            });
+            if (page != null)
+                await WaitFor(page);
+        }
 
         // Queues the buttons (or prompt texts) the next dialogs are answered with.
         public static void Answer(params string[] answers)

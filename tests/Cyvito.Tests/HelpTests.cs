@@ -14,19 +14,12 @@ namespace Cyvito.Tests
     [Collection("app")]
     public class HelpTests
     {
-        // Taps a command of the flyout menu.
-        internal static Task Menu(AppSession s, string command) => s.App.RunAsync(() =>
-        {
-            var menu = ((FlyoutPage)Application.Current.MainPage).Flyout.BindingContext;
-            ((ICommand)menu.GetType().GetProperty(command).GetValue(menu)).Execute(null);
-        });
-
         static async Task<AppSession> OpenHelp()
         {
             var s = new AppSession();
             s.SignIn();
             await s.Launch("PayAsYouGoPage");
-            await Menu(s, "HelpCommand");
+            await s.Menu("HelpCommand");
             await s.WaitFor("HelpPage");
             return s;
         }
@@ -57,7 +50,7 @@ namespace Cyvito.Tests
             Assert.Equal(new[] { links["publicofferurl"], links["privacypolicyurl"], links["mobilepublicofferurl"], links["whatsnewurl"] },
                 await Open(s, "PublicOfferPageCommand", "PolicyPageCommand", "MobilePublicOfferPageCommand", "WhatsNewPageCommand"));
 
-            await Menu(s, "HelpCommand");
+            await s.Menu("HelpCommand");
             await s.WaitFor("HelpPage");
             await s.Run("HowToCommand");
             await s.WaitFor("TutorialNewPage");

@@ -13,13 +13,6 @@ namespace Cyvito.Tests
     [Collection("app")]
     public class IdentifiersTests
     {
-        // Runs a command of the flyout menu, as a tap on its item does.
-        internal static Task Menu(AppSession s, string command) => s.App.RunAsync(() =>
-        {
-            var menu = ((FlyoutPage)Application.Current.MainPage).Flyout.BindingContext;
-            ((ICommand)menu.GetType().GetProperty(command).GetValue(menu)).Execute(null);
-        });
-
         // The item of a view model's list whose property has the value.
         internal static async Task<dynamic> Item(AppSession s, string list, string property, object value)
         {
@@ -32,7 +25,7 @@ namespace Cyvito.Tests
         // Opens AddIdentifierPage from the card list and picks the type by name.
         internal static async Task AddPage(AppSession s, string typeName)
         {
-            await Menu(s, "IdentifiersCommand");
+            await s.Menu("IdentifiersCommand");
             await s.WaitFor("IdentifiersPage");
             await s.Run("AddCommand");
             await s.WaitFor("AddIdentifierPage");
@@ -76,7 +69,7 @@ namespace Cyvito.Tests
             var account = s.SignIn();
             s.State.AddCard(account, new AddIdRequest { MediumType = 1, Number = "0000012345", Name = "Cyvito card 2345", Dependant = 1 });
             await s.Launch("PayAsYouGoPage");
-            await Menu(s, "IdentifiersCommand");
+            await s.Menu("IdentifiersCommand");
             await s.WaitFor("IdentifiersPage");
             await s.Run("SelectionCommand", await Item(s, "Items", "Name", "Cyvito card 2345"));
             await s.WaitFor("IdentifierDetailsPage");
@@ -104,7 +97,7 @@ namespace Cyvito.Tests
             using var s = new AppSession();
             var account = s.SignIn();
             await s.Launch("PayAsYouGoPage");
-            await Menu(s, "ProfileCommand");
+            await s.Menu("ProfileCommand");
             await s.WaitFor("UserProfilePage");
             await s.Run("ConsessionCommand");
             await s.WaitFor("ConsessionPage");

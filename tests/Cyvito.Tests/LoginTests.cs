@@ -15,7 +15,7 @@ namespace Cyvito.Tests
         // Fills the register form (the offer accepted, the second region) and sends it; the code popup opens.
         static async Task Register(AppSession s, string property, string value)
         {
-            await ShellTests.Menu(s, "RegisterCommand", "RegisterPage");
+            await s.Menu("RegisterCommand", "RegisterPage");
             await s.Until(() => ((dynamic)s.Vm).Regions != null);
             await s.Set(property, value);
             await s.Set("Password", "Secret12");
@@ -77,7 +77,7 @@ namespace Cyvito.Tests
 
             async Task Login(string password)
             {
-                await ShellTests.Menu(s, "LoginCommand", "LoginPage");
+                await s.Menu("LoginCommand", "LoginPage");
                 await s.Until(() => ((dynamic)s.Vm).Countries != null);
                 await s.Set("SelectedCountry", (await s.Get<IEnumerable<dynamic>>("Countries")).First(c => c.Code == "44"));
                 await s.Set("PhoneNumber", "7700900123");
@@ -110,9 +110,9 @@ namespace Cyvito.Tests
                 await s.Launch("PayAsYouGoPage");
                 await s.Until(() => AppSession.Dialogs.Count == 1);
                 AppSession.Answer("Yes");
-                await ShellTests.Menu(s, "QuitCommand", "MainPage");
+                await s.Menu("QuitCommand", "MainPage");
 
-                await ShellTests.Menu(s, "LoginCommand", "LoginPage");
+                await s.Menu("LoginCommand", "LoginPage");
                 await s.WaitFor("PayAsYouGoPage");
                 Assert.Equal("501234567", ShellTests.Pref("UserPhone"));
             }
@@ -129,7 +129,7 @@ namespace Cyvito.Tests
             using var s = new AppSession();
             var account = s.State.AddAccount("994501234567", null, "Secret12", 1);
             await s.Launch("MainPage");
-            await ShellTests.Menu(s, "LoginCommand", "LoginPage");
+            await s.Menu("LoginCommand", "LoginPage");
             await s.Run("ForgetPasswordCommand");
             await s.WaitFor("PasswordRecoveryPage");
             await s.Until(() => ((dynamic)s.Vm).SelectedCountry != null);

@@ -19,7 +19,7 @@ namespace Cyvito.Tests
             var account = s.SignIn();
             account.Vehicles.Add(new ListVehicleResponse { VehId = 900, VehType = 1, VehTypeName = "Car", RegNum = plate });
             await s.Launch("PayAsYouGoPage");
-            await HelpTests.Menu(s, "ParkingCommand");
+            await s.Menu("ParkingCommand");
             await s.WaitFor("ParkingPage");
             return (s, account);
         }

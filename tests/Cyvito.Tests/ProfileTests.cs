@@ -19,21 +19,11 @@ namespace Cyvito.Tests
     [Collection("app")]
     public class ProfileTests
     {
-        // Runs a command of the flyout menu, as a tap on its item does.
-        internal static Task Menu(AppSession s, string command) => s.App.RunAsync(() => Run(((FlyoutPage)Application.Current.MainPage).Flyout.BindingContext, command));
-
         internal static object Prop(object o, string name) => o.GetType().GetProperty(name).GetValue(o);
 
         internal static void Run(object o, string command) => ((ICommand)Prop(o, command)).Execute(null);
 
         internal static Task<List<object>> Items(AppSession s, string list) => s.App.RunAsync(() => ((IEnumerable)Prop(s.Vm, list)).Cast<object>().ToList());
-
-        // Starts the app and waits until the page has loaded, so no request of it outlives the test.
-        internal static async Task Start(AppSession s, string page)
-        {
-            await s.Launch(page);
-            await s.Until(() => (bool)Prop(s.Vm, "IsOnScreen"));
-        }
 
         internal static IEnumerable<Element> Tree(Element e) => ((IElementController)e).LogicalChildren.SelectMany(Tree).Prepend(e);
 
@@ -45,8 +35,8 @@ namespace Cyvito.Tests
             (a.Balance, a.Name) = (12.5m, "Aysel");
             s.State.ClientSettings["CLIENT_BONUS_AVL"] = "Y";
             s.State.Funds(a)[0].BonusAmount = 3;
-            await Start(s, "PayAsYouGoPage");
-            await Menu(s, "ProfileCommand");
+            await s.Launch("PayAsYouGoPage");
+            await s.Menu("ProfileCommand");
             await s.WaitFor("UserProfilePage");
 
             await s.Run("BalanceCommand");
@@ -72,8 +62,8 @@ namespace Cyvito.Tests
             s.State.Record(a, 2, "Top-up", 10);
             s.State.Record(a, 2, "Old top-up", 5).Op_time = DateTime.Now.AddDays(-10);
             s.State.AddBasket(a, new AddBasketRequest { BasketItems = new[] { new AddBasketRequest.Basketitem { TrfId = 101, Cnt = 1 } }, SrcId1 = 0, Amount1 = 0.5m });
-            await Start(s, "PayAsYouGoPage");
-            await Menu(s, "HistoryCommand");
+            await s.Launch("PayAsYouGoPage");
+            await s.Menu("HistoryCommand");
             await s.WaitFor("HistoryPage");
             // Today's range leaves out the older top-up; the list has a blank row at each end.
             await s.Until(() => ((IList)Prop(s.Vm, "History")).Count == 4);
@@ -133,7 +123,7 @@ namespace Cyvito.Tests
         {
             using var s = new AppSession();
             s.SignIn();
-            await Start(s, "PayAsYouGoPage");
+            await s.Launch("PayAsYouGoPage");
             var install = Preferences.Get("InstallId", null);
             Assert.False(s.State.Devices.ContainsKey(install));
             var shown = NotificationManager.Shown.Count;
@@ -149,13 +139,13 @@ namespace Cyvito.Tests
             Assert.Contains("Your ticket is ready", kept);
             Assert.Contains("Top-up received", kept);
 
-            await Start(s, "PayAsYouGoPage");
+            await s.Launch("PayAsYouGoPage");
             await s.Until(() => s.State.Devices.ContainsKey(install));
             Assert.Equal(("token-1", "fcm"), (s.State.Devices[install].Handle, s.State.Devices[install].Platform));
 
             s.State.Push(install, "Trams run late today");
             s.State.Push("another-install", "Not for this phone");
-            await Menu(s, "ProfileCommand");
+            await s.Menu("ProfileCommand");
             await s.WaitFor("UserProfilePage");
             await s.Run("NotificationsCommand");
             await s.WaitFor("NotificationsPage");

@@ -12,16 +12,16 @@ namespace Cyvito.Tests
     {
         static async Task OpenQaPage(AppSession s)
         {
-            await TopUpTests.Loaded(s, "PayAsYouGoPage");
-            await TopUpTests.Menu(s, "HelpCommand");
-            await TopUpTests.Loaded(s, "HelpPage");
+            await s.WaitFor("PayAsYouGoPage");
+            await s.Menu("HelpCommand");
+            await s.WaitFor("HelpPage");
             await s.Run("AboutCommand");
-            await TopUpTests.Loaded(s, "AboutPage");
+            await s.WaitFor("AboutPage");
             for (var i = 0; i < 9; i++)
                 await s.Run("LogoTapped");
             Assert.DoesNotContain(AppSession.Dialogs, d => d.Contains("BINGO!"));
             await s.Run("LogoTapped");
-            await TopUpTests.Loaded(s, "QASettingsPage");
+            await s.WaitFor("QASettingsPage");
         }
 
         [Fact]
@@ -71,7 +71,7 @@ namespace Cyvito.Tests
             await s.Set("SelectedEnvIndex", names.IndexOf("Custom"));
             Assert.Equal("Custom", Preferences.Get("Env", null));
             await s.Set("RoamingApi", s.Server.Url);
-            await TopUpTests.Menu(s, "HelpCommand");
+            await s.Menu("HelpCommand");
             await s.WaitFor("HelpPage");
             await s.Until(() => ((dynamic)s.Vm).PublicOfferLinkIsVisible);
         }

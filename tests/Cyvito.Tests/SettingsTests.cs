@@ -20,8 +20,8 @@ namespace Cyvito.Tests
         static async Task<Account> OpenSettings(AppSession s)
         {
             var account = s.SignIn();
-            await Start(s, "PayAsYouGoPage");
-            await Menu(s, "SettingsCommand");
+            await s.Launch("PayAsYouGoPage");
+            await s.Menu("SettingsCommand");
             await s.WaitFor("SettingsPage");
             return account;
         }
@@ -42,22 +42,14 @@ namespace Cyvito.Tests
             await s.WaitFor("ChangeLanguagePopup");
             await s.Until(() => ((IList)Prop(s.Vm, "Languages")).Count == 2);
             await Pick(s, "Languages", "SelectedLanguage", "Code", "ru-ru");
-            try
-            {
-                await s.Run("SaveCommand");
-                await s.WaitFor("PayAsYouGoPage");
-                Assert.Equal("Баку", await MenuRegion(s));
+            await s.Run("SaveCommand");
+            await s.WaitFor("PayAsYouGoPage");
+            Assert.Equal("Баку", await MenuRegion(s));
 
-                // The next start logs in in that language.
-                await Start(s, "PayAsYouGoPage");
-                Assert.Equal("ru-RU", Preferences.Get("CurrentCulture", null));
-                Assert.Equal("Баку", await MenuRegion(s));
-            }
-            finally
-            {
-                // The app sets the process's default culture, which the next tests' launches share.
-                CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = null;
-            }
+            // The next start logs in in that language.
+            await s.Launch("PayAsYouGoPage");
+            Assert.Equal("ru-RU", Preferences.Get("CurrentCulture", null));
+            Assert.Equal("Баку", await MenuRegion(s));
         }
 
         [Fact]
@@ -79,7 +71,7 @@ namespace Cyvito.Tests
             }
             await Applied();
 
-            await Start(s, "PayAsYouGoPage");
+            await s.Launch("PayAsYouGoPage");
             await Applied();
         }
 
@@ -99,7 +91,7 @@ namespace Cyvito.Tests
 
             Assert.Throws<ApiError>(() => s.State.LoginWithPassword(account.Phone, "Secret12"));
             // The app logs in again with the new one.
-            await Start(s, "PayAsYouGoPage");
+            await s.Launch("PayAsYouGoPage");
             Assert.Equal("NewSecret34", Preferences.Get("UserPassword", null));
         }
 
@@ -130,7 +122,7 @@ namespace Cyvito.Tests
             Assert.Equal(account, s.State.RemoveRequests.Single().Account);
 
             // The next start doesn't log the closed account in again.
-            await Start(s, "MainPage");
+            await s.Launch("MainPage");
             Assert.Null(Preferences.Get("UserPassword", null));
             Assert.DoesNotContain(AppSession.Dialogs, d => d.Contains("Wrong login"));
         }
@@ -145,7 +137,7 @@ namespace Cyvito.Tests
             try
             {
                 (FingerprintSettings.Availability, FingerprintSettings.Recognised) = (FingerprintAvailability.Available, true);
-                await Menu(s, "SettingsCommand");
+                await s.Menu("SettingsCommand");
                 await s.Until(() => (bool)Prop(s.Vm, "IsFingerprintVisible"));
                 await s.Set("IsFingerprintChecked", true);
                 await s.Until(() => Preferences.Get("IsFingerPrint", false));

@@ -14,13 +14,6 @@ namespace Cyvito.Tests
     {
         static object MenuVm() => ((FlyoutPage)Application.Current.MainPage).Flyout.BindingContext;
 
-        // Runs a side menu item's command, as a tap on it does, and waits for the page it opens.
-        internal static async Task Menu(AppSession s, string command, string page)
-        {
-            await s.App.RunAsync(() => ((ICommand)MenuVm().GetType().GetProperty(command).GetValue(MenuVm())).Execute(null));
-            await s.WaitFor(page);
-        }
-
         // A stored preference, read as the app reads it.
         internal static string Pref(string key) => Xamarin.Essentials.Preferences.Get(key, (string)null);
 
@@ -52,14 +45,14 @@ namespace Cyvito.Tests
             Assert.Equal("Baku +994501234567", await s.App.RunAsync(() => ((dynamic)MenuVm()).CurRegion + " " + ((dynamic)MenuVm()).PhoneNumber));
             foreach (var (command, page) in new[] { ("TicketsCommand", "NORRAROTicketsPage"), ("PaymentCommand", "PaymentPage"), ("IdentifiersCommand", "IdentifiersPage"),
                 ("ProfileCommand", "UserProfilePage"), ("HistoryCommand", "HistoryPage"), ("SettingsCommand", "SettingsPage"), ("HelpCommand", "HelpPage"), ("ParkingCommand", "ParkingPage") })
-                await Menu(s, command, page);
+                await s.Menu(command, page);
 
             // The page template's home button.
             await s.Run("ShowBarcodeCommand");
             await s.WaitFor("PayAsYouGoPage");
 
             AppSession.Answer("Yes");
-            await Menu(s, "QuitCommand", "MainPage");
+            await s.Menu("QuitCommand", "MainPage");
             Assert.DoesNotContain(s.State.Sessions.Values, x => x.Account == account && x.Expires > DateTime.UtcNow);
             Assert.Null(Pref("UserPhone"));
             Assert.Null(Pref("UserPassword"));
@@ -77,13 +70,13 @@ namespace Cyvito.Tests
             // A cached call (the balance, reached through the bottom bar) and a direct one (personal data).
             s.State.ExpireTokens(account);
             account.Balance = 20;
-            await Menu(s, "SettingsCommand", "SettingsPage");
+            await s.Menu("SettingsCommand", "SettingsPage");
             await s.Run("WalletCommand");
             await s.WaitFor("PayAsYouGoPage");
             await s.Until(() => ((string)((dynamic)s.Vm).BalanceStr ?? "").Contains("20.00"));
 
             s.State.ExpireTokens(account);
-            await Menu(s, "ProfileCommand", "UserProfilePage");
+            await s.Menu("ProfileCommand", "UserProfilePage");
             await s.Run("PersonalDataCommand");
             await s.WaitFor("PersonalDataPage");
             await s.Until(() => ((dynamic)s.Vm).PersData?.Phone == "994501234567");
@@ -100,14 +93,14 @@ namespace Cyvito.Tests
             s.State.RoamingSettings["CLIENT_LOGIN_ID"] = "both";
             var account = s.State.AddAccount(null, "me@cyvito.example", "Secret12", 1);
             await s.Launch("MainPage");
-            await Menu(s, "LoginCommand", "LoginPage");
+            await s.Menu("LoginCommand", "LoginPage");
             await s.Set("Email", "me@cyvito.example");
             await s.Set("Password", "Secret12");
             await s.Run("LoginCommand");
             await s.WaitFor("PayAsYouGoPage");
 
             s.State.ExpireTokens(account);
-            await Menu(s, "ProfileCommand", "UserProfilePage");
+            await s.Menu("ProfileCommand", "UserProfilePage");
             await s.Run("PersonalDataCommand");
             await s.WaitFor("LoginPage");
         }

@@ -11,26 +11,12 @@ namespace Cyvito.Tests
     [Collection("app")]
     public class TopUpTests
     {
-        // Runs a command of the flyout menu, as a tap on its item does.
-        internal static Task Menu(AppSession s, string command) => s.App.RunAsync(() =>
-        {
-            var vm = ((FlyoutPage)Application.Current.MainPage).Flyout.BindingContext;
-            ((ICommand)vm.GetType().GetProperty(command).GetValue(vm)).Execute(null);
-        });
-
-        // Waits for the page, and for its view model's Init (and so its calls) to be done.
-        internal static async Task Loaded(AppSession s, string page)
-        {
-            await s.WaitFor(page);
-            await s.Until(() => ((dynamic)s.Vm).IsInitialized);
-        }
-
         // Opens PaymentPage, waits for its methods and balances, picks the method of that type and
         // enters the amount.
         static async Task TopUpForm(AppSession s, int paymentType, string sum)
         {
-            await Menu(s, "PaymentCommand");
-            await Loaded(s, "PaymentPage");
+            await s.Menu("PaymentCommand");
+            await s.WaitFor("PaymentPage");
             await s.App.RunAsync(() =>
             {
                 dynamic vm = s.Vm;
@@ -74,11 +60,11 @@ namespace Cyvito.Tests
             using var s = new AppSession();
             var account = s.SignIn();
             await s.Launch("PayAsYouGoPage");
-            await Menu(s, "PaymentCommand");
-            await Loaded(s, "PaymentPage");
+            await s.Menu("PaymentCommand");
+            await s.WaitFor("PaymentPage");
             Assert.True(((dynamic)s.Vm).IsLinkedCardAvailable);
             await s.Run("ChangePaymentSource");
-            await Loaded(s, "ChangePaymentSourcePage");
+            await s.WaitFor("ChangePaymentSourcePage");
 
             // The card is linked on the bank's page; the form keeps what was entered.
             await s.Set("IsChecked", true);
