@@ -3,7 +3,8 @@
 // runs its lifecycle on the main-thread loop, and records every intent the app starts in Intents.
 // An intent that names no activity class (a chooser, a settings screen) is recorded and printed;
 // no other app runs here to answer it. A service the manifest declares is created when the
-// system first binds or starts it.
+// system first binds or starts it; a broadcast goes to a new instance of the receiver it declares
+// for the broadcast's action.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -54,6 +55,13 @@ namespace Android.App
             top.PerformPause();
             top.PerformStop();
         });
+
+        // Each broadcast receiver class of the manifest, by the action of its intent filter.
+        public Dictionary<string, Type> DeclaredReceivers { get; } = new Dictionary<string, Type>();
+
+        // Delivers a broadcast to the app's receiver for its action, on the main thread.
+        internal void SendBroadcast(Intent intent) =>
+            Looper.Post(() => ((BroadcastReceiver)Activator.CreateInstance(DeclaredReceivers[intent.Action])).OnReceive(Application.Context, intent));
 
         // Starts the service declared for the action and hands it to call, on the main thread.
         public void StartService(string action, Action<Service> call) =>

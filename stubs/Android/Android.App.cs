@@ -76,7 +76,7 @@ namespace Android.App
         public virtual void StartActivityForResult(Intent intent, int requestCode)
         {
             ActivityThread.Current.StartActivity(intent);
-            if (DocumentsUI.Answers(intent, out var result, out var data))
+            if (DocumentsUI.Answers(intent, out var result, out var data) || Android.Gms.Auth.Api.Phone.SmsRetriever.Answers(intent, out result, out data))
                 ActivityThread.Current.Looper.Post(() => OnActivityResult(requestCode, result, data));
         }
 

@@ -1,6 +1,8 @@
 // Stand-in for the Google Play services (Android.Gms.*), Firebase.Messaging, AndroidX and
-// Xamarin.Android.Net bindings that 005 uses. The SMS retriever listens for nothing yet (that
-// belongs to the registration job); Firebase Cloud Messaging hands a new token or a message that
+// Xamarin.Android.Net bindings that 005 uses. Once the app starts the SMS retriever (or the
+// user-consent API), an SMS that reaches the phone (SmsRetriever.Receive, from a test) is
+// broadcast to the app's SMS_RETRIEVED receiver, and the consent screen it opens lets the app
+// read it (the user allows); Firebase Cloud Messaging hands a new token or a message that
 // a test gives it (FirebaseMessagingService.DeliverNewToken, DeliverMessage) to the app's
 // messaging service; HTTP goes through .NET's own handler.
 using System.Collections.Generic;
@@ -22,8 +24,31 @@ namespace Android.Gms.Auth.Api.Phone
         public const string ExtraStatus = "com.google.android.gms.auth.api.phone.EXTRA_STATUS";
         public const string ExtraConsentIntent = "com.google.android.gms.auth.api.phone.EXTRA_CONSENT_INTENT";
         public const string ExtraSmsMessage = "com.google.android.gms.auth.api.phone.EXTRA_SMS_MESSAGE";
+        const string UserConsentAction = "com.google.android.gms.auth.api.phone.ACTION_USER_CONSENT";
+
+        internal static bool Listening;
 
         public static SmsRetrieverClient GetClient(Activity activity) => new SmsRetrieverClient();
+
+        // An SMS reaches the phone: while the app listens for one, Play services broadcasts it.
+        public static void Receive(string message)
+        {
+            if (!Listening)
+                return;
+            Listening = false;
+            var intent = new Intent(SmsRetrievedAction);
+            intent.PutExtra(ExtraSmsMessage, message).Extras.Put(ExtraStatus, new Android.Gms.Common.Apis.Statuses(Android.Gms.Common.Apis.CommonStatusCodes.Success));
+            intent.Extras.Put(ExtraConsentIntent, new Intent(UserConsentAction).PutExtra(ExtraSmsMessage, message));
+            ActivityThread.Current.SendBroadcast(intent);
+        }
+
+        // The consent screen: the user lets the app read the message.
+        internal static bool Answers(Intent intent, out Result result, out Intent data)
+        {
+            result = Result.Ok;
+            data = new Intent().PutExtra(ExtraSmsMessage, intent.GetStringExtra(ExtraSmsMessage));
+            return intent.Action == UserConsentAction;
+        }
     }
 
     public class SmsRetrieverClient : Java.Lang.Object
@@ -32,9 +57,13 @@ namespace Android.Gms.Auth.Api.Phone
         {
         }
 
-        public Android.Gms.Tasks.Task StartSmsRetriever() => new Android.Gms.Tasks.Task();
+        public Android.Gms.Tasks.Task StartSmsRetriever() => StartSmsUserConsent(null);
 
-        public Android.Gms.Tasks.Task StartSmsUserConsent(string senderPhoneNumber) => new Android.Gms.Tasks.Task();
+        public Android.Gms.Tasks.Task StartSmsUserConsent(string senderPhoneNumber)
+        {
+            SmsRetriever.Listening = true;
+            return new Android.Gms.Tasks.Task();
+        }
     }
 }
 
@@ -48,6 +77,8 @@ namespace Android.Gms.Common.Apis
 
     public class Statuses : Java.Lang.Object
     {
+        internal Statuses(int statusCode) => StatusCode = statusCode;
+
         public int StatusCode { get; }
     }
 }

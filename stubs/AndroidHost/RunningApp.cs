@@ -111,6 +111,9 @@ namespace AndroidHost
                 foreach (var service in application.Elements("service"))
                     foreach (var action in service.Descendants("action"))
                         activityThread.DeclaredServices[(string)action.Attribute(AndroidNs + "name")] = ActivityClass(service);
+                foreach (var receiver in application.Elements("receiver"))
+                    foreach (var action in receiver.Descendants("action"))
+                        activityThread.DeclaredReceivers[(string)action.Attribute(AndroidNs + "name")] = ActivityClass(receiver);
                 activityThread.StartActivity(new Intent(Android.App.Application.Context, ActivityClass(launcher)));
                 ready.SetResult();
                 looper.Loop();

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Android.Gms.Auth.Api.Phone;
 using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
 using Xamarin.Forms;
@@ -46,7 +47,12 @@ namespace Cyvito.Tests
             Assert.Null(s.State.Find("994551112233"));
             Assert.Equal("FinishRegistrationPopup", s.Page.GetType().Name);
 
-            await EnterCode(s, "994551112233");
+            // The right code comes the Android way: the SMS reaches the phone and the user lets the
+            // app read it.
+            var sms = s.State.Messages.Last(m => m.To == "994551112233");
+            SmsRetriever.Receive(sms.Text);
+            await s.Until(() => ((dynamic)s.Vm).SmsCode == sms.Code);
+            await s.Run("FinishRegistration");
             await s.WaitFor("PayAsYouGoPage");
             Assert.Equal(2, s.State.Find("994551112233").RegionId);
             Assert.Equal("551112233", ShellTests.Pref("UserPhone"));
