@@ -141,7 +141,8 @@ namespace Cyvito.Tests
             _ => null
         }).Where(t => !string.IsNullOrEmpty(t)).ToList());
 
-        static IEnumerable<Element> Descendants(Element e)
+        // An element and all it holds, in tree order.
+        internal static IEnumerable<Element> Descendants(Element e)
         {
             yield return e;
             // A popup's content is no logical child of it in the toolkit stand-in.

@@ -143,7 +143,7 @@ namespace Cyvito.Tests
             await s.Set("Password", "Changed12");
             await s.Set("PasswordConfirm", "Changed12");
             // A tap on the page's button.
-            await s.App.RunAsync(() => ((IButtonController)Descendants(s.Page).OfType<Button>()
+            await s.App.RunAsync(() => ((IButtonController)AppSession.Descendants(s.Page).OfType<Button>()
                 .Single(b => b.Command == ((dynamic)s.Vm).RecoverPassword)).SendClicked());
             await s.WaitFor("FinishRegistrationPopup");
             Assert.True(account.CheckPassword("Secret12"));
@@ -154,8 +154,5 @@ namespace Cyvito.Tests
             Assert.False(account.CheckPassword("Secret12"));
             Assert.Equal("Changed12", ShellTests.Pref("UserPassword"));
         }
-
-        static IEnumerable<Element> Descendants(Element e) =>
-            new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Descendants));
     }
 }

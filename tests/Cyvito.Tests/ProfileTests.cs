@@ -25,7 +25,6 @@ namespace Cyvito.Tests
 
         internal static Task<List<object>> Items(AppSession s, string list) => s.App.RunAsync(() => ((IEnumerable)Prop(s.Vm, list)).Cast<object>().ToList());
 
-        internal static IEnumerable<Element> Tree(Element e) => ((IElementController)e).LogicalChildren.SelectMany(Tree).Prepend(e);
 
         [Fact]
         public async Task BalancePopupAndPersonalDataShowTheServersValues()
@@ -100,11 +99,11 @@ namespace Cyvito.Tests
             var page = await s.WaitFor("TicketFeedbackPage");
             await s.App.RunAsync(() =>
             {
-                var feedback = (View)Tree(page).Single(e => e.GetType().Name == "Feedback");
-                var stars = Tree(feedback).OfType<StackLayout>().First(x => x.Orientation == StackOrientation.Horizontal).Children;
+                var feedback = (View)AppSession.Descendants(page).Single(e => e.GetType().Name == "Feedback");
+                var stars = AppSession.Descendants(feedback).OfType<StackLayout>().First(x => x.Orientation == StackOrientation.Horizontal).Children;
                 ((TapGestureRecognizer)stars[3].GestureRecognizers[0]).SendTapped(stars[3]);
-                Tree(feedback).OfType<Editor>().Single().Text = "Clean bus";
-                ((IButtonController)Tree(feedback).OfType<Button>().First()).SendClicked();
+                AppSession.Descendants(feedback).OfType<Editor>().Single().Text = "Clean bus";
+                ((IButtonController)AppSession.Descendants(feedback).OfType<Button>().First()).SendClicked();
             });
             await s.Until(() => (bool)Prop(s.Vm, "FeedbackIsSent"));
             var saved = a.History.Single(x => x.TrnId == trnId).Feedback;

@@ -104,7 +104,7 @@ namespace Cyvito.Tests
             await s.WaitFor("PushSettingsPopup");
             await s.Until(() => Prop(s.Vm, "Items") != null);
             // Rows by name: News (off), Purchases, Top-ups.
-            await s.App.RunAsync(() => Tree(((BasePopup)s.Page).Content).OfType<CheckBox>().First().IsChecked = true);
+            await s.App.RunAsync(() => AppSession.Descendants(((BasePopup)s.Page).Content).OfType<CheckBox>().First().IsChecked = true);
             await s.Until(() => s.State.Notices(account).Single(x => x.Name == "News").NtfPush == 1 && !(bool)Prop(s.Vm, "IsBusy"));
         }
 

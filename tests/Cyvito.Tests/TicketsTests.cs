@@ -111,12 +111,12 @@ namespace Cyvito.Tests
         // ticket; its name, then the texts it shows.
         static List<string> Cards(VisualElement page)
         {
-            var list = Descendants(page).OfType<CollectionView>().Single();
+            var list = AppSession.Descendants(page).OfType<CollectionView>().Single();
             return list.ItemsSource.Cast<object>().Select(item =>
             {
                 var view = (View)((DataTemplateSelector)list.ItemTemplate).SelectTemplate(item, list).CreateContent();
                 view.BindingContext = item;
-                var shown = Descendants(view).OfType<Label>().Where(l => !string.IsNullOrWhiteSpace(l.Text)
+                var shown = AppSession.Descendants(view).OfType<Label>().Where(l => !string.IsNullOrWhiteSpace(l.Text)
                     && Enumerable.Repeat<Element>(l, 1).Concat(Ancestors(l)).OfType<VisualElement>().All(e => e.IsVisible));
                 return view.GetType().Name + ": " + string.Join(", ", shown.Select(l => l.Text));
             }).ToList();
@@ -127,8 +127,5 @@ namespace Cyvito.Tests
             for (var p = e.Parent; p != null; p = p.Parent)
                 yield return p;
         }
-
-        static IEnumerable<Element> Descendants(Element e) =>
-            ((IElementController)e).LogicalChildren.SelectMany(Descendants).Prepend(e);
     }
 }
