@@ -93,6 +93,37 @@ namespace Cyvito.Tests
         // Runs the command the view binds (as a tap does).
         public Task Run(string command, object parameter = null) => App.RunAsync(() => ((ICommand)Prop(Vm, command).GetValue(Vm)).Execute(parameter));
 
+        // Types into the page's shown entry with this placeholder, as the keyboard does.
+        public Task Type(string placeholder, string text) => App.RunAsync(() => { Shown<Entry>(e => e.Placeholder == placeholder).Text = text; });
+
+        // Picks the first item holding this text in the page's pickers (a PhoneBox's too, which shows
+        // its picker only while it is picked from).
+        public Task Pick(string item) => App.RunAsync(() =>
+        {
+            var picker = Descendants(Page).OfType<Picker>().First(p => p.Items.Any(i => i.Contains(item)));
+            picker.SelectedIndex = picker.Items.IndexOf(picker.Items.First(i => i.Contains(item)));
+        });
+
+        // Taps the page's shown button with this text; one that is off fails the test.
+        public Task Tap(string text) => App.RunAsync(() =>
+        {
+            var button = Shown<Button>(b => b.Text == text);
+            Assert.True(button.IsEnabled, $"{text} is off on {Page.GetType().Name}");
+            ((IButtonController)button).SendClicked();
+        });
+
+        // The page's first view of this type that matches and is shown.
+        internal T Shown<T>(Func<T, bool> match) where T : VisualElement => Descendants(Page).OfType<T>().First(v => match(v) && IsShown(v));
+
+        // Whether the view and all that holds it are visible.
+        internal static bool IsShown(Element e)
+        {
+            for (; e != null; e = e.Parent)
+                if (e is VisualElement v && !v.IsVisible)
+                    return false;
+            return true;
+        }
+
         // Runs a command of the side menu, as a tap on its item does, and waits for the page it opens.
         public async Task Menu(string command, string page = null)
         {

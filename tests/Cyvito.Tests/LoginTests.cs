@@ -13,17 +13,18 @@ namespace Cyvito.Tests
     [Collection("app")]
     public class LoginTests
     {
-        // Fills the register form (the offer accepted, the second region) and sends it; the code popup opens.
-        static async Task Register(AppSession s, string property, string value)
+        // Fills the register form through its views (the offer accepted, the second region) and
+        // sends it; the code popup opens.
+        static async Task Register(AppSession s, string placeholder, string value)
         {
             await s.Menu("RegisterCommand", "RegisterPage");
             await s.Until(() => ((dynamic)s.Vm).Regions != null);
-            await s.Set(property, value);
-            await s.Set("Password", "Secret12");
-            await s.Set("PasswordConfirm", "Secret12");
-            await s.Set("SelectedRegion", (await s.Get<System.Collections.IList>("Regions"))[1]);
-            await s.Set("IsOfferConfirmed", true);
-            await s.Run("Register");
+            await s.Type(placeholder, value);
+            await s.Type("Password", "Secret12");
+            await s.Type("Confirm password", "Secret12");
+            await s.Pick((string)((dynamic)(await s.Get<System.Collections.IList>("Regions"))[1]).Name);
+            await s.App.RunAsync(() => s.Shown<CheckBox>(_ => true).IsChecked = true);
+            await s.Tap("Register");
             await s.WaitFor("FinishRegistrationPopup");
         }
 
@@ -39,7 +40,7 @@ namespace Cyvito.Tests
         {
             using var s = new AppSession();
             await s.Launch("MainPage");
-            await Register(s, "PhoneNumber", "551112233");
+            await Register(s, "Phone number", "551112233");
 
             await s.Set("SmsCode", "000000");
             await s.Run("FinishRegistration");
@@ -64,7 +65,7 @@ namespace Cyvito.Tests
             using var s = new AppSession();
             s.State.RoamingSettings["CLIENT_LOGIN_ID"] = "email";
             await s.Launch("MainPage");
-            await Register(s, "Email", "new@cyvito.example");
+            await Register(s, "E-mail", "new@cyvito.example");
             await EnterCode(s, "new@cyvito.example");
             await s.WaitFor("PayAsYouGoPage");
             Assert.NotNull(s.State.Find("new@cyvito.example"));
@@ -75,30 +76,42 @@ namespace Cyvito.Tests
         }
 
         [Fact]
-        public async Task LoginWithPhoneAndCountryCodeShowsTheServersRefusalOfAWrongPassword()
+        public async Task LoginWithPhoneAndCountryCodeAndAfterAPasswordChangeTheOldOneIsRefusedOnce()
         {
             using var s = new AppSession();
-            s.State.AddAccount("0447700900123", null, "Secret12", 1);
+            var account = s.State.AddAccount("0447700900123", null, "Secret12", 1);
             await s.Launch("MainPage");
 
             async Task Login(string password)
             {
                 await s.Menu("LoginCommand", "LoginPage");
                 await s.Until(() => ((dynamic)s.Vm).Countries != null);
-                await s.Set("SelectedCountry", (await s.Get<IEnumerable<dynamic>>("Countries")).First(c => c.Code == "44"));
-                await s.Set("PhoneNumber", "7700900123");
-                await s.Set("Password", password);
-                await s.Run("LoginCommand");
+                await s.Pick("(+44)");
+                await s.Type("Phone number", "7700900123");
+                await s.Type("Password", password);
+                await s.Tap("Log in");
             }
-
-            await Login("Wrong123");
-            await s.WaitFor("MainPage");
-            Assert.Contains(AppSession.Dialogs, d => d.Contains("Wrong login or password"));
-            Assert.DoesNotContain(s.State.Sessions.Values, x => !x.Account.IsAnonymous);
 
             await Login("Secret12");
             await s.WaitFor("PayAsYouGoPage");
             Assert.Equal("44", ShellTests.Pref("CountryCode"));
+            AppSession.Answer("Yes");
+            await s.Menu("QuitCommand", "MainPage");
+
+            // Changed elsewhere: the app's earlier login with the old password must not stand in.
+            account.SetPassword("Changed12");
+            AppSession.Answer("OK");
+            await Login("Secret12");
+            await s.WaitFor("MainPage");
+            await Task.Delay(2000);
+            Assert.Single(AppSession.Dialogs, d => d.Contains("Wrong login or password"));
+            Assert.Null(ShellTests.Pref("UserPassword"));
+
+            var dialogs = AppSession.Dialogs.Count;
+            await s.Launch("MainPage");
+            await Task.Delay(2000);
+            Assert.Equal(dialogs, AppSession.Dialogs.Count);
+            Assert.Equal("MainPage", s.Page.GetType().Name);
         }
 
         [Fact]
@@ -139,12 +152,10 @@ namespace Cyvito.Tests
             await s.Run("ForgetPasswordCommand");
             await s.WaitFor("PasswordRecoveryPage");
             await s.Until(() => ((dynamic)s.Vm).SelectedCountry != null);
-            await s.Set("PhoneNumber", "501234567");
-            await s.Set("Password", "Changed12");
-            await s.Set("PasswordConfirm", "Changed12");
-            // A tap on the page's button.
-            await s.App.RunAsync(() => ((IButtonController)AppSession.Descendants(s.Page).OfType<Button>()
-                .Single(b => b.Command == ((dynamic)s.Vm).RecoverPassword)).SendClicked());
+            await s.Type("Phone number", "501234567");
+            await s.Type("New password", "Changed12");
+            await s.Type("Confirm the new password", "Changed12");
+            await s.Tap("Change password");
             await s.WaitFor("FinishRegistrationPopup");
             Assert.True(account.CheckPassword("Secret12"));
 

@@ -116,16 +116,9 @@ namespace Cyvito.Tests
             {
                 var view = (View)((DataTemplateSelector)list.ItemTemplate).SelectTemplate(item, list).CreateContent();
                 view.BindingContext = item;
-                var shown = AppSession.Descendants(view).OfType<Label>().Where(l => !string.IsNullOrWhiteSpace(l.Text)
-                    && Enumerable.Repeat<Element>(l, 1).Concat(Ancestors(l)).OfType<VisualElement>().All(e => e.IsVisible));
+                var shown = AppSession.Descendants(view).OfType<Label>().Where(l => !string.IsNullOrWhiteSpace(l.Text) && AppSession.IsShown(l));
                 return view.GetType().Name + ": " + string.Join(", ", shown.Select(l => l.Text));
             }).ToList();
-        }
-
-        static IEnumerable<Element> Ancestors(Element e)
-        {
-            for (var p = e.Parent; p != null; p = p.Parent)
-                yield return p;
         }
     }
 }

@@ -55,8 +55,9 @@ namespace Cyvito.Services
         }
 
         /// <summary>
-        /// Unless a default is substituted, a value is always returned, even if stale. Error
-        /// dialogs and logging happen here, and exceptions are not passed on.
+        /// Unless a default is substituted, a value is returned, even if stale, but for an error
+        /// the server answers with: that gives the default. Error dialogs and logging happen here,
+        /// and exceptions are not passed on.
         /// </summary>
         private static async Task<T> GetWithCacheAsync<T>(string key, Func<Task<T>> getter, T defaultVal, TimeSpan expiration, bool forceRefresh = false)
         {
@@ -99,6 +100,7 @@ namespace Cyvito.Services
             }
             catch (ApiException ex)
             {
+                result = default(T);
                 Dictionary<string, string> content = null;
                 if (!string.IsNullOrEmpty(ex.Content))
                 {

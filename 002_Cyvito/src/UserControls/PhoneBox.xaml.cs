@@ -93,7 +93,7 @@ namespace Cyvito.UserControls
                 returnType: typeof(Country),
                 declaringType: typeof(PhoneBox),
                 defaultValue: null,
-                defaultBindingMode: BindingMode.OneWay,
+                defaultBindingMode: BindingMode.TwoWay,
                 propertyChanged: CodeValuePropertyChanged);
 
         public Country CodeValue
@@ -128,7 +128,7 @@ namespace Cyvito.UserControls
                 returnType: typeof(string),
                 declaringType: typeof(PhoneBox),
                 defaultValue: null,
-                defaultBindingMode: BindingMode.OneWay,
+                defaultBindingMode: BindingMode.TwoWay,
                 propertyChanged: NumberValuePropertyChanged);
 
         public string NumberValue

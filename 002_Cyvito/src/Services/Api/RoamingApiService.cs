@@ -84,8 +84,7 @@ namespace Cyvito.Services.Api
                 Password = password
             };
 
-            // The cache is keyed by number and password, so a changed password misses any cached
-            // answer.
+            // The cache is keyed by number and password; a refused password gets no cached answer.
             return await CacheService.GetWithCacheAsync(() => api.CheckLoginAppPhone(App.Lang, request), _expirationInstant, new object[] { request.Mobnum, request.Password });
         }
 
