@@ -1,5 +1,5 @@
 // Stands in for the package CardsView (assembly PanCardView): the event data its carousel gives
-// when an item appears.
+// when an item appears (CarouselView.cs).
 namespace PanCardView.Enums
 {
     public enum InteractionType

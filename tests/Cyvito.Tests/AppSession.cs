@@ -96,12 +96,12 @@ namespace Cyvito.Tests
         // Types into the page's shown entry with this placeholder, as the keyboard does.
         public Task Type(string placeholder, string text) => App.RunAsync(() => { Shown<Entry>(e => e.Placeholder == placeholder).Text = text; });
 
-        // Picks the first item holding this text in the page's pickers (a PhoneBox's too, which shows
-        // its picker only while it is picked from).
+        // Picks the item with this text in the first of the page's pickers that lists it (a
+        // PhoneBox's too, which shows its picker only while it is picked from).
         public Task Pick(string item) => App.RunAsync(() =>
         {
-            var picker = Descendants(Page).OfType<Picker>().First(p => p.Items.Any(i => i.Contains(item)));
-            picker.SelectedIndex = picker.Items.IndexOf(picker.Items.First(i => i.Contains(item)));
+            var picker = Descendants(Page).OfType<Picker>().First(p => p.Items.Contains(item));
+            picker.SelectedIndex = picker.Items.IndexOf(item);
         });
 
         // Taps the page's shown button with this text; one that is off fails the test.
@@ -111,6 +111,10 @@ namespace Cyvito.Tests
             Assert.True(button.IsEnabled, $"{text} is off on {Page.GetType().Name}");
             ((IButtonController)button).SendClicked();
         });
+
+        // Taps the back button of the page's top bar.
+        public Task Back() => App.RunAsync(() =>
+            ((IButtonController)Descendants(Descendants(Page).First(e => e.GetType().Name == "NavBar")).OfType<Button>().First()).SendClicked());
 
         // The page's first view of this type that matches and is shown.
         internal T Shown<T>(Func<T, bool> match) where T : VisualElement => Descendants(Page).OfType<T>().First(v => match(v) && IsShown(v));

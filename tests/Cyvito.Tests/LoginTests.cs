@@ -86,7 +86,7 @@ namespace Cyvito.Tests
             {
                 await s.Menu("LoginCommand", "LoginPage");
                 await s.Until(() => ((dynamic)s.Vm).Countries != null);
-                await s.Pick("(+44)");
+                await s.Pick("United Kingdom (+44)");
                 await s.Type("Phone number", "7700900123");
                 await s.Type("Password", password);
                 await s.Tap("Log in");

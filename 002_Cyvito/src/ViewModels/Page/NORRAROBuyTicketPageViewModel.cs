@@ -114,8 +114,8 @@ namespace Cyvito.ViewModels.Page
                 RemoveTicketHandler(ticket); 
             });
 
-            // The cart's count and sum follow its lines and each line's count.
-            void basketChanged() { OnPropertyChanged(nameof(BasketCountStr)); OnPropertyChanged(nameof(BasketSumStr)); }
+            // The cart's count and sum, and whether it holds any, follow its lines and each line's count.
+            void basketChanged() { OnPropertyChanged(nameof(BasketCountStr)); OnPropertyChanged(nameof(BasketSumStr)); OnPropertyChanged(nameof(IsCartNotEmpty)); }
             TicketItems.CollectionChanged += (s, e) =>
             {
                 foreach (TicketViewModel t in e.NewItems ?? new List<TicketViewModel>())
@@ -871,7 +871,7 @@ namespace Cyvito.ViewModels.Page
                     Amount1 = BasketSum
                 };
 
-                if (!string.IsNullOrEmpty(Coupon))
+                if (IsCoupon)
                 {
                     request.CpnNo = Coupon.ToUpper();
                     request.DiscAmount = CouponDiscount;
@@ -1058,7 +1058,7 @@ namespace Cyvito.ViewModels.Page
                             BasketItems = basketItems.ToArray()
                         };
 
-                        if (!string.IsNullOrEmpty(Coupon))
+                        if (IsCoupon)
                         {
                             request.CpnNo = Coupon.ToUpper();
                             request.DiscAmount = CouponDiscount;
