@@ -80,10 +80,11 @@ namespace Cyvito.Tests
             await s.Until(() => card.Name == "School pass");
 
             await s.Until(() => ((dynamic)s.Vm).IsPrivButtonVisible);
+            // A concession with no documents, picked first, is saved as it is.
             await s.Run("PrivCommand");
-            await SetConcession(s, "Student", "Student ID");
+            await SetConcession(s, "Child under 7", null);
             await s.WaitFor("IdentifierDetailsPage");
-            Assert.Equal((1, 1, "S-77"), (card.PrivilegeId, card.DocType, card.DocNum));
+            Assert.Equal((3, null), (card.PrivilegeId, card.DocNum));
 
             AppSession.Answer("Yes");
             await s.Run("DeleteCommand");
@@ -120,17 +121,23 @@ namespace Cyvito.Tests
             }
         }
 
-        // On PrivPage: picks the concession and its document, types the number and a date to come,
-        // and saves (confirming the warning and the success alert).
+        // On PrivPage: picks the concession and its document, if any, types the number and picks a
+        // date to come, and saves (confirming the warning and the success alert).
         static async Task SetConcession(AppSession s, string concession, string document)
         {
             await s.WaitFor("PrivPage");
-            await s.Set("SelectedPriv", await Item(s, "Priv", "Priv_name", concession));
-            await s.Set("SelectedDoc", await Item(s, "Docs", "DoctypeName", document));
-            await s.Set("DocNum", "S-77");
-            await s.Set("DocDate", System.DateTime.Today.AddYears(2));
-            AppSession.Answer("OK", "OK");
-            await s.Run("SetPrivCommand");
+            await s.Pick(concession);
+            AppSession.Answer("OK");
+            if (document != null)
+            {
+                await s.Until(() => s.Page.FindByName<Picker>("docPicker").Items.Contains(document));
+                await s.Pick(document);
+                await s.Type("Number", "S-77");
+                await s.App.RunAsync(() => { s.Shown<DatePicker>(_ => true).Date = System.DateTime.Today.AddYears(2); });
+                AppSession.Answer("OK");
+            }
+            await s.Until(() => s.Shown<Button>(b => b.Text == "Save").IsEnabled);
+            await s.Tap("Save");
         }
     }
 }

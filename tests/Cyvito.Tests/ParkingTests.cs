@@ -68,13 +68,19 @@ namespace Cyvito.Tests
             await s.Run("ParkingPermitsCommand");
             await s.WaitFor("ParkingPermitsPage");
             await UntilCount(s, 1);
-            await s.Set("SelectedItem", (await Items(s))[0]);
+            await s.App.RunAsync(() => { var list = s.Shown<CollectionView>(_ => true); list.SelectedItem = list.ItemsSource.Cast<object>().First(); });
             await s.WaitFor("ParkingPermitDetailsPage");
             var texts = await s.Texts();
             var permit = s.State.ParkingPermits[0];
             Assert.Contains(permit.RegNum, texts);
             Assert.Contains(permit.SrvName, texts);
             Assert.Contains(permit.PermitTypeName, texts);
+
+            // Back on the list, which clears its selection, no other details page opens.
+            await s.Back();
+            await s.WaitFor("ParkingPermitsPage");
+            await Task.Delay(1000);
+            Assert.Equal("ParkingPermitsPage", s.Page.GetType().Name);
         }
 
         [Fact]

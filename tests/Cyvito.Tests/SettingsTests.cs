@@ -60,8 +60,9 @@ namespace Cyvito.Tests
             await s.Run("ChangeTheme");
             await s.WaitFor("ChangeThemePopup");
             await s.Until(() => ((IList)Prop(s.Vm, "Themes")).Count > 0);
-            await Pick(s, "Themes", "SelectedTheme", "Key", "Maroon");
-            await s.Run("SaveCommand");
+            Assert.DoesNotContain(await s.App.RunAsync(() => s.Shown<Picker>(_ => true).Items.ToList()), string.IsNullOrEmpty);
+            await s.Pick("Maroon");
+            await s.Tap("Save");
             await s.WaitFor("PayAsYouGoPage");
             var maroon = await s.App.RunAsync(() => (Color)Application.Current.Resources["ThemeMainColorMaroon"]);
             async Task Applied()

@@ -11,20 +11,18 @@ namespace Cyvito.Tests
     [Collection("app")]
     public class TopUpTests
     {
-        // Opens PaymentPage, waits for its methods and balances, picks the method of that type and
-        // enters the amount.
+        // Opens PaymentPage, waits for its methods and balances, taps the method of that type and
+        // types the amount.
         static async Task TopUpForm(AppSession s, int paymentType, string sum)
         {
             await s.Menu("PaymentCommand");
             await s.WaitFor("PaymentPage");
             await s.App.RunAsync(() =>
             {
-                dynamic vm = s.Vm;
-                foreach (var item in vm.Items)
-                    if (item.PaymentType == paymentType)
-                        vm.ItemSelectedCommand.Execute(item);
+                var list = s.Shown<ListView>(_ => true);
+                list.SelectedItem = list.ItemsSource.Cast<dynamic>().First(i => i.PaymentType == paymentType);
             });
-            await s.Set("Sum", sum);
+            await s.App.RunAsync(() => { s.Page.FindByName<Entry>("AmountEntry").Text = sum; });
         }
 
         [Fact]
@@ -36,20 +34,23 @@ namespace Cyvito.Tests
             await s.Launch("PayAsYouGoPage");
 
             await TopUpForm(s, 1, "600");
-            await s.Run("RunAggregator");
+            await s.Tap("Top up wallet");
             await s.Until(() => AppSession.Dialogs.Any(d => d.Contains(s.State.PayLimitMessage)));
             Assert.Equal(5, account.Balance);
 
             // The bank's page takes the money; its return ends the page.
-            await s.Set("Sum", "12.34");
-            await s.Run("RunAggregator");
+            await s.App.RunAsync(() => { s.Page.FindByName<Entry>("AmountEntry").Text = "12.34"; });
+            await s.Tap("Top up wallet");
             await s.WaitFor("PayAsYouGoPage");
             Assert.Equal(17.34m, account.Balance);
             await s.Until(() => ((dynamic)s.Vm).BalanceStr == "Balance: 17.34 ₼");
 
-            // A phone charge has no page: the amount keeps its leading zero.
+            // A phone charge has no page: the amount keeps its leading zero, and its point in
+            // another language.
+            s.Prefs(new { CurrentCulture = "ru-RU" });
+            await s.Launch("PayAsYouGoPage");
             await TopUpForm(s, 2, "0.5");
-            await s.Run("RunAggregator");
+            await s.Tap("Top up wallet");
             await s.WaitFor("PayAsYouGoPage");
             Assert.Equal(17.84m, account.Balance);
         }

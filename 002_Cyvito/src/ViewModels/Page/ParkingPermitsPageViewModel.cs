@@ -18,7 +18,9 @@ namespace Cyvito.ViewModels.Page
         public ParkingPermitsPageViewModel()
         {
             PageTitle = LocalizationString.ParkingPermitsPageTitle;
-            SelectionCommand = new Command(async () => await App.Nav.GoToParkingPermitDetailsPage(SelectedItem));
+            // The list runs it on every selection change, also when OnPageAppearing clears the
+            // selection.
+            SelectionCommand = new Command(async () => { if (SelectedItem != null) await App.Nav.GoToParkingPermitDetailsPage(SelectedItem); });
             
             CurrentPageState = LayoutState.Empty;
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -194,10 +195,11 @@ namespace Cyvito.ViewModels.Page
         {
             get
             {
-                // The amount text has to parse as a positive decimal, and a method has to be
-                // selected. Sum and SelectedItem both raise a change for this property so the
-                // button state follows them.
-                if (!decimal.TryParse(Sum, out var sumDecimal))
+                // The amount text has to parse as a positive decimal (with a point, as the entry
+                // takes it, in every language), and a method has to be selected. Sum and
+                // SelectedItem both raise a change for this property so the button state follows
+                // them.
+                if (!decimal.TryParse(Sum, NumberStyles.Number, CultureInfo.InvariantCulture, out var sumDecimal))
                 {
                     return false;
                 }
@@ -471,7 +473,7 @@ namespace Cyvito.ViewModels.Page
             // cannot reach the service. The trimmed text is written back to Sum, which updates
             // the entry field.
             Sum = Sum?.TrimStart('-', '+');
-            if (!decimal.TryParse(Sum, out var sumDecimal))
+            if (!decimal.TryParse(Sum, NumberStyles.Number, CultureInfo.InvariantCulture, out var sumDecimal))
             {
                 await App.MessageBox.DisplayAlertAsync(LocalizationString.Common_Error, LocalizationString.PaymentPage_UncorrectDialogMessage, LocalizationString.Common_Ok);
                 return;

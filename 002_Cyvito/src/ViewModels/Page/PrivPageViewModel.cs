@@ -206,7 +206,8 @@ namespace Cyvito.ViewModels.Page
                 return;
 
             // This re-evaluates save against the Docs list of the previous concession. The resets
-            // below re-evaluate it again only when a field value actually changes.
+            // below re-evaluate it again when a field value changes, and a concession without
+            // documents once its list has come.
             SetPrivCommand?.ChangeCanExecute();
 
             // Если выбрали первый пункт <нет льготы>, то документ не нужен
@@ -235,6 +236,7 @@ namespace Cyvito.ViewModels.Page
                 {
                     IsDocPickerVisible = false;
                     IsDocVisible = false;
+                    SetPrivCommand?.ChangeCanExecute();
                 }
                 else
                 {
