@@ -23,8 +23,9 @@ namespace Cyvito.Tests
 
     /// <summary>
     /// A local server, a data folder whose preferences point the app at it (Env Custom), and the
-    /// app launched as Android starts it. The test then acts as a user on the current page: it sets
-    /// what the page's entries bind to, runs the bound commands and answers the dialogs.
+    /// app launched as Android starts it. The test then acts as a user on the current page: it types
+    /// into its entries, picks and taps (or sets what the views bind to and runs the bound commands)
+    /// and answers the dialogs.
     /// </summary>
     public sealed class AppSession : IDisposable
     {
