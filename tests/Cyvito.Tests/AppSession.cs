@@ -120,6 +120,14 @@ namespace Cyvito.Tests
         // The page's first view of this type that matches and is shown.
         internal T Shown<T>(Func<T, bool> match) where T : VisualElement => Descendants(Page).OfType<T>().First(v => match(v) && IsShown(v));
 
+        // The view a list's template selector draws for the item, bound to it.
+        internal static View ItemView(ItemsView list, object item)
+        {
+            var view = (View)((DataTemplateSelector)list.ItemTemplate).SelectTemplate(item, list).CreateContent();
+            view.BindingContext = item;
+            return view;
+        }
+
         // Whether the view and all that holds it are visible.
         internal static bool IsShown(Element e)
         {

@@ -54,8 +54,7 @@ namespace Cyvito.Tests
         {
             var list = s.Page.FindByName<CollectionView>("cartList");
             dynamic item = list.ItemsSource.Cast<object>().ElementAt(line);
-            var view = (View)((DataTemplateSelector)list.ItemTemplate).SelectTemplate(item, list).CreateContent();
-            view.BindingContext = item;
+            var view = AppSession.ItemView(list, (object)item);
             object command = right ? item.RightTappedCommand : item.LeftTappedCommand;
             var arrow = AppSession.Descendants(view).OfType<View>().First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any(g => g.Command == command));
             ((TapGestureRecognizer)arrow.GestureRecognizers[0]).SendTapped(arrow);

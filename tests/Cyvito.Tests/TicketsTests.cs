@@ -114,8 +114,7 @@ namespace Cyvito.Tests
             var list = AppSession.Descendants(page).OfType<CollectionView>().Single();
             return list.ItemsSource.Cast<object>().Select(item =>
             {
-                var view = (View)((DataTemplateSelector)list.ItemTemplate).SelectTemplate(item, list).CreateContent();
-                view.BindingContext = item;
+                var view = AppSession.ItemView(list, item);
                 var shown = AppSession.Descendants(view).OfType<Label>().Where(l => !string.IsNullOrWhiteSpace(l.Text) && AppSession.IsShown(l));
                 return view.GetType().Name + ": " + string.Join(", ", shown.Select(l => l.Text));
             }).ToList();
