@@ -55,9 +55,9 @@ namespace Cyvito.Services
         }
 
         /// <summary>
-        /// Unless a default is substituted, a value is returned, even if stale, but for an error
-        /// the server answers with: that gives the default. Error dialogs and logging happen here,
-        /// and exceptions are not passed on.
+        /// Unless a default is substituted, a value is returned, even if stale; an error that the
+        /// server answers with gives the default. Error dialogs and logging happen here, and
+        /// exceptions are not passed on.
         /// </summary>
         private static async Task<T> GetWithCacheAsync<T>(string key, Func<Task<T>> getter, T defaultVal, TimeSpan expiration, bool forceRefresh = false)
         {
