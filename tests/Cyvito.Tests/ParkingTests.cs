@@ -125,7 +125,7 @@ namespace Cyvito.Tests
             Assert.Equal(20 - price - s.State.ParkingPrice(zone, 30), account.Balance);
 
             // A ticket tapped in the list is no longer selected when the page comes back.
-            var list = await s.App.RunAsync(() => Find<CollectionView>(s.Page));
+            var list = await s.App.RunAsync(() => AppSession.Descendants(s.Page).OfType<CollectionView>().First());
             await s.App.RunAsync(() => list.SelectedItem = ticket);
             await s.Run("VehiclesCommand");
             await s.WaitFor("VehiclesPage");
@@ -138,8 +138,5 @@ namespace Cyvito.Tests
             await s.Until(() => account.Parkings[0].IsFinished == 1);
             await s.Until(() => Ticket(s) is object t && !(bool)t.GetType().GetProperty("IsFinishVisible").GetValue(t));
         }
-
-        static T Find<T>(Element e) where T : Element =>
-            e as T ?? ((IElementController)e).LogicalChildren.Select(Find<T>).FirstOrDefault(x => x != null);
     }
 }

@@ -18,18 +18,8 @@ namespace Cyvito.Tests
         internal static string Pref(string key) => Xamarin.Essentials.Preferences.Get(key, (string)null);
 
         // The titles of the menu items shown.
-        static List<string> MenuItems(AppSession s) => s.App.RunAsync(() => Shown(((FlyoutPage)Application.Current.MainPage).Flyout)
-            .Where(e => e.GetType().Name == "MainMenuItem").Select(i => (string)((dynamic)i).TitleText).ToList()).Result;
-
-        static IEnumerable<Element> Shown(Element e)
-        {
-            if (e is VisualElement v && !v.IsVisible)
-                yield break;
-            yield return e;
-            foreach (var child in ((IElementController)e).LogicalChildren)
-                foreach (var d in Shown(child))
-                    yield return d;
-        }
+        static List<string> MenuItems(AppSession s) => s.App.RunAsync(() => AppSession.Descendants(((FlyoutPage)Application.Current.MainPage).Flyout)
+            .Where(e => e.GetType().Name == "MainMenuItem" && AppSession.IsShown(e)).Select(i => (string)((dynamic)i).TitleText).ToList()).Result;
 
         [Fact]
         public async Task MenuItemsFollowTheLoginStateAndQuitEndsTheSession()
