@@ -247,8 +247,13 @@ namespace Cyvito.Cards.Parser
                 byte[] value;
                 if (hasValue)
                 {
-                    // A declared length longer than the remaining bytes is cut short by Take with
-                    // no error. Length then reports the shorter size.
+                    // A declared length longer than the remaining bytes stops the parse with an
+                    // error.
+                    if ((long)index + valLen > valueLen)
+                    {
+                        result = false;
+                        break;
+                    }
                     value = _mValue.Skip(index).Take((int)valLen).ToArray();
                 }
                 else
