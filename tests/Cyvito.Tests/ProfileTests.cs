@@ -142,14 +142,17 @@ namespace Cyvito.Tests
             await s.Until(() => s.State.Devices.ContainsKey(install));
             Assert.Equal(("token-1", "fcm"), (s.State.Devices[install].Handle, s.State.Devices[install].Platform));
 
-            s.State.Push(install, "Trams run late today");
+            s.State.Push(install, "Trams run late today, see www.cyvito.example");
             s.State.Push("another-install", "Not for this phone");
             await s.Menu("ProfileCommand");
             await s.WaitFor("UserProfilePage");
             await s.Run("NotificationsCommand");
             await s.WaitFor("NotificationsPage");
             await s.Until(() => ((IList)Prop(s.Vm, "Items")).Count > 0);
-            Assert.Equal("Trams run late today", Prop((await Items(s, "Items")).Single(), "Text"));
+            Assert.Equal("Trams run late today, see www.cyvito.example", Prop((await Items(s, "Items")).Single(), "Text"));
+            // A tap opens the message's link, which has no scheme.
+            await s.App.RunAsync(() => { var list = s.Shown<ListView>(_ => true); list.SelectedItem = list.ItemsSource.Cast<object>().Single(); });
+            await s.Until(() => { lock (Launcher.Opened) return Launcher.Opened.Contains("http://www.cyvito.example/"); });
         }
     }
 }

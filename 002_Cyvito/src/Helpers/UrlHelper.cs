@@ -67,9 +67,11 @@ namespace Cyvito.Helpers
 			var links = new List<Uri>();
 			foreach (Match match in matches)
 			{
-				// Each match goes straight to the Uri constructor, which throws UriFormatException
-				// on text it cannot parse.
-				links.Add(new Uri(match.Value));
+				// A match without a scheme is given http://, and text that cannot be parsed
+				// as an absolute Uri is skipped.
+				var value = match.Value.StartsWith("www.", StringComparison.Ordinal) ? "http://" + match.Value : match.Value;
+				if (Uri.TryCreate(value, UriKind.Absolute, out var uri))
+					links.Add(uri);
 			}
 
 			return links;
