@@ -202,7 +202,7 @@ namespace Cyvito.Services
                     await App.BarcodeService.RefreshBarcodeAsync();
                 }
             }
-            else if (IsFingerprintEmail && isEmail && isPassword && email != App.Settings.FingerprintEmail)
+            else if ((IsFingerprintEmail || IsFingerprintPhone) && isEmail && isPassword && email != App.Settings.FingerprintEmail)
             {
                 App.BarcodeService.ClearBarcode();
                 await App.BarcodeService.RefreshBarcodeAsync();
