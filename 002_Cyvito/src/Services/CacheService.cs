@@ -62,9 +62,11 @@ namespace Cyvito.Services
         private static async Task<T> GetWithCacheAsync<T>(string key, Func<Task<T>> getter, T defaultVal, TimeSpan expiration, bool forceRefresh = false)
         {
             T result = default(T);
+            bool cacheRead = false;
 			try
             {
                 result = Barrel.Current.Get<T>(key);
+                cacheRead = true;
                 // Offline, the stored value is returned as is, even when expired. Null is returned
                 // if nothing is stored.
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)
@@ -124,19 +126,22 @@ namespace Cyvito.Services
             }
             catch (Exception ex)
             {
-                // Any non-API failure drops the entry, so an unreadable cached value is not read
-                // again.
-                Barrel.Current.Empty(key);
+                // A non-API failure while reading the entry drops it, so an unreadable cached value
+                // is not read again.
+                if (!cacheRead)
+                {
+                    Barrel.Current.Empty(key);
+                }
                 App.Log.LogError(ex, new Dictionary<string, string>() { { "service", nameof(CacheService) } });
             }
-            // A result equal to default(T) is replaced by defaultVal, which is also cached. For
-            // value types this means a real 0 or false from the server is replaced too.
+            // A result equal to default(T) is replaced by defaultVal, which is also cached, already
+            // expired. For value types this means a real 0 or false from the server is replaced too.
             if (EqualityComparer<T>.Default.Equals(result, default(T)))
             {
                 result = defaultVal;
                 if (result != null)
                 {
-                    Barrel.Current.Add(key, result, expiration);
+                    Barrel.Current.Add(key, result, TimeSpan.Zero);
                 }
             }
                 return result;
