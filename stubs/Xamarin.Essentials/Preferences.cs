@@ -23,14 +23,26 @@ namespace Xamarin.Essentials
             }
         }
 
-        static string FilePath => Path.Combine(DataDirectory, "preferences.json");
+        // The default file, or one of its own for a shared name (as SecureStorage keeps apart).
+        static string FilePath(string sharedName) => Path.Combine(DataDirectory, (sharedName ?? "preferences") + ".json");
+
+        public static bool ContainsKey(string key) => Read().ContainsKey(key);
 
         public static void Remove(string key) => Update(values => values.Remove(key));
 
+        internal static bool Remove(string key, string sharedName)
+        {
+            var removed = false;
+            Update(values => removed = values.Remove(key), sharedName);
+            return removed;
+        }
+
         public static void Clear() => Update(values => values.Clear());
 
-        public static string Get(string key, string defaultValue) =>
-            Read().TryGetValue(key, out var value) && value.ValueKind == JsonValueKind.String ? value.GetString() : defaultValue;
+        public static string Get(string key, string defaultValue) => Get(key, defaultValue, null);
+
+        internal static string Get(string key, string defaultValue, string sharedName) =>
+            Read(FilePath(sharedName)).TryGetValue(key, out var value) && value.ValueKind == JsonValueKind.String ? value.GetString() : defaultValue;
 
         public static bool Get(string key, bool defaultValue) =>
             Read().TryGetValue(key, out var value) && (value.ValueKind == JsonValueKind.True || value.ValueKind == JsonValueKind.False)
@@ -41,13 +53,15 @@ namespace Xamarin.Essentials
                 ? number : defaultValue;
 
         // As on the device, setting a null string removes the key.
-        public static void Set(string key, string value) => Update(values =>
+        public static void Set(string key, string value) => Set(key, value, null);
+
+        internal static void Set(string key, string value, string sharedName) => Update(values =>
         {
             if (value == null)
                 values.Remove(key);
             else
                 values[key] = JsonSerializer.SerializeToElement(value);
-        });
+        }, sharedName);
 
         public static void Set(string key, bool value) => Update(values => values[key] = JsonSerializer.SerializeToElement(value));
 
@@ -57,7 +71,7 @@ namespace Xamarin.Essentials
         {
             lock (gate)
             {
-                path ??= FilePath;
+                path ??= FilePath(null);
                 return File.Exists(path)
                     ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(path)) ?? new Dictionary<string, JsonElement>()
                     : new Dictionary<string, JsonElement>();
@@ -66,11 +80,11 @@ namespace Xamarin.Essentials
 
         // Reads and writes back the same file, even if the folder setting changes meanwhile; the
         // new content replaces the file at once, so a reader never sees it half written.
-        static void Update(Action<Dictionary<string, JsonElement>> change)
+        static void Update(Action<Dictionary<string, JsonElement>> change, string sharedName = null)
         {
             lock (gate)
             {
-                var path = FilePath;
+                var path = FilePath(sharedName);
                 var values = Read(path);
                 change(values);
                 Directory.CreateDirectory(Path.GetDirectoryName(path));

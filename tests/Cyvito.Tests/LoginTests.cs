@@ -95,6 +95,8 @@ namespace Cyvito.Tests
             await Login("Secret12");
             await s.WaitFor("PayAsYouGoPage");
             Assert.Equal("44", ShellTests.Pref("CountryCode"));
+            // The password is kept in secure storage, not in the plain preferences.
+            Assert.Equal(("Secret12", null), (ShellTests.Secret("UserPassword"), ShellTests.Pref("UserPassword")));
             AppSession.Answer("Yes");
             await s.Menu("QuitCommand", "MainPage");
 
@@ -105,7 +107,7 @@ namespace Cyvito.Tests
             await s.WaitFor("MainPage");
             await Task.Delay(2000);
             Assert.Single(AppSession.Dialogs, d => d.Contains("Wrong login or password"));
-            Assert.Null(ShellTests.Pref("UserPassword"));
+            Assert.Null(ShellTests.Secret("UserPassword"));
 
             var dialogs = AppSession.Dialogs.Count;
             await s.Launch("MainPage");
@@ -163,7 +165,7 @@ namespace Cyvito.Tests
             await s.WaitFor("PayAsYouGoPage");
             Assert.True(account.CheckPassword("Changed12"));
             Assert.False(account.CheckPassword("Secret12"));
-            Assert.Equal("Changed12", ShellTests.Pref("UserPassword"));
+            Assert.Equal("Changed12", ShellTests.Secret("UserPassword"));
         }
     }
 }

@@ -48,7 +48,7 @@ namespace Cyvito.Tests
             await s.App.RunAsync(() => ((dynamic)s.Vm).SelectedRegion = ((dynamic)s.Vm).Regions[1]);
             await s.WaitFor("MainPage");
             Assert.Equal(2, account.RegionId);
-            Assert.Equal("", Preferences.Get("UserPassword", null));
+            Assert.Equal("", ShellTests.Secret("UserPassword"));
         }
 
         [Fact]
@@ -62,12 +62,12 @@ namespace Cyvito.Tests
 
             // A "-" entry changes nothing: the login and the environment stay.
             await s.Set("SelectedEnvIndex", names.IndexOf("-"));
-            Assert.Equal(("Custom", "Secret12"), (Preferences.Get("Env", null), Preferences.Get("UserPassword", null)));
+            Assert.Equal(("Custom", "Secret12"), (Preferences.Get("Env", null), ShellTests.Secret("UserPassword")));
 
             // Another environment drops the login; Custom then starts from its URLs, and the
             // server's URL is entered.
             await s.Set("SelectedEnvIndex", names.IndexOf("DEMO_B"));
-            Assert.Equal(("DEMO_B", null), (Preferences.Get("Env", null), Preferences.Get("UserPassword", null)));
+            Assert.Equal(("DEMO_B", null), (Preferences.Get("Env", null), ShellTests.Secret("UserPassword")));
             await s.Set("SelectedEnvIndex", names.IndexOf("Custom"));
             Assert.Equal("Custom", Preferences.Get("Env", null));
             await s.Set("RoamingApi", s.Server.Url);

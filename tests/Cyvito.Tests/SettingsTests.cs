@@ -93,7 +93,7 @@ namespace Cyvito.Tests
             Assert.Throws<ApiError>(() => s.State.LoginWithPassword(account.Phone, "Secret12"));
             // The app logs in again with the new one.
             await s.Launch("PayAsYouGoPage");
-            Assert.Equal("NewSecret34", Preferences.Get("UserPassword", null));
+            Assert.Equal("NewSecret34", ShellTests.Secret("UserPassword"));
         }
 
         [Fact]
@@ -124,7 +124,7 @@ namespace Cyvito.Tests
 
             // The next start doesn't log the closed account in again.
             await s.Launch("MainPage");
-            Assert.Null(Preferences.Get("UserPassword", null));
+            Assert.Null(ShellTests.Secret("UserPassword"));
             Assert.DoesNotContain(AppSession.Dialogs, d => d.Contains("Wrong login"));
         }
 

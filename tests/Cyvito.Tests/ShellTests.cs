@@ -17,6 +17,9 @@ namespace Cyvito.Tests
         // A stored preference, read as the app reads it.
         internal static string Pref(string key) => Xamarin.Essentials.Preferences.Get(key, (string)null);
 
+        // A value the app keeps in secure storage, the password for one.
+        internal static string Secret(string key) => Xamarin.Essentials.SecureStorage.GetAsync(key).Result;
+
         // The titles of the menu items shown.
         static List<string> MenuItems(AppSession s) => s.App.RunAsync(() => AppSession.Descendants(((FlyoutPage)Application.Current.MainPage).Flyout)
             .Where(e => e.GetType().Name == "MainMenuItem" && AppSession.IsShown(e)).Select(i => (string)((dynamic)i).TitleText).ToList()).Result;
@@ -45,7 +48,7 @@ namespace Cyvito.Tests
             await s.Menu("QuitCommand", "MainPage");
             Assert.DoesNotContain(s.State.Sessions.Values, x => x.Account == account && x.Expires > DateTime.UtcNow);
             Assert.Null(Pref("UserPhone"));
-            Assert.Null(Pref("UserPassword"));
+            Assert.Null(Secret("UserPassword"));
             Assert.Equal(anonymous, MenuItems(s));
         }
 
@@ -103,7 +106,7 @@ namespace Cyvito.Tests
             await s.Launch("MainPage");
             Assert.Contains(AppSession.Dialogs, d => d.Contains("Wrong login or password"));
             Assert.Single(AppSession.Dialogs, d => d.Contains("RoamingData is null"));
-            Assert.Null(Pref("UserPassword"));
+            Assert.Null(Secret("UserPassword"));
         }
     }
 }

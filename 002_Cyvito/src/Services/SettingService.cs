@@ -86,11 +86,11 @@ namespace Cyvito.Services
         {
             get
             {
-                return Preferences.Get(nameof(FingerprintPassword), default(string));
+                return GetSecureValue(nameof(FingerprintPassword));
             }
             set
             {
-                Preferences.Set(nameof(FingerprintPassword), value);
+                SetSecureValue(nameof(FingerprintPassword), value);
             }
         }
 
@@ -134,11 +134,11 @@ namespace Cyvito.Services
         {
             get
             {
-                return Preferences.Get(nameof(UserPassword), default(string));
+                return GetSecureValue(nameof(UserPassword));
             }
             set
             {
-                Preferences.Set(nameof(UserPassword), value);
+                SetSecureValue(nameof(UserPassword), value);
             }
         }
 
@@ -489,6 +489,31 @@ namespace Cyvito.Services
         {
             // Wipes every key, including InstallId, so a new id is generated on the next read.
             Preferences.Clear();
+            SecureStorage.Remove(nameof(FingerprintPassword));
+            SecureStorage.Remove(nameof(UserPassword));
+        }
+
+        /// <summary>
+        /// Reads a value from secure storage, moving any value still held in preferences there.
+        /// </summary>
+        private static string GetSecureValue(string key)
+        {
+            var ret = SecureStorage.GetAsync(key).GetAwaiter().GetResult();
+            if (ret == null && Preferences.ContainsKey(key))
+            {
+                ret = Preferences.Get(key, default(string));
+                SetSecureValue(key, ret);
+            }
+            return ret;
+        }
+
+        private static void SetSecureValue(string key, string value)
+        {
+            if (value == null)
+                SecureStorage.Remove(key);
+            else
+                SecureStorage.SetAsync(key, value).GetAwaiter().GetResult();
+            Preferences.Remove(key);
         }
 
         /// <summary>
