@@ -211,6 +211,7 @@ namespace Cyvito.UserControls
 
         void OnTapped4(object sender, EventArgs e)
         {
+            SetColor(3);
             Tapped4?.Invoke(this, new EventArgs());
             var command = TappedCommand4;
             if (command != null && command.CanExecute(null))
