@@ -34,6 +34,7 @@ namespace Cyvito.UserControls
         static void TextChangedHandler(BindableObject bindable, object oldValue, object newValue)
         {
             CustomLabel control = bindable as CustomLabel;
+            ((Label)control).Text = newValue as string;
             control.TextChanged?.Invoke(control, new EventArgs());
         }
 
