@@ -83,18 +83,21 @@ namespace Cyvito.UserControls
         }
 
         /// <summary>
-        /// Every row is rescanned, not just the one that fired. Items are matched to tick boxes by
-        /// position, and only rows whose box differs from NtfPush are updated and reported.
+        /// Every row is rescanned, not just the one that fired. Non-null items are matched to tick boxes
+        /// in order, and only rows whose box differs from NtfPush are updated and reported.
         /// </summary>
         private static void CheckedChangedHandler(NotificationSettingsStackLayout control)
         {
-            for(int i = 0; i< control.ItemsSource?.Count; i++)
+            for(int i = 0, b = 0; i< control.ItemsSource?.Count; i++)
             {
+                if (control.ItemsSource[i] == null)
+                    continue;
+                var box = control.ItemsCheckBox[b++];
                 //if unchanged - no action
-                if ((control.ItemsSource[i].NtfPush == 1) == control.ItemsCheckBox[i].IsChecked)
+                if ((control.ItemsSource[i].NtfPush == 1) == box.IsChecked)
                     continue;
                 //if changed - update dataset and call commands
-                control.ItemsSource[i].NtfPush = control.ItemsCheckBox[i].IsChecked ? 1 : 0;
+                control.ItemsSource[i].NtfPush = box.IsChecked ? 1 : 0;
                 // Runs after NtfPush is updated, so the command sees the new value.
                 control.ItemChangedCommand?.Execute(control.ItemsSource[i]);
             }
