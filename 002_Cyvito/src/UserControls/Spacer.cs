@@ -35,7 +35,7 @@ namespace Cyvito.UserControls
 
         private static void ColorChangedHandler(BindableObject bindable, object oldValue, object newValue)
         {
-            (bindable as Spacer).BackgroundColor = (Color)newValue;
+            ((BoxView)bindable).BackgroundColor = (Color)newValue;
         }
     }
 }
