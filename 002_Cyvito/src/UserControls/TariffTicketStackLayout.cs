@@ -25,10 +25,10 @@ namespace Cyvito.UserControls
             }
         }
         /// <summary>
-        /// OneWayToSource by default: the control pushes its value out to the binding source rather
-        /// than reading one from it.
+        /// OneWay by default: the control reads its value from the binding source rather than
+        /// pushing one out to it.
         /// </summary>
-        public static readonly BindableProperty ItemTappedCommandProperty = BindableProperty.Create("ItemTappedCommand", typeof(ICommand), typeof(TariffTicketStackLayout), null, BindingMode.OneWayToSource, null, null, null, null, null);
+        public static readonly BindableProperty ItemTappedCommandProperty = BindableProperty.Create("ItemTappedCommand", typeof(ICommand), typeof(TariffTicketStackLayout), null, BindingMode.OneWay, null, null, null, null, null);
 
         public ListTariff ItemsSource
         {
