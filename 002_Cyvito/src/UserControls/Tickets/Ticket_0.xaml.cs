@@ -228,8 +228,7 @@ namespace Cyvito.UserControls.Tickets
 
         #region public bool IsExpired
         /// <summary>
-        /// Has no changed callback of its own; it takes effect only through SetTicketBarColor when
-        /// IsActivated changes.
+        /// Its changed callback is SetTicketBarColor, shared with IsActivated.
         /// </summary>
         public bool IsExpired
         {
@@ -349,6 +348,8 @@ namespace Cyvito.UserControls.Tickets
             IsTicketNumChangeEnabledPropertyChangedHandler(this, false, false);
             IsUseButtonEnabledChangedHandler(this, false, false);
             IsShowButtonEnabledChangedHandler(this, false, false);
+            TicketsNumLabel.Text = $"{TicketsNum}";
+            TicketsLabel.Text = LocalizationString.Common_Ticket_s;
         }
         #endregion
 
@@ -501,17 +502,15 @@ namespace Cyvito.UserControls.Tickets
 
         #region private static void SetTicketBarColor(BindableObject bindable, object oldValue, object newValue)
         /// <summary>
-        /// Runs only as the changed callback of IsActivated, so newValue is the new IsActivated.
-        /// IsExpired is read here but has no callback of its own: it must already hold its value
-        /// when IsActivated changes, or the bar keeps the colour chosen at the last IsActivated
-        /// change. Until IsActivated first changes, the bar and the caption keep what the markup
-        /// gives them.
+        /// Runs as the changed callback of IsActivated and of IsExpired, and reads both from the
+        /// control, which already holds the new value when the callback runs. Until either first
+        /// changes, the bar and the caption keep what the markup gives them.
         /// </summary>
         private static void SetTicketBarColor(BindableObject bindable, object oldValue, object newValue)
         {
             var ticket = bindable as Ticket_0;
             // Both resource keys must exist and hold a Color, or this cast fails on every
-            // IsActivated change.
+            // IsActivated or IsExpired change.
             var themeMainColor = (Color)Application.Current.Resources["ThemeMainColor"];
             var themeMainAccentColor = (Color)Application.Current.Resources["ThemeMainAccentColor"];
             var errorColor = Color.Red;
@@ -528,7 +527,7 @@ namespace Cyvito.UserControls.Tickets
             }
             else
             {
-                if ((bool)newValue)
+                if (ticket.IsActivated)
                 {
                     ticket.LeftBarFrame.BackgroundColor = themeMainAccentColor;
                     ticket.LeftBarBox.BackgroundColor = themeMainAccentColor;
@@ -637,23 +636,23 @@ namespace Cyvito.UserControls.Tickets
         #region public static readonly BindableProperty TicketsNumProperty = BindableProperty.Create(nameof(TicketsNum), typeof(int), typeof(Ticket_0), 1, BindingMode.TwoWay, null, TicketsNumChangedHandler);
         /// <summary>
         /// With a default of 1, TicketsNumChangedHandler does not run until the count first differs
-        /// from 1, so the count label and its caption are filled only then.
+        /// from 1, so the constructor fills the count label and its caption for the default.
         /// </summary>
         public static readonly BindableProperty TicketsNumProperty = BindableProperty.Create(nameof(TicketsNum), typeof(int), typeof(Ticket_0), 1, BindingMode.TwoWay, null, TicketsNumChangedHandler);
         #endregion
 
         #region public static readonly BindableProperty IsActivatedProperty = BindableProperty.Create(nameof(IsActivated), typeof(bool), typeof(Ticket_0), false, BindingMode.TwoWay, null, SetTicketBarColor);
         /// <summary>
-        /// The only property wired to SetTicketBarColor.
+        /// Wired to SetTicketBarColor, as is IsExpired.
         /// </summary>
         public static readonly BindableProperty IsActivatedProperty = BindableProperty.Create(nameof(IsActivated), typeof(bool), typeof(Ticket_0), false, BindingMode.TwoWay, null, SetTicketBarColor);
         #endregion
 
-        #region public static readonly BindableProperty IsExpiredProperty = BindableProperty.Create(nameof(IsExpired), typeof(bool), typeof(Ticket_0), false, BindingMode.TwoWay);
+        #region public static readonly BindableProperty IsExpiredProperty = BindableProperty.Create(nameof(IsExpired), typeof(bool), typeof(Ticket_0), false, BindingMode.TwoWay, null, SetTicketBarColor);
         /// <summary>
-        /// No callback is registered here, unlike IsActivated.
+        /// Shares SetTicketBarColor with IsActivated.
         /// </summary>
-        public static readonly BindableProperty IsExpiredProperty = BindableProperty.Create(nameof(IsExpired), typeof(bool), typeof(Ticket_0), false, BindingMode.TwoWay);
+        public static readonly BindableProperty IsExpiredProperty = BindableProperty.Create(nameof(IsExpired), typeof(bool), typeof(Ticket_0), false, BindingMode.TwoWay, null, SetTicketBarColor);
         #endregion
 
         #region public static readonly BindableProperty IsTicketNumEnabledProperty = BindableProperty.Create(nameof(IsTicketNumEnabled), typeof(bool), typeof(Ticket_0), false, BindingMode.TwoWay, null, IsTicketNumEnabledChangedHandler);
