@@ -75,8 +75,13 @@ namespace Cyvito.Tests
             await s.WaitFor("IdentifierDetailsPage");
             var card = account.Mediums.Single(m => m.TypeId == 1);
 
+            // A name the server refuses (a blank one) leaves the card as it was, and the app runs on.
+            AppSession.Answer(" ");
+            await s.Tap("Rename");
+            await s.Until(() => AppSession.Dialogs.Any(d => d.Contains("A name is required")));
+            Assert.Equal("Cyvito card 2345", card.Name);
             AppSession.Answer("School pass");
-            await s.Run("RenameCommand");
+            await s.Tap("Rename");
             await s.Until(() => card.Name == "School pass");
 
             await s.Until(() => ((dynamic)s.Vm).IsPrivButtonVisible);

@@ -196,11 +196,16 @@ namespace Cyvito.ViewModels.Page
       // A cancelled or empty prompt sends nothing and leaves the name unchanged.
       if (!string.IsNullOrEmpty(res))
       {
-        await App.ClientService.SetMediumName(Identifier.Id, res);
-        MessagingCenter.Send(this, $"{MsgCenterMsg.MSG_REFRESH_IDENTIFIERS}");
-        // The local name changes only after the server call returns, so a failed call leaves the
-        // old name shown.
-        Identifier.Name = res;
+        if (await ExecuteBackgroundActionAsync(async () =>
+        {
+          await App.ClientService.SetMediumName(Identifier.Id, res);
+        }))
+        {
+          MessagingCenter.Send(this, $"{MsgCenterMsg.MSG_REFRESH_IDENTIFIERS}");
+          // The local name changes only after the server call returns, so a failed call leaves the
+          // old name shown.
+          Identifier.Name = res;
+        }
       }
     }
 
