@@ -1389,6 +1389,7 @@ namespace Cyvito.ViewModels.Page
                     }
                     else
                     {
+                        PageSource = "";
                         PageSource = paymentUrls[PaymentUrlIndex];
                     }
                 }
