@@ -32,8 +32,8 @@ namespace Cyvito.ViewModels.Page
 			PageTitle = LocalizationString.PasswordRecoveryPage_Title;
 			PhoneNumber = App.Settings.UserPhone;
 
-			// The can-execute delegate always returns false, and nothing shown re-queries it.
-			RecoverPassword = new Command(async () => await DoRecoverPassword(), () => false);
+			// The form is validated inside DoRecoverPassword, so the command is always enabled.
+			RecoverPassword = new Command(async () => await DoRecoverPassword());
 		}
 
 		#endregion
