@@ -383,7 +383,11 @@ namespace Cyvito.ViewModels.Page
 			IsBarcodeVisible2 = BarcodeValue != null;
 
 			if (!IsBarcodeVisible2)
+			{
+				lock (timerLock)
+					timerIsActive = false;
 				return;
+			}
 
 			// The interval is this value times 4, so 1 gives a 4-second refresh.
 			const double barcodeChangingTimerSeconds = 1; // Each 4 seconds
