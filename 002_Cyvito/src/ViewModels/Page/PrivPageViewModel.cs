@@ -217,6 +217,10 @@ namespace Cyvito.ViewModels.Page
                 // Priv_id 0 always passes.
                 IsDocPickerVisible = false;
                 IsDocVisible = false;
+                SelectedDoc = null;
+                DocSer = "";
+                DocNum = "";
+                DocDate = DateTime.Now;
             }
             else
             {
@@ -236,6 +240,10 @@ namespace Cyvito.ViewModels.Page
                 {
                     IsDocPickerVisible = false;
                     IsDocVisible = false;
+                    SelectedDoc = null;
+                    DocSer = "";
+                    DocNum = "";
+                    DocDate = DateTime.Now;
                     SetPrivCommand?.ChangeCanExecute();
                 }
                 else
