@@ -234,7 +234,7 @@ namespace Cyvito.ViewModels.Page
                 }
                 else
                 {
-                    if (string.IsNullOrEmpty(PhoneNumber) && string.IsNullOrEmpty(Email)) return string.Format(LocalizationString.Common_FieldIsMandatory, LocalizationString.Common_Phone);
+                    if (string.IsNullOrEmpty(PhoneNumber) && (string.IsNullOrEmpty(Email) || IsPhoneMandatory)) return string.Format(LocalizationString.Common_FieldIsMandatory, LocalizationString.Common_Phone);
                     if (!string.IsNullOrEmpty(PhoneNumber) && !IsPhoneValid) return string.Format(LocalizationString.Common_FieldIsIncorrect, LocalizationString.Common_Phone);
                     if (!string.IsNullOrEmpty(Email) && !IsEmailValid) return string.Format(LocalizationString.Common_FieldIsIncorrect, LocalizationString.Common_Email);
                 }
