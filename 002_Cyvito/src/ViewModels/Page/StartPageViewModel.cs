@@ -53,12 +53,16 @@ namespace Cyvito.ViewModels.Page
                  if (apVersionRes != null && !string.IsNullOrEmpty(apVersionRes.Id))
                  {
                      // Reference data is refetched only when the server's version id changes. The
-                     // id is stored first, so a null data result is kept until the id changes
-                     // again.
+                     // id is stored only after the data arrives, so a failed fetch is retried on
+                     // the next start.
                      if ((App.Settings.ApVersionGetResponse ?? "") != (apVersionRes.Id ?? ""))
                      {
-                         App.Settings.ApVersionGetResponse = apVersionRes.Id;
-                         App.Settings.ApDataGetResponse = (await App.ClientService.ApDataGet(apVersionRes.Id))?.ToList();
+                         var apData = (await App.ClientService.ApDataGet(apVersionRes.Id))?.ToList();
+                         if (apData != null)
+                         {
+                             App.Settings.ApDataGetResponse = apData;
+                             App.Settings.ApVersionGetResponse = apVersionRes.Id;
+                         }
                      }
                  }
              }, null, false);
