@@ -54,7 +54,7 @@ namespace Cyvito.ApiClient
 
         public string Format(object value, System.Reflection.ICustomAttributeProvider attributeProvider, Type type)
         {
-            // Primitive, string, enum and decimal values become a single string; any other object
+            // Primitive, string, enum, decimal and other value types become a single string; any other object
             // is flattened into a key=value query string.
             return value.SerializeToQueryString(UrlArraySeparator);
         }
@@ -227,7 +227,7 @@ namespace Cyvito.ApiClient
 
         private static bool CheckIsPrimitive(Type type, TypeInfo typeInfo)
         {
-            return typeInfo.IsPrimitive || type == typeof(string) || typeInfo.IsEnum || type == typeof(decimal);
+            return typeInfo.IsPrimitive || type == typeof(string) || typeInfo.IsEnum || type == typeof(decimal) || typeInfo.IsValueType;
         }
 
         private static Dictionary<string, string> GetProperties(object @object, string arraySeparator, int recursionLevel = 0)
@@ -260,7 +260,7 @@ namespace Cyvito.ApiClient
                     // "a<{replace}>b" under the formatter's separator.
                     Type arrayType = typeInfo.IsGenericType ? typeInfo.GenericTypeArguments.First() : type.GetElementType();
 
-                    // Collections whose element type is not primitive, string, enum or decimal are
+                    // Collections whose element type is not primitive, string, enum, decimal or a value type are
                     // left out of the query string entirely.
                     if (CheckIsPrimitive(arrayType, arrayType.GetTypeInfo()))
                     {
