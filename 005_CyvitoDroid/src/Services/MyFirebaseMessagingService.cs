@@ -67,7 +67,7 @@ namespace Cyvito.Droid.Services
             var intent = new Intent(this, typeof(MainActivity));
             intent.AddFlags(ActivityFlags.ClearTop);
             // OneShot allows the pending intent to be sent only once.
-            var pendingIntent = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.OneShot);
+            var pendingIntent = PendingIntent.GetActivity(this, notificationCounter, intent, PendingIntentFlags.OneShot);
 
             // Build the notification:
             var notificationBuilder = Build.VERSION.SdkInt >= BuildVersionCodes.O ? new Android.App.Notification.Builder(this, MainActivity.CHANNEL_ID) : new Android.App.Notification.Builder(this);
