@@ -422,7 +422,7 @@ namespace Cyvito.Droid.Services.Nfc
 
         private MediumNFCInfo GetBrelok(Android.Nfc.Tag tag)
         {
-            return new MediumNFCInfo { UID = GetUIDTokenString(tag), MediumType = (int)DoorMediumType.Brelok };
+            return new MediumNFCInfo { UID = GetUIDToken(tag) == null ? null : GetUIDTokenString(tag), MediumType = (int)DoorMediumType.Brelok };
         }
     }
 
