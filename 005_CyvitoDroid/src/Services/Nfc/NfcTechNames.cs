@@ -21,7 +21,15 @@ namespace Cyvito.Droid.Services.Nfc
         /// </summary>
         public static string[][] TechLists = new string[][]
         {
-            new string[]{IsoDep, MifareClassic,MifareUltralight,Ndef,NdefFormatable,NfcA,NfcB,NfcF,NfcV }
+            new string[]{IsoDep},
+            new string[]{MifareClassic},
+            new string[]{MifareUltralight},
+            new string[]{Ndef},
+            new string[]{NdefFormatable},
+            new string[]{NfcA},
+            new string[]{NfcB},
+            new string[]{NfcF},
+            new string[]{NfcV}
         };
     }
 }
