@@ -22,7 +22,7 @@ namespace Cyvito.Droid.Services.OTP
             SmsRetrieverClient client = SmsRetriever.GetClient(Platform.CurrentActivity);
             // Play Services then listens for one matching SMS and reports it through
             // HashKeySMSBroadcastReceiver.
-            client.StartSmsRetriever();
+            client.StartSmsUserConsent(null);
         }
     }
 
