@@ -74,7 +74,8 @@ namespace Cyvito.Droid.Services
             Bitmap resizedImage = Bitmap.CreateScaledBitmap(originalImage, (int)newWidth, (int)newHeight, true);
             // Both bitmaps are recycled as soon as they are no longer needed, which releases
             // native pixel memory without waiting for garbage collection.
-            originalImage.Recycle();
+            if (!resizedImage.Equals(originalImage))
+                originalImage.Recycle();
 
             using (MemoryStream ms = new MemoryStream())
             {
