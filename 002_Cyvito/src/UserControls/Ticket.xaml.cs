@@ -302,6 +302,8 @@ namespace Cyvito.UserControls
             IsTicketNumChangeEnabledPropertyChangedHandler(this, false, false);
             IsUseButtonEnabledChangedHandler(this, false, false);
             IsShowButtonEnabledChangedHandler(this, false, false);
+            TicketsNumLabel.Text = $"{TicketsNum}";
+            TicketsLabel.Text = LocalizationString.Common_Ticket_s;
         }
 
         /// <summary>
