@@ -3,7 +3,7 @@ using Cyvito.UserControls;
 using Xamarin.Forms;
 namespace Cyvito.Pages {
     public partial class NORRAROBuyTicketPage : Cyvito.Pages.Abstract.MainTemplatePage {
-        private sealed partial class adw {
+        private sealed partial class NameCell {
             /// <summary>
             /// Builds a fresh cell on every call, so rows never share views. The label's text
             /// follows the row item's Name property.
@@ -26,10 +26,10 @@ namespace Cyvito.Pages {
                 return new ViewCell { View = row };
             }
         }
-        private sealed class adx {
+        private sealed class LineCell {
             internal object[] parentValues;
             internal NORRAROBuyTicketPage root;
-            public adx () {
+            public LineCell () {
             }
             internal object LoadDataTemplate() {
                 // The 10-unit top and bottom margin gives the row spacing, because this cell does
@@ -68,10 +68,10 @@ namespace Cyvito.Pages {
                 return new ViewCell { View = container };
             }
         }
-        private sealed class ady {
+        private sealed class GroupHeaderCell {
             internal object[] parentValues;
             internal NORRAROBuyTicketPage root;
-            public ady () {
+            public GroupHeaderCell () {
             }
             internal object LoadDataTemplate() {
                 // Every key row has a fixed 60-unit height, and the label is centred vertically

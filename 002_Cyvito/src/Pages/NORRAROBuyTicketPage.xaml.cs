@@ -17,10 +17,10 @@ namespace Cyvito.Pages
 
             // Item templates come from the factories in the page's other parts.
             stepCarousel.ItemTemplate = LoadDataTemplate();
-            serviceList.ItemTemplate = new DataTemplate(new adw().LoadDataTemplate);
-            lineList.ItemTemplate = new DataTemplate(new adx().LoadDataTemplate);
-            tariffRouteList.GroupHeaderTemplate = new DataTemplate(new ady().LoadDataTemplate);
-            tariffRouteList.ItemTemplate = new DataTemplate(new adw().LoadDataTemplate);
+            serviceList.ItemTemplate = new DataTemplate(new NameCell().LoadDataTemplate);
+            lineList.ItemTemplate = new DataTemplate(new LineCell().LoadDataTemplate);
+            tariffRouteList.GroupHeaderTemplate = new DataTemplate(new GroupHeaderCell().LoadDataTemplate);
+            tariffRouteList.ItemTemplate = new DataTemplate(new NameCell().LoadDataTemplate);
             originList.ItemTemplate = CreateStoreTemplate();
             destinationList.ItemTemplate = new DataTemplate(CreateStoreCell);
             fareList.ItemTemplate = CreateTicketPriceTemplate();
