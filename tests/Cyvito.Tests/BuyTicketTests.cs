@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Cyvito.Tests
 {
-    // Issue 11: buying tickets on NORRAROBuyTicketPage, from a service to the tickets list.
+    // Buying tickets on NORRAROBuyTicketPage, from a service to the tickets list.
     [Collection("app")]
     public class BuyTicketTests
     {

@@ -10,7 +10,7 @@ using Launcher = Xamarin.Essentials.Launcher;
 
 namespace Cyvito.Tests
 {
-    // Issue 17: help, about and legal links, tariffs, a support request with a photo, the map.
+    // Help, about and legal links, tariffs, a support request with a photo, the map.
     [Collection("app")]
     public class HelpTests
     {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Cyvito.Tests
 {
-    // Transport cards (issue 13): the list, adding by number or camera, details and concessions.
+    // Transport cards: the list, adding by number or camera, details and concessions.
     [Collection("app")]
     public class IdentifiersTests
     {

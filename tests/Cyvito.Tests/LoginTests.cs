@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Cyvito.Tests
 {
-    // Issue 7: register, log in and recover a password, from the start against the local server.
+    // Register, log in and recover a password, from the start against the local server.
     [Collection("app")]
     public class LoginTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Cyvito.Tests
 {
-    // Adding a card read by NFC (issue 14): the card images are in Cards/ (format: stubs/Android/NfcCard.cs).
+    // Adding a card read by NFC: the card images are in Cards/ (format: stubs/Android/NfcCard.cs).
     [Collection("app")]
     public class NfcTests : IDisposable
     {

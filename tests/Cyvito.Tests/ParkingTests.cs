@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Cyvito.Tests
 {
-    // Issue 18: vehicles, a parking session started, prolonged and finished, permits.
+    // Vehicles, a parking session started, prolonged and finished, permits.
     [Collection("app")]
     public class ParkingTests
     {

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Cyvito.Tests
 {
-    // Issue 9: the wallet home page, and the phone as a virtual travel card at a gate (HCE).
+    // The wallet home page, and the phone as a virtual travel card at a gate (HCE).
     [Collection("app")]
     public class PayAsYouGoTests
     {

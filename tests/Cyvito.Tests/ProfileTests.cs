@@ -15,7 +15,7 @@ using Preferences = Xamarin.Essentials.Preferences;
 
 namespace Cyvito.Tests
 {
-    // Issue 15: profile, balance, personal data, history and its rows, pushes and notifications.
+    // Profile, balance, personal data, history and its rows, pushes and notifications.
     [Collection("app")]
     public class ProfileTests
     {

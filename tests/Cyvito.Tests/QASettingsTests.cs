@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Cyvito.Tests
 {
-    // Issue 19: the hidden QA page (ten taps on AboutPage's logo): environment, region, logs.
+    // The hidden QA page (ten taps on AboutPage's logo): environment, region, logs.
     [Collection("app")]
     public class QASettingsTests
     {

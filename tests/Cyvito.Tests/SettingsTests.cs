@@ -13,7 +13,7 @@ using static Cyvito.Tests.ProfileTests;
 
 namespace Cyvito.Tests
 {
-    // Issue 16: settings (language, theme, password, push preferences, close account, fingerprint).
+    // Settings (language, theme, password, push preferences, close account, fingerprint).
     [Collection("app")]
     public class SettingsTests
     {

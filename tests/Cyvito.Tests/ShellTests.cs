@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Cyvito.Tests
 {
-    // Issue 8: the side menu, home by login state, log out and the silent re-login.
+    // The side menu, home by login state, log out and the silent re-login.
     [Collection("app")]
     public class ShellTests
     {

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Cyvito.Tests
 {
-    // Issue 10: my tickets, and using a ticket on a card.
+    // My tickets, and using a ticket on a card.
     [Collection("app")]
     public class TicketsTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Cyvito.Tests
 {
-    // Issue 12: the wallet top-up (PaymentPage) and the linked card with auto top-up
+    // The wallet top-up (PaymentPage) and the linked card with auto top-up
     // (ChangePaymentSourcePage), from the menu of a signed-in client.
     [Collection("app")]
     public class TopUpTests
