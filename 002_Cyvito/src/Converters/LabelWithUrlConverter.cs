@@ -18,13 +18,13 @@ namespace Cyvito.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var span = new FormattedString();
+            var formattedString = new FormattedString();
             // The value must be a non-null string, or the regex throws.
             foreach (var item in ProcessString((string)value))
             {
-                span.Spans.Add(CreateSpan(item));
+                formattedString.Spans.Add(CreateSpan(item));
             }
-            return span;
+            return formattedString;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

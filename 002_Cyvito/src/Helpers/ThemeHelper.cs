@@ -28,7 +28,7 @@ namespace Cyvito.Helpers
                 var statusBar = DependencyService.Get<IStatusBarColor>();
                 // This is read after the copy so the status bar gets the new theme's colour.
                 var c = (Color)Application.Current.Resources["ThemeMainColor"];
-                statusBar?.MakeMe(c.GetHexString());
+                statusBar?.SetStatusBarColor(c.GetHexString());
             }
             
             App.Settings.CurrentTheme = theme;

@@ -29,10 +29,10 @@ namespace Cyvito.MarkupExtensions
                 return "";
             }
 
-            ResourceManager temp = new ResourceManager(ResourceId, typeof(TranslateExtension).GetTypeInfo().Assembly);
+            ResourceManager resourceManager = new ResourceManager(ResourceId, typeof(TranslateExtension).GetTypeInfo().Assembly);
             // Looks up with the captured culture. ResourceManager falls back to neutral resources
             // when no culture-specific entry exists.
-            string translation = temp.GetString(Text, ci);
+            string translation = resourceManager.GetString(Text, ci);
 
             if (translation == null)
             {

@@ -65,7 +65,7 @@ namespace Cyvito.Services
         private bool IsFingerprintPassword => !string.IsNullOrEmpty(App.Settings.FingerprintPassword);
         /// <summary>
         /// This is the state left by Logout: the active credentials are cleared, but the
-        /// fingerprint copy written by FinishLogin2 survives.
+        /// fingerprint copy written by CopyLoginToFingerprint survives.
         /// </summary>
         private bool IsLoginUnAuthorized => !IsPhone && !IsEmail && (IsFingerprintPhone || IsFingerprintEmail) && IsFingerprintPassword;
 
@@ -135,7 +135,7 @@ namespace Cyvito.Services
             if (CurrentLoginType == LoginType.Registered)
             {
                 // A response missing required fields ends the session and shows the validation
-                // text. It must run before FinishLogin1, which writes the service URL and barcode
+                // text. It must run before SaveLogin, which writes the service URL and barcode
                 // format from this same response.
                 var antiLoginCheck = RoamingDataValidate(App.Auth.RoamingData);
                 if (!string.IsNullOrEmpty(antiLoginCheck))
@@ -147,15 +147,15 @@ namespace Cyvito.Services
                     return;
                 }
 
-                await FinishLogin1(App.Settings.CountryCode, App.Settings.UserPhone, App.Settings.UserEmail, App.Settings.UserPassword);
-                await FinishLogin2();
+                await SaveLogin(App.Settings.CountryCode, App.Settings.UserPhone, App.Settings.UserEmail, App.Settings.UserPassword);
+                await CopyLoginToFingerprint();
             }
             else
             {
-                // The anonymous path stores null credentials, so FinishLogin2 also clears the
+                // The anonymous path stores null credentials, so CopyLoginToFingerprint also clears the
                 // fingerprint copy.
-                await FinishLogin1(null, null, null, null);
-                await FinishLogin2();
+                await SaveLogin(null, null, null, null);
+                await CopyLoginToFingerprint();
             }
         }
         /// <summary>
@@ -188,10 +188,10 @@ namespace Cyvito.Services
                 return;
             }
 
-            await FinishLogin1(code, phone, email, password);
+            await SaveLogin(code, phone, email, password);
 
             // Switching to a different account than the one in the fingerprint copy drops the
-            // cached barcode and fetches a new one. This must happen before FinishLogin2
+            // cached barcode and fetches a new one. This must happen before CopyLoginToFingerprint
             // overwrites the fingerprint fields. A first login with no fingerprint data keeps the
             // barcode.
             if (IsFingerprintPhone && isPhone && isPassword)
@@ -208,7 +208,7 @@ namespace Cyvito.Services
                 await App.BarcodeService.RefreshBarcodeAsync();
             }
 
-            await FinishLogin2();
+            await CopyLoginToFingerprint();
         }
 
         /// <summary>
@@ -224,7 +224,7 @@ namespace Cyvito.Services
                 if (IsAppAuthorized)
                     await App.ClientService.LogOut();
                 RoamingData = new CheckLoginAppResponse();
-                // ApiClient becomes null here. FinishLogin1 dereferences it, so it must be
+                // ApiClient becomes null here. SaveLogin dereferences it, so it must be
                 // recreated before the next successful login.
                 App.ApiClient = null;
                 App.Settings.CountryCode = null;
@@ -240,7 +240,7 @@ namespace Cyvito.Services
 
         /// <summary>
         /// Finishes phone registration with the SMS code. The password is not sent to the server
-        /// here, only stored locally by FinishLogin1.
+        /// here, only stored locally by SaveLogin.
         /// </summary>
         public async Task FinregClientAppPhone(string code, string phone, string password, string smsCode)
         {
@@ -254,8 +254,8 @@ namespace Cyvito.Services
                    Resources.LocalizationString.Common_Ok);
                 return;
             }
-            await FinishLogin1(code, phone, null, password);
-            await FinishLogin2();
+            await SaveLogin(code, phone, null, password);
+            await CopyLoginToFingerprint();
         }
 
         public async Task FinregClientAppEmail(string email, string password, string smsCode)
@@ -270,8 +270,8 @@ namespace Cyvito.Services
                    Resources.LocalizationString.Common_Ok);
                 return;
             }
-            await FinishLogin1(null, null, email, password);
-            await FinishLogin2();
+            await SaveLogin(null, null, email, password);
+            await CopyLoginToFingerprint();
         }
 
         /// <summary>
@@ -291,8 +291,8 @@ namespace Cyvito.Services
                    Resources.LocalizationString.Common_Ok);
                 return;
             }
-            await FinishLogin1(code, phone, null, password);
-            await FinishLogin2();
+            await SaveLogin(code, phone, null, password);
+            await CopyLoginToFingerprint();
         }
 
         /// <summary>
@@ -333,8 +333,8 @@ namespace Cyvito.Services
                    Resources.LocalizationString.Common_Ok);
                 return;
             }
-            await FinishLogin1(App.Settings.CountryCode, App.Settings.UserPhone, App.Settings.UserEmail, newPassword);
-            await FinishLogin2();
+            await SaveLogin(App.Settings.CountryCode, App.Settings.UserPhone, App.Settings.UserEmail, newPassword);
+            await CopyLoginToFingerprint();
         }
 
         #region Helpers
@@ -387,7 +387,7 @@ namespace Cyvito.Services
         /// Persists credentials and applies server settings. It runs only after validation has
         /// passed. Parse failures of the barcode format or theme leave the previous settings.
         /// </summary>
-        private async Task FinishLogin1(string code, string phone, string email, string password)
+        private async Task SaveLogin(string code, string phone, string email, string password)
         {
             App.Log.LogEvent(nameof(LogEvent.Login), new Dictionary<string, string> { { "state", "success" } });
             // This reads the credentials still stored from before this call. A first interactive
@@ -425,7 +425,7 @@ namespace Cyvito.Services
         /// Mirrors the active credentials into the fingerprint fields. Logout leaves these fields,
         /// which is what produces the UnAuthorized state later.
         /// </summary>
-        private async Task FinishLogin2()
+        private async Task CopyLoginToFingerprint()
         {
             App.Settings.FingerprintCountryCode = App.Settings.CountryCode;
             App.Settings.FingerprintPhone = App.Settings.UserPhone;

@@ -6,6 +6,6 @@ namespace Cyvito.Services
         /// The colour arrives as a string; the platform implementation decides which formats it
         /// accepts.
         /// </summary>
-        void MakeMe(string color);
+        void SetStatusBarColor(string color);
     }
 }

@@ -63,24 +63,24 @@ namespace Cyvito.ViewModels
             // RequestText yields "", and text without the marker is returned unchanged.
             get
             {
-                var string1 = RequestText ?? "";
+                var text = RequestText ?? "";
                 try
                 {
-                    if (string1.Length > 0)
+                    if (text.Length > 0)
                     {
                         var lookFor = " Request] Host: ";
-                        var ix = string1.IndexOf(lookFor);
+                        var ix = text.IndexOf(lookFor);
                         if (ix >= 0)
                         {
                             // The search starts at the marker, so the link ends at that entry's
                             // line break and the break stays outside it. With no break, the link
                             // runs to the end of the text.
-                            int ixLineBreak = string1.IndexOf('\n', ix);
+                            int ixLineBreak = text.IndexOf('\n', ix);
                             if (ixLineBreak < 0)
-                                ixLineBreak = string1.Length;
+                                ixLineBreak = text.Length;
 
-                            string1 = string1.Substring(0, ix + lookFor.Length) +
-                                      "<a href=\"\">" + string1.Substring(ix + lookFor.Length, ixLineBreak - ix - lookFor.Length) + "</a>" + string1.Substring(ixLineBreak);
+                            text = text.Substring(0, ix + lookFor.Length) +
+                                      "<a href=\"\">" + text.Substring(ix + lookFor.Length, ixLineBreak - ix - lookFor.Length) + "</a>" + text.Substring(ixLineBreak);
                         }
                     }
                 }
@@ -89,7 +89,7 @@ namespace Cyvito.ViewModels
                     // do not break console output
                 }
 
-                return string1;
+                return text;
             }
         }
 

@@ -9,7 +9,7 @@ namespace Cyvito.Droid.Services
         /// <summary>
         /// ParseColor expects a string like "#RRGGBB" or "#AARRGGBB" and throws on other input.
         /// </summary>
-        public void MakeMe(string color)
+        public void SetStatusBarColor(string color)
         {
             if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {

@@ -314,10 +314,8 @@ namespace Cyvito.ViewModels.Page
             return await ExecuteBackgroundActionAsync(
                 async () =>
                 {
-                    var a = await App.ClientService.ListIdType();
-                    var alltypes = a.ToList(); // все типы
-                    var tt = await App.ClientService.GetMediumTypesToAdd(); // типы которые можно добавить
-                    var typesToAdd = tt.ToList();
+                    var alltypes = (await App.ClientService.ListIdType()).ToList(); // все типы
+                    var typesToAdd = (await App.ClientService.GetMediumTypesToAdd()).ToList(); // типы которые можно добавить
 
                     if (Device.RuntimePlatform == Device.Android)
                     {
@@ -453,30 +451,30 @@ namespace Cyvito.ViewModels.Page
             }
         }
 
-        void UpdateFields(NFCReadingPopupViewModel s)
+        void UpdateFields(NFCReadingPopupViewModel popup)
         {
             // Card data read over NFC fills the fields according to the medium type it reports.
-            var cardpar = s.cardData;
-            if (cardpar == null)
+            var cardData = popup.cardData;
+            if (cardData == null)
                 return;
-            switch (cardpar.MediumType)
+            switch (cardData.MediumType)
             {
                 case 2:
                     Series = "";
-                    Number = cardpar.PAN;
+                    Number = cardData.PAN;
                     // The NFC expiry is in YYMM order, the reverse of the scanner's format. For
                     // example, "2807" gives year 2028 and month 7.
-                    if (int.TryParse(cardpar.ExpDate.Substring(2, 2), out int m))
+                    if (int.TryParse(cardData.ExpDate.Substring(2, 2), out int m))
                         ValidThruMo = m;
 
-                    if (int.TryParse(DateTime.Now.Year.ToString().Substring(0, 2) + cardpar.ExpDate.Substring(0, 2), out int y))
+                    if (int.TryParse(DateTime.Now.Year.ToString().Substring(0, 2) + cardData.ExpDate.Substring(0, 2), out int y))
                         ValidThruYear = y;
                     break;
                 case 1:
                     Series = "";
                     // Type 1 numbers are left-padded with zeros to 10 digits, e.g. "12345" becomes
                     // "0000012345".
-                    Number = cardpar.PAN?.PadLeft(10, '0');
+                    Number = cardData.PAN?.PadLeft(10, '0');
                     break;
                 case 3:
                 case 4:
@@ -484,15 +482,15 @@ namespace Cyvito.ViewModels.Page
                 case 20: // кошелек клубной карты
                 case 110: //комплексная скидка
                     Series = "";
-                    Number = cardpar.PAN;
+                    Number = cardData.PAN;
                     break;
                 // Any other medium is treated as an other card: the name and UID fill the free
                 // fields and the masked fields are cleared.
                 default:
                     Series = "";
                     Number = "";
-                    OtherCardName = cardpar.OName;
-                    OtherCardUID = cardpar.UID;
+                    OtherCardName = cardData.OName;
+                    OtherCardUID = cardData.UID;
                     OtherCardNameEnability = true;
 
                     break;

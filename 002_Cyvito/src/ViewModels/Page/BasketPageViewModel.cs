@@ -28,10 +28,10 @@ namespace Cyvito.ViewModels.Page {
             // even when loading fails, which leaves the page with empty lists.
             await ExecuteBackgroundActionAsync(
                 async () => {
-                    var idl = await App.ClientService.ListBasketItem(_historyViewModel.BskId);
-                    var srcl = await App.ClientService.ListBasketSources(_historyViewModel.BskId);
-                    Basket = new ObservableCollection<ListBasketItemResponse>(idl);
-                    Sources = new ObservableCollection<ListBasketSourcesResponse>(srcl);
+                    var basketItems = await App.ClientService.ListBasketItem(_historyViewModel.BskId);
+                    var basketSources = await App.ClientService.ListBasketSources(_historyViewModel.BskId);
+                    Basket = new ObservableCollection<ListBasketItemResponse>(basketItems);
+                    Sources = new ObservableCollection<ListBasketSourcesResponse>(basketSources);
                 },
                 isExecutingEnabled: false
             );

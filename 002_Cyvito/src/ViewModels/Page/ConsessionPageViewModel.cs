@@ -187,13 +187,13 @@ namespace Cyvito.ViewModels.Page
 
 				if (privCatId > 0)
 				{
-					var privName = privs.Where(x => x.Priv_id == privCatId)
+					var priv = privs.Where(x => x.Priv_id == privCatId)
 						.FirstOrDefault();
 
 					// An id not in the category list keeps the full-fare label, but the document
 					// fields and photo below are still shown.
-					if (privName != null)
-						Category = privName.Priv_name;
+					if (priv != null)
+						Category = priv.Priv_name;
 
 					DocType = persData.DocType;
 

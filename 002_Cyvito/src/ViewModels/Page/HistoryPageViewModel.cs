@@ -78,7 +78,7 @@ namespace Cyvito.ViewModels.Page
             }
         }
 
-        ICommand _eventItemSelect;
+        ICommand _historyItemSelect;
 
         public ICommand Filter { get; }
 
@@ -101,15 +101,15 @@ namespace Cyvito.ViewModels.Page
 
         public ICommand HistoryItemSelect
         {
-            get => _eventItemSelect;
+            get => _historyItemSelect;
             set
             {
-                if (Equals(_eventItemSelect, value))
+                if (Equals(_historyItemSelect, value))
                 {
                     return;
                 }
 
-                _eventItemSelect = value;
+                _historyItemSelect = value;
                 OnPropertyChanged(nameof(HistoryItemSelect));
             }
         }
@@ -131,36 +131,36 @@ namespace Cyvito.ViewModels.Page
             }
         }
 
-        string _operationType;
+        string _selectedType;
 
         public string SelectedType
         {
-            get => _operationType;
+            get => _selectedType;
             set
             {
-                if (string.Equals(_operationType, value, StringComparison.Ordinal))
+                if (string.Equals(_selectedType, value, StringComparison.Ordinal))
                 {
                     return;
                 }
 
-                _operationType = value;
+                _selectedType = value;
                 OnPropertyChanged(nameof(SelectedType));
             }
         }
 
-        int _operationType2;
+        int _selectedTypeIndex;
 
         public int SelectedTypeIndex
         {
-            get => _operationType2;
+            get => _selectedTypeIndex;
             set
             {
-                if (_operationType2 == value)
+                if (_selectedTypeIndex == value)
                 {
                     return;
                 }
 
-                _operationType2 = value;
+                _selectedTypeIndex = value;
                 OnPropertyChanged(nameof(SelectedTypeIndex));
             }
         }

@@ -1443,24 +1443,24 @@ namespace Cyvito.ViewModels.Page
         /// </summary>
         private List<AddBasketRequest.Basketitem> GetBasketitems()
         {
-            var tmp = new List<AddBasketRequest.Basketitem>();
+            var basketItems = new List<AddBasketRequest.Basketitem>();
 
             if (TicketItems?.Count > 0)
             {
-                foreach (var ti in TicketItems)
+                foreach (var ticket in TicketItems)
                 {
-                    tmp.Add(new AddBasketRequest.Basketitem
+                    basketItems.Add(new AddBasketRequest.Basketitem
                     {
-                        TrfId = ti.FareId,
-                        Cnt = ti.TicketsNum,
-                        StopFrom = ti.FromStationId,
-                        StopTo = ti.ToStationId,
-                        FromDate = ti.ValidFrom,
+                        TrfId = ticket.FareId,
+                        Cnt = ticket.TicketsNum,
+                        StopFrom = ticket.FromStationId,
+                        StopTo = ticket.ToStationId,
+                        FromDate = ticket.ValidFrom,
                     });
                 }
             }
 
-            return tmp;
+            return basketItems;
         }
 
         //--------------- Fare -----------------//

@@ -282,8 +282,8 @@ namespace Cyvito.ViewModels.Page
                 async () =>
                 {
                     // Получить список стран, из которых можно регистрироваться в роуминге и запомнить страну по умолчанию
-                    var countryCode = await App.RoamingService.GetCountryCode();
-                    Countries = countryCode.ToList();
+                    var countries = await App.RoamingService.GetCountryCode();
+                    Countries = countries.ToList();
                     // Registration reads SelectedCountry.Code, so it relies on a country marked
                     // IsDefault. Nothing in ValidationMessage checks the country.
                     SelectedCountry = Countries.FirstOrDefault(x => x.IsDefault);

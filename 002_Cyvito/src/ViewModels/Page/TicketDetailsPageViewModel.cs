@@ -36,7 +36,7 @@ namespace Cyvito.ViewModels.Page
 
         private HistoryViewModel _historyItem;
 
-        public HistoryViewModel _history
+        public HistoryViewModel HistoryItem
         {
             get { return _historyItem; }
             set
@@ -571,7 +571,7 @@ namespace Cyvito.ViewModels.Page
         {
             PageTitle = LocalizationString.TicketDetailsPage_Title;
             // Init reads TrnId and IsDeferred from this item, so it must be set before Init runs.
-            _history = history;
+            HistoryItem = history;
 
             // Opens the receipt link with the system launcher. An empty or null link does nothing.
             // Any exception from launching is swallowed, so the command never throws to the
@@ -602,7 +602,7 @@ namespace Cyvito.ViewModels.Page
             // page fields may be only partly filled.
             if (!await ExecuteBackgroundActionAsync(async () =>
             {
-                TicketInfo ticket = await App.ClientService.GetTicket(_history.TrnId, _history.IsDeferred);
+                TicketInfo ticket = await App.ClientService.GetTicket(HistoryItem.TrnId, HistoryItem.IsDeferred);
 
                 BackImage = "back1.jpg";
 
@@ -678,7 +678,7 @@ namespace Cyvito.ViewModels.Page
                         // deferred. The end time uses the same MinValue and offset rule as the
                         // start time, with EndTimeTz. IsClosed is only ever set to true here and
                         // is never reset to false.
-                        if (!_history.IsDeferred)
+                        if (!HistoryItem.IsDeferred)
                         {
                             EndStop = ticket.EndStop;
                             EndTime = ticket.EndTime > DateTime.MinValue ?

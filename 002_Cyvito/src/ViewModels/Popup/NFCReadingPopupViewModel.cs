@@ -36,7 +36,7 @@ namespace Cyvito.ViewModels.Popup
             }
             OpenSettings = new Command(() =>
             {
-                OSettings();
+                OpenNfcSettings();
             });
             Cancel = new Command(async () =>
             {
@@ -236,7 +236,7 @@ namespace Cyvito.ViewModels.Popup
                 {
                     case NfcAdapterStatus.Enabled:
                         // The reader is started before the handler is attached, and Dispose
-                        // reverses both only while status is AdapterOK.
+                        // reverses both only while status is Enabled.
                         App.NfcReader.Start();
                         App.NfcReader.OnTagDiscovered += NfcHandler;
                         CurrentPageState = LayoutState.Custom;
@@ -265,7 +265,7 @@ namespace Cyvito.ViewModels.Popup
                 return false;
             }
         }
-        private void OSettings()
+        private void OpenNfcSettings()
         {
 
             App.NfcReader.GoToNFCSettings();

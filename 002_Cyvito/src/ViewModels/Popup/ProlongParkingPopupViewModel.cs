@@ -85,11 +85,11 @@ namespace Cyvito.ViewModels.Popup
             try
             {
                 PriceStr = "";
-                var x = await App.ClientService.GetParkingProlongPrice(PrkId,
+                var price = await App.ClientService.GetParkingProlongPrice(PrkId,
                     (int) ParkingTime.TotalMinutes);
 
                 PriceStr =
-                    $"{LocalizationString.Common_Price}: {string.Format("{0:" + App.Auth.RoamingData.CurrencyFormat + "}", x?.Price)}";
+                    $"{LocalizationString.Common_Price}: {string.Format("{0:" + App.Auth.RoamingData.CurrencyFormat + "}", price?.Price)}";
 
                 saveCommandCanExecute = true;
                 SaveCommand?.ChangeCanExecute();

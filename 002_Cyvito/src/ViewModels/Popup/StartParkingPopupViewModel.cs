@@ -150,10 +150,10 @@ namespace Cyvito.ViewModels.Popup
             try
             {
                 PriceStr = "";
-                var x = await App.ClientService.GetParkingPrice(SelectedVehicle.VehId, ParkingPlace,
+                var price = await App.ClientService.GetParkingPrice(SelectedVehicle.VehId, ParkingPlace,
                     (int) ParkingTime.TotalMinutes);
 
-                PriceStr = $"{LocalizationString.Common_Price}: {string.Format("{0:" + App.Auth.RoamingData.CurrencyFormat + "}", x?.Price)}";
+                PriceStr = $"{LocalizationString.Common_Price}: {string.Format("{0:" + App.Auth.RoamingData.CurrencyFormat + "}", price?.Price)}";
 
                 saveCommandCanExecute = true;
                 SaveCommand?.ChangeCanExecute();
