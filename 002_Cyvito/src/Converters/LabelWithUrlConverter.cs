@@ -50,8 +50,7 @@ namespace Cyvito.Converters
 
         private IList<StringSection> ProcessString(string rawText)
         {
-            var pattern = spanPattern;
-            var regex = new Regex(pattern, RegexOptions.Singleline);
+            var regex = new Regex(spanPattern, RegexOptions.Singleline);
             var matches = regex.Matches(rawText);
 
             var retVal = new List<StringSection>();

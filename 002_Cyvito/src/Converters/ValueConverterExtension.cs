@@ -18,7 +18,7 @@ namespace Cyvito.Converters
 
 		object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider)
 		{
-			return ((IMarkupExtension<IValueConverter>)this).ProvideValue(serviceProvider);
+			return ProvideValue(serviceProvider);
 		}
 	}
 }

@@ -59,8 +59,7 @@ namespace Cyvito.Helpers
 
 		public static List<Uri> GetUrls(string rawText)
 		{
-			var pattern = spanPattern;
-			var regex = new Regex(pattern, RegexOptions.Singleline);
+			var regex = new Regex(spanPattern, RegexOptions.Singleline);
 			// rawText must not be null, or Regex.Matches throws ArgumentNullException.
 			var matches = regex.Matches(rawText);
 

@@ -409,9 +409,7 @@ namespace Cyvito.Services
       popup.BindingContext = vm;
       // The popup is shown through the current detail navigation, so it needs InitNavigation to
       // have run first.
-      var result = await Nav.ShowPopupAsync(popup).ConfigureAwait(false);
-
-      return result;
+      return await Nav.ShowPopupAsync(popup).ConfigureAwait(false);
     }
 
     public void InitNavigation()

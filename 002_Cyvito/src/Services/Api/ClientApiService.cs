@@ -156,8 +156,7 @@ namespace Cyvito.Services.Api
         public async Task<ApAdGetResponse> ApAdGet()
         {
             var service = await GetService(); 
-            var result = await CacheService.GetWithCacheAsync<ApAdGetResponse>(() => service?.ApAdGet(App.Lang, _authToken), _expirationInstant);
-            return result;
+            return await CacheService.GetWithCacheAsync<ApAdGetResponse>(() => service?.ApAdGet(App.Lang, _authToken), _expirationInstant);
         }
 
         public async Task<ApAdBnrGetResponse> ApAdBnrGet(string id)
@@ -236,8 +235,7 @@ namespace Cyvito.Services.Api
 
         public async Task<PersDataResponse> PersData()
         {
-            var r = await (await GetService())?.PersData(App.Lang, _authToken);
-            return r;
+            return await (await GetService())?.PersData(App.Lang, _authToken);
         }
 
         public async Task Changepassword(string oldPassword, string newPassword)
@@ -381,8 +379,7 @@ namespace Cyvito.Services.Api
         {
             var service = await GetService();
             // paramName is part of the cache key, so each parameter is cached on its own.
-            var result = await CacheService.GetWithCacheAsync<string>(() => service?.GetSettingsParam(paramName, App.Lang, _authToken), _expirationInstant, new[] { paramName });
-            return result;
+            return await CacheService.GetWithCacheAsync<string>(() => service?.GetSettingsParam(paramName, App.Lang, _authToken), _expirationInstant, new[] { paramName });
         }
 
         public async  Task<IReadOnlyList<Priv>> GetPrivileges(int mediumId)
@@ -463,8 +460,7 @@ namespace Cyvito.Services.Api
         public async Task<IReadOnlyList<ListTicketAvlIdResponse>> ListTicketAvlId()
         {
             var service = await GetService();
-            var r = await service?.ListTicketAvlId(App.Lang);
-            return r;
+            return await service?.ListTicketAvlId(App.Lang);
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace Cyvito.Services.Barcode
                 byte[] encryptedBarcode = Convert.FromBase64String(barCode);
                 // Byte 3 is set to 3 before the CRC is computed, so the header value is included
                 // in the checksum.
-                encryptedBarcode[3] = (byte)3;
+                encryptedBarcode[3] = 3;
 
                 #region UTC Time
                 //UTC Time

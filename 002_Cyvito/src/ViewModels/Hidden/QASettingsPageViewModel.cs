@@ -115,8 +115,7 @@ namespace Cyvito.ViewModels.Hidden
             // The region list needs a signed-in app. Without one, Regions stays null and the
             // region picker is hidden through IsRegionVisible.
             if (App.Auth.IsAppAuthorized) {
-                var res = await App.RoamingService.GetRegionList ();
-                Regions = res.ToList ();
+                Regions = (await App.RoamingService.GetRegionList ()).ToList ();
 
                 SelectedRegion = Regions.Where (
                     (x) => x.RgnId == App.Auth.RoamingData.HomeReg

@@ -218,8 +218,7 @@ namespace Cyvito.ViewModels.Page
         /// </summary>
         public override async Task<bool> Init()
         {
-            var result = await base.Init();
-            if (!result)
+            if (!await base.Init())
             {
                 return false;
             }

@@ -77,8 +77,6 @@ namespace Cyvito.ViewModels.Popup
 
         private async void GetPrice()
         {
-            _ = ParkingTime;
-
             if ((int) ParkingTime.TotalMinutes == 0)
                 return;
 
@@ -101,8 +99,6 @@ namespace Cyvito.ViewModels.Popup
 
         private async Task SaveHandler()
         {
-            _ = ParkingTime;
-
             if ((int) ParkingTime.TotalMinutes == 0)
             {
                 return;
