@@ -128,7 +128,7 @@ namespace Cyvito.ViewModels.Page
         /// <summary>
         /// Type 17 is added through Apple Pay, so no series or number fields are shown for it.
         /// </summary>
-        public bool SerialAndNumberVisibility => (SelectedIdentifierType != null && SelectedIdentifierType.Id != 17 && (SerialVisibility || NumberVisibility));
+        public bool SerialAndNumberVisibility => (SelectedIdentifierType != null && SelectedIdentifierType.Id != MediumType.MEDIUM_APPLEPAY && (SerialVisibility || NumberVisibility));
 
         public bool IsExpireVisible
         {
@@ -137,7 +137,7 @@ namespace Cyvito.ViewModels.Page
                 if (SelectedIdentifierType == null)
                     return false;
 
-                if (SelectedIdentifierType.Id == 17)
+                if (SelectedIdentifierType.Id == MediumType.MEDIUM_APPLEPAY)
                     return false;
 
                 if (SelectedIdentifierType.ViewType == ViewType.NumberExpire)
@@ -160,7 +160,7 @@ namespace Cyvito.ViewModels.Page
 
                 // Type 998 is the Android-only NFC "other card" entry, which takes a free name and
                 // UID instead of masked fields.
-                if (SelectedIdentifierType.Id == 998)
+                if (SelectedIdentifierType.Id == MediumType.MEDIUM_BRELOK)
                     return true;
 
                 return false;
@@ -231,9 +231,9 @@ namespace Cyvito.ViewModels.Page
         /// These checks are true for every type except 998, so they only block saving on the NFC
         /// other-card entry.
         /// </summary>
-        public bool IsOtherCardUIDValid => SelectedIdentifierType?.Id != 998 || !string.IsNullOrEmpty(OtherCardUID);
+        public bool IsOtherCardUIDValid => SelectedIdentifierType?.Id != MediumType.MEDIUM_BRELOK || !string.IsNullOrEmpty(OtherCardUID);
 
-        public bool IsOtherCardNameValid => SelectedIdentifierType?.Id != 998 || !string.IsNullOrEmpty(OtherCardName);
+        public bool IsOtherCardNameValid => SelectedIdentifierType?.Id != MediumType.MEDIUM_BRELOK || !string.IsNullOrEmpty(OtherCardName);
 
         /// <summary>
         /// A type whose view type is None has no number field, so the number counts as valid.
@@ -246,7 +246,7 @@ namespace Cyvito.ViewModels.Page
         /// Apple Pay (type 17) skips the field checks because its data comes from the payment
         /// sheet.
         /// </summary>
-        public bool IsSaveEnabled => SelectedIdentifierType?.Id == 17 || (IsSeriesValid && IsNumberValid && IsOtherCardUIDValid && IsOtherCardNameValid);
+        public bool IsSaveEnabled => SelectedIdentifierType?.Id == MediumType.MEDIUM_APPLEPAY || (IsSeriesValid && IsNumberValid && IsOtherCardUIDValid && IsOtherCardNameValid);
 
         public int ValidThruMo { get => _validThruMo; set { if (_validThruMo == value) return; _validThruMo = value; OnPropertyChanged(); } }
         int _validThruMo = 1;
@@ -321,12 +321,12 @@ namespace Cyvito.ViewModels.Page
                     {
                         // The NFC other-card type is not returned by the server, so it is added on
                         // Android only.
-                        typesToAdd.Add(998);
+                        typesToAdd.Add(MediumType.MEDIUM_BRELOK);
                     }
 
                     // Apple Pay is offered only when the server knows type 17 and the device can
                     // pay with supported networks.
-                    if (alltypes.Where(x => x.Id == 17).FirstOrDefault() == null)
+                    if (alltypes.Where(x => x.Id == MediumType.MEDIUM_APPLEPAY).FirstOrDefault() == null)
                     {
                         App.Log.LogEvent(LogEvent.ApplePayMediumTypeNotFound, nameof(Init));
                     }
@@ -343,7 +343,7 @@ namespace Cyvito.ViewModels.Page
                     }, nameof(Init));
                         if (canMakePayments && canMakePaymentsUsingNetworks)
                         {
-                            typesToAdd.Add(17);
+                            typesToAdd.Add(MediumType.MEDIUM_APPLEPAY);
                         }
                     }
 
@@ -361,7 +361,7 @@ namespace Cyvito.ViewModels.Page
         {
             // Offers to open the NFC settings when the adapter is off. The status is read once, in
             // the constructor, so an adapter switched on later is not seen here.
-            if (SelectedIdentifierType.Id == 998 && status == NfcAdapterStatus.Disabled)
+            if (SelectedIdentifierType.Id == MediumType.MEDIUM_BRELOK && status == NfcAdapterStatus.Disabled)
             {
                 if (await App.MessageBox.DisplayAlertAsync(null, LocalizationString.EnableNFCQuestion, LocalizationString.Common_Yes, LocalizationString.Common_No))
                 {
@@ -386,7 +386,7 @@ namespace Cyvito.ViewModels.Page
                         "OK", "Cancel", null, 10, Keyboard.Numeric, "");
                 }
 
-                if (SelectedIdentifierType.Id == 17) // для apple pay отдельный алгоритм добавления идентификатора
+                if (SelectedIdentifierType.Id == MediumType.MEDIUM_APPLEPAY) // для apple pay отдельный алгоритм добавления идентификатора
                 {
                     if (await App.MessageBox.DisplayAlertAsync(null, LocalizationString.ApplePayAddIdWarning,
                     LocalizationString.Common_Yes, LocalizationString.Common_No))
@@ -407,7 +407,7 @@ namespace Cyvito.ViewModels.Page
                     return;
                 }
 
-                if (SelectedIdentifierType.Id == 998)
+                if (SelectedIdentifierType.Id == MediumType.MEDIUM_BRELOK)
                 {
                     await App.ClientService.AddIdByUid(SelectedIdentifierType.Id, OtherCardUID, OtherCardName, IsDependent, checkCode);
                 }

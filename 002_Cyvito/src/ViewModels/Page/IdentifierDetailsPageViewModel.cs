@@ -113,7 +113,7 @@ namespace Cyvito.ViewModels.Page
     /// The benefit button shows only when both flags equal 1 and at least one category has loaded,
     /// so it stays hidden until Init has fetched the categories.
     /// </summary>
-    public bool IsPrivButtonVisible => Identifier?.Dependant == 1 && Identifier?.PrivChange == 1 && PrivCategories?.Count > 0;
+    public bool IsPrivButtonVisible => Identifier?.Dependant == (int)Dependence.Dependent && Identifier?.PrivChange == 1 && PrivCategories?.Count > 0;
 
     public IdentifierDetailsPageViewModel(SingleIdentifierViewModel identifier) 
     { 

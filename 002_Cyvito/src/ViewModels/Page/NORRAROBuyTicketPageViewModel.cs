@@ -84,9 +84,9 @@ namespace Cyvito.ViewModels.Page
                 // The cart step is in every multi-step carousel. SetCarouselState with the Cart
                 // page state leaves the current list as it is, so this keeps the current steps and
                 // only moves to the cart.
-                if (CurrentCarouselState != CART_PAGE_STATE)
+                if (CurrentCarouselState != CART_CAROUSEL_STATE)
                 {
-                    await SetCarouselState(CART_PAGE_STATE);
+                    await SetCarouselState(CART_CAROUSEL_STATE);
                 }
 
                 ClearNextLabels(CART_PAGE_STATE);
@@ -310,9 +310,9 @@ namespace Cyvito.ViewModels.Page
                     FareSelectedItem = null;
                     break;
                 case CART_PAGE_STATE:
-                    if (CurrentCarouselState != CART_PAGE_STATE)
+                    if (CurrentCarouselState != CART_CAROUSEL_STATE)
                     {
-                        await SetCarouselState(CART_PAGE_STATE);
+                        await SetCarouselState(CART_CAROUSEL_STATE);
                     }
                     ClearNextLabels(_state);
                     CurrentPageCustomState = _state;
@@ -596,9 +596,9 @@ namespace Cyvito.ViewModels.Page
                     TicketItems.Add(GetTicketViewModel());
                 }
 
-                if (CurrentCarouselState != CART_PAGE_STATE)
+                if (CurrentCarouselState != CART_CAROUSEL_STATE)
                 {
-                    await SetCarouselState(CART_PAGE_STATE);
+                    await SetCarouselState(CART_CAROUSEL_STATE);
                 }
                 ClearNextLabels(CART_PAGE_STATE);
                 CurrentPageCustomState = CART_PAGE_STATE;
@@ -759,17 +759,17 @@ namespace Cyvito.ViewModels.Page
                     TicketItems.Add(GetTicketViewModel());
                 }
 
-                if (CurrentCarouselState != CART_PAGE_STATE)
+                if (CurrentCarouselState != CART_CAROUSEL_STATE)
                 {
-                    await SetCarouselState(CART_PAGE_STATE);
+                    await SetCarouselState(CART_CAROUSEL_STATE);
                 }
                 ClearNextLabels(CART_PAGE_STATE);
                 CurrentPageCustomState = CART_PAGE_STATE;
                 SetCarouselIndex(CurrentPageCustomState);
 
-                if (CurrentCarouselState != CART_PAGE_STATE)
+                if (CurrentCarouselState != CART_CAROUSEL_STATE)
                 {
-                    await SetCarouselState(CART_PAGE_STATE);
+                    await SetCarouselState(CART_CAROUSEL_STATE);
                 }
                 ClearNextLabels(CART_PAGE_STATE);
                 CurrentPageCustomState = CART_PAGE_STATE;
@@ -1485,9 +1485,9 @@ namespace Cyvito.ViewModels.Page
                 TicketItems.Add(GetTicketViewModel());
             }
 
-            if (CurrentCarouselState != CART_PAGE_STATE)
+            if (CurrentCarouselState != CART_CAROUSEL_STATE)
             {
-                await SetCarouselState(CART_PAGE_STATE);
+                await SetCarouselState(CART_CAROUSEL_STATE);
             }
             ClearNextLabels(CART_PAGE_STATE);
             CurrentPageCustomState = CART_PAGE_STATE;

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Input;
+using Cyvito.ApiModel.Client;
 using Cyvito.Models;
 using Cyvito.Resources;
 using Cyvito.Services.Nfc;
@@ -294,9 +295,9 @@ namespace Cyvito.ViewModels.Popup
                 cardData = await DependencyService.Get<INfcCardAlg>().GetCardData(tag);
                 // Selecting 998 takes any tag as an unknown key, overrides its type and asks for a
                 // name before Save sends it.
-                if (SelectedMedium ==998)
+                if (SelectedMedium == MediumType.MEDIUM_BRELOK)
                 {
-                    cardData.MediumType =998;
+                    cardData.MediumType = MediumType.MEDIUM_BRELOK;
                     CurrentPageState = LayoutState.Custom;
                     CurrentPageCustomState = OTHERCARD_STATE;
                     
@@ -326,7 +327,7 @@ namespace Cyvito.ViewModels.Popup
                 }
                 // Reached only when the tag type matches SelectedMedium; 998 then goes to the
                 // naming state instead of being sent straight away.
-                if (cardData.MediumType == 998)
+                if (cardData.MediumType == MediumType.MEDIUM_BRELOK)
                 {
                     CurrentPageState = LayoutState.Custom;
                     CurrentPageCustomState = OTHERCARD_STATE;
