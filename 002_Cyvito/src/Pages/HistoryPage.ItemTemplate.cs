@@ -11,7 +11,7 @@ namespace Cyvito.Pages
         /// <summary>
         /// Builds one history row; the page's DataTemplate calls it for each entry.
         /// </summary>
-        private object LoadItemTemplate()
+        private object CreateHistoryCell()
         {
             //The Ui template
             {
@@ -31,7 +31,7 @@ namespace Cyvito.Pages
 					}
 				};
 
-				var icon = new CustomLabel
+				var topUpIcon = new CustomLabel
 				{
 					Text = "plus-circle",
                     FontSize = 30,
@@ -39,21 +39,21 @@ namespace Cyvito.Pages
 					Behaviors = { new Behaviors.JamFontBehavior() }
 				};
 
-				icon.SetDynamicResource(Label.TextColorProperty, "ThemeMainAccentColor");
+				topUpIcon.SetDynamicResource(Label.TextColorProperty, "ThemeMainAccentColor");
 				// Negative vertical margins pull the 30-point glyph into the row so its line
 				// height does not push the row taller.
-				icon.Margin = Device.OnPlatform(
+				topUpIcon.Margin = Device.OnPlatform(
 					iOS: new Thickness(10, -10, 10, -10),
 					Android: new Thickness(10, -5, 10, -10),
 					WinPhone: new Thickness(0));
 
 				// Only one of the two icons should show per entry; both sit in column 0, so if
 				// IsTopup and IsWriteOff were both true they would overlap.
-				icon.SetBinding(Label.IsVisibleProperty, "IsTopup");
+				topUpIcon.SetBinding(Label.IsVisibleProperty, "IsTopup");
 
-				grid.Children.Add(icon);
+				grid.Children.Add(topUpIcon);
 
-				var icon1 = new CustomLabel
+				var writeOffIcon = new CustomLabel
 				{
 					Text = "minus-circle",
 					FontSize = 30,
@@ -61,8 +61,8 @@ namespace Cyvito.Pages
 					Behaviors = { new Behaviors.JamFontBehavior() }
 				};
 
-				icon1.SetDynamicResource(Label.TextColorProperty, "ThemeMainAccentColor");
-				icon1.Margin = Device.OnPlatform(
+				writeOffIcon.SetDynamicResource(Label.TextColorProperty, "ThemeMainAccentColor");
+				writeOffIcon.Margin = Device.OnPlatform(
 					iOS: new Thickness(10, -10, 10, -10),
 					Android: new Thickness(10, -5, 10, -10),
 					WinPhone: new Thickness(0));
@@ -70,9 +70,9 @@ namespace Cyvito.Pages
 				// IsVisibleProperty is not qualified here, so it refers to the page's own
 				// inherited VisualElement property; it is the same bindable property as
 				// Label.IsVisibleProperty.
-				icon1.SetBinding(IsVisibleProperty, "IsWriteOff");
+				writeOffIcon.SetBinding(IsVisibleProperty, "IsWriteOff");
 
-				grid.Children.Add(icon1);
+				grid.Children.Add(writeOffIcon);
 
 				var rootInnerGrid = new Grid()
 				{

@@ -18,7 +18,7 @@ namespace Cyvito.Pages
         /// </summary>
         private void InitializeComponent()
         {
-            var itemTemplate = new DataTemplate(LoadItemTemplate);
+            var itemTemplate = new DataTemplate(CreateHistoryCell);
             Resources = new ResourceDictionary();
             Resources.Add("itemTemplate", itemTemplate);
 
@@ -49,7 +49,7 @@ namespace Cyvito.Pages
             // Start of the range
             var dateFromLabel = new Label
             {
-                Text = (string)((IMarkupExtension)new TranslateExtension { Text = "HistoryPage_DateFromLabel" }).ProvideValue(null),
+                Text = (string)new TranslateExtension { Text = "HistoryPage_DateFromLabel" }.ProvideValue(null),
                 TextColor = Color.Gray,
                 HorizontalOptions = LayoutOptions.End,
                 VerticalOptions = LayoutOptions.Center
@@ -130,7 +130,7 @@ namespace Cyvito.Pages
             // End of the range
             var dateToLabel = new Label
             {
-                Text = (string)((IMarkupExtension)new TranslateExtension { Text = "HistoryPage_DateToLabel" }).ProvideValue(null),
+                Text = (string)new TranslateExtension { Text = "HistoryPage_DateToLabel" }.ProvideValue(null),
                 TextColor = Color.Gray,
                 HorizontalOptions = LayoutOptions.End,
                 VerticalOptions = LayoutOptions.Center
@@ -251,7 +251,7 @@ namespace Cyvito.Pages
 
             var findButton = new Button
             {
-                Text = (string)((IMarkupExtension)new TranslateExtension { Text = "HistoryPage_FindButtonText" }).ProvideValue(null),
+                Text = (string)new TranslateExtension { Text = "HistoryPage_FindButtonText" }.ProvideValue(null),
                 Style = (Style)Application.Current.Resources["DefaultButtonStyle"],
                 Margin = new Thickness(20, 0, 20, 20),
                 VerticalOptions = LayoutOptions.End

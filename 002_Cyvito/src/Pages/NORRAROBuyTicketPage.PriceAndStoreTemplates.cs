@@ -34,7 +34,7 @@ namespace Cyvito.Pages
                 var nameLabel = new Label
                 {
                     FontSize = Device.GetNamedSize(NamedSize.Default, typeof(Label)),
-                    TextColor = Color.FromHex("#222222"),
+                    TextColor = DarkTextColor,
                     HorizontalOptions = LayoutOptions.Start,
                     VerticalOptions = LayoutOptions.Center
                 };
@@ -47,7 +47,7 @@ namespace Cyvito.Pages
                 var priceLabel = new Label
                 {
                     FontSize = Device.GetNamedSize(NamedSize.Default, typeof(Label)),
-                    TextColor = Color.FromHex("#35B86C"),
+                    TextColor = PriceTextColor,
                     HorizontalOptions = LayoutOptions.End,
                     VerticalOptions = LayoutOptions.Center
                 };
@@ -77,7 +77,7 @@ namespace Cyvito.Pages
                 var iconLabel = new CustomLabel
                 {
                     FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label)),
-                    TextColor = Color.FromHex("#222222"),
+                    TextColor = DarkTextColor,
                     Margin = new Thickness(0, 3, 5, 0)
                 };
                 // The text is fixed rather than bound, so every store row shows the same icon.
@@ -89,7 +89,7 @@ namespace Cyvito.Pages
                 var nameLabel = new Label
                 {
                     FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label)),
-                    TextColor = Color.FromHex("#222222"),
+                    TextColor = DarkTextColor,
                     LineBreakMode = LineBreakMode.TailTruncation
                 };
                 Grid.SetColumn(nameLabel, 0);

@@ -9,7 +9,7 @@ using MagicGradients;
 namespace Cyvito.Pages {
   public partial class NORRAROBuyTicketPage : MainTemplatePage {
 
-    private DataTemplate LoadDataTemplate() {
+    private DataTemplate CreateStepTemplate() {
       // The factory runs once per list item, so each item gets its own grid and controls and none
       // are shared between cells.
       return new DataTemplate(() => {

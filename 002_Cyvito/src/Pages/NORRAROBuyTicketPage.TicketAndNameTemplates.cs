@@ -50,7 +50,7 @@ namespace Cyvito.Pages{
                 var iconLabel = new CustomLabel
                 {
                     FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label)),
-                    TextColor = Color.FromHex("#222222"),
+                    TextColor = DarkTextColor,
                     Margin = new Thickness(0, 3, 5, 0)
                 };
                 iconLabel.SetBinding(CustomLabel.TextProperty, "IconName");
@@ -61,7 +61,7 @@ namespace Cyvito.Pages{
                 var nameLabel = new Label
                 {
                     FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label)),
-                    TextColor = Color.FromHex("#222222")
+                    TextColor = DarkTextColor
                 };
                 Grid.SetColumn(nameLabel, 0);
                 nameLabel.SetBinding(Label.TextProperty, "Name");

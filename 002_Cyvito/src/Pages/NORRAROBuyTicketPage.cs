@@ -8,7 +8,7 @@ namespace Cyvito.Pages {
             /// Builds a fresh cell on every call, so rows never share views. The label's text
             /// follows the row item's Name property.
             /// </summary>
-            internal object LoadDataTemplate() {
+            internal object CreateCell() {
                 var nameLabel = new Label();
                 nameLabel.SetBinding(Label.TextProperty, "Name");
                 nameLabel.FontSize = 22d;
@@ -31,7 +31,7 @@ namespace Cyvito.Pages {
             internal NORRAROBuyTicketPage root;
             public LineCell () {
             }
-            internal object LoadDataTemplate() {
+            internal object CreateCell() {
                 // The 10-unit top and bottom margin gives the row spacing, because this cell does
                 // not set a fixed height.
                 var row = new StackLayout {
@@ -45,7 +45,7 @@ namespace Cyvito.Pages {
                 // Named sizes are resolved against the element passed in, so the icon must already
                 // exist when this is called.
                 directionIcon.SetValue(Label.FontSizeProperty, Device.GetNamedSize(NamedSize.Large, directionIcon));
-                directionIcon.SetValue(Label.TextColorProperty, Color.FromHex("#222222"));
+                directionIcon.SetValue(Label.TextColorProperty, DarkTextColor);
                 directionIcon.SetValue(View.MarginProperty, new Thickness(0d, 3d, 5d, 0d));
                 // The "direction" text is only a name here, and this behavior decides how it is
                 // drawn.
@@ -58,7 +58,7 @@ namespace Cyvito.Pages {
                 // The line name uses the same Large named size as the icon so both sit at the same
                 // scale in the row.
                 lineLabel.FontSize = Device.GetNamedSize(NamedSize.Large, lineLabel);
-                lineLabel.TextColor = Color.FromHex("#222222");
+                lineLabel.TextColor = DarkTextColor;
                 lineLabel.LineBreakMode = LineBreakMode.TailTruncation;
                 row.Children.Add(lineLabel);
 
@@ -73,7 +73,7 @@ namespace Cyvito.Pages {
             internal NORRAROBuyTicketPage root;
             public GroupHeaderCell () {
             }
-            internal object LoadDataTemplate() {
+            internal object CreateCell() {
                 // Every key row has a fixed 60-unit height, and the label is centred vertically
                 // inside it.
                 var grid = new Grid {
@@ -85,7 +85,7 @@ namespace Cyvito.Pages {
                 Grid.SetColumn(keyLabel, 0);
                 keyLabel.SetBinding(Label.TextProperty, "Key");
                 keyLabel.FontSize = Device.GetNamedSize(NamedSize.Title, keyLabel);
-                keyLabel.TextColor = Color.FromHex("#222222");
+                keyLabel.TextColor = DarkTextColor;
                 keyLabel.HorizontalOptions = LayoutOptions.Start;
                 keyLabel.VerticalOptions = LayoutOptions.Center;
                 // The 20-unit left margin indents the key, while the other edges stay at zero.

@@ -16,11 +16,11 @@ namespace Cyvito.Pages
             InitializeComponent();
 
             // Item templates come from the factories in the page's other parts.
-            stepCarousel.ItemTemplate = LoadDataTemplate();
-            serviceList.ItemTemplate = new DataTemplate(new NameCell().LoadDataTemplate);
-            lineList.ItemTemplate = new DataTemplate(new LineCell().LoadDataTemplate);
-            tariffRouteList.GroupHeaderTemplate = new DataTemplate(new GroupHeaderCell().LoadDataTemplate);
-            tariffRouteList.ItemTemplate = new DataTemplate(new NameCell().LoadDataTemplate);
+            stepCarousel.ItemTemplate = CreateStepTemplate();
+            serviceList.ItemTemplate = new DataTemplate(new NameCell().CreateCell);
+            lineList.ItemTemplate = new DataTemplate(new LineCell().CreateCell);
+            tariffRouteList.GroupHeaderTemplate = new DataTemplate(new GroupHeaderCell().CreateCell);
+            tariffRouteList.ItemTemplate = new DataTemplate(new NameCell().CreateCell);
             originList.ItemTemplate = CreateStoreTemplate();
             destinationList.ItemTemplate = new DataTemplate(CreateStoreCell);
             fareList.ItemTemplate = CreateTicketPriceTemplate();

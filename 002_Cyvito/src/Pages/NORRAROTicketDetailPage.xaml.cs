@@ -12,7 +12,7 @@ namespace Cyvito.Pages
     [Models.Auth]
     public partial class NORRAROTicketDetailPage
     {
-        bool enabled = false;
+        bool isBarCodeShown = false;
         private NORRAROTicketDetailPageViewModel ViewModel => (NORRAROTicketDetailPageViewModel)BindingContext;
 
         public NORRAROTicketDetailPage()
@@ -28,7 +28,7 @@ namespace Cyvito.Pages
             if (ViewModel.IsSmarttoken() == false)
                 return;
 
-            if (!enabled)
+            if (!isBarCodeShown)
             {
                 barCode.IsVisible = true;
                 // Starts nearly invisible so the barcode grows in; the XAML sets Rotation to 180,
@@ -54,7 +54,7 @@ namespace Cyvito.Pages
                 barCode.IsVisible = false;
             }
 
-            enabled = !enabled;
+            isBarCodeShown = !isBarCodeShown;
         }
     }
 }

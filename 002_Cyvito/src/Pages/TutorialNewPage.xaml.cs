@@ -31,7 +31,7 @@ namespace Cyvito.Pages
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
-            foreach (View slide in (View[])slidesCarousel.ItemsSource)
+            foreach (View slide in slidesCarousel.ItemsSource)
             {
                 slide.BindingContext = BindingContext;
             }

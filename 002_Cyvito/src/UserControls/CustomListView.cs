@@ -65,11 +65,10 @@ namespace Cyvito.UserControls
             // dividing by zero.
             if (this.StrechRows && !this.HasUnevenRows && this.ItemsSource != null)
             {
-                int numberoFItems = this.ItemsSource.Cast<object>().Count();
-                if (numberoFItems > 0)
+                int itemCount = this.ItemsSource.Cast<object>().Count();
+                if (itemCount > 0)
                 {
-                    double calculateCellHeight = height / numberoFItems;
-                    this.RowHeight = Convert.ToInt32(calculateCellHeight);
+                    this.RowHeight = Convert.ToInt32(height / itemCount);
                 }
             }
             // RowHeight is set before base layout, so that pass already uses the new height.

@@ -63,21 +63,21 @@ namespace Cyvito.UserControls
             if (newValue is not List<NoticeRequest> items)
                 return;
 
-            foreach (var i in items)
+            foreach (var notice in items)
             {
-                if (i == null)
+                if (notice == null)
                     continue;
 
-                Grid gr = new Grid();
-                gr.Children.AddHorizontal(new Label { Text = i.Name, FontSize = titleFontSize, TextColor = Color.Black, VerticalOptions = LayoutOptions.Center });
+                Grid rowGrid = new Grid();
+                rowGrid.Children.AddHorizontal(new Label { Text = notice.Name, FontSize = titleFontSize, TextColor = Color.Black, VerticalOptions = LayoutOptions.Center });
                 // Only NtfPush == 1 shows as ticked. ThemeMainColor must exist in the application
                 // resources.
-                control.ItemsCheckBox.Add(new CheckBox { IsChecked = i.NtfPush == 1, VerticalOptions = LayoutOptions.Center, Color = (Color)Application.Current.Resources["ThemeMainColor"] });
+                control.ItemsCheckBox.Add(new CheckBox { IsChecked = notice.NtfPush == 1, VerticalOptions = LayoutOptions.Center, Color = (Color)Application.Current.Resources["ThemeMainColor"] });
                 control.ItemsCheckBox.Last().Behaviors.Add(new EventToCommandBehavior { EventName = "CheckedChanged", Command = new Command(()=> {
                     CheckedChangedHandler(control);
                 }) });
-                gr.Children.AddHorizontal(control.ItemsCheckBox.Last());
-                control.Children.Add(new StackLayout{ Children = { gr } });
+                rowGrid.Children.AddHorizontal(control.ItemsCheckBox.Last());
+                control.Children.Add(new StackLayout{ Children = { rowGrid } });
                 control.Children.Add(new Spacer());
             }
         }
@@ -88,11 +88,11 @@ namespace Cyvito.UserControls
         /// </summary>
         private static void CheckedChangedHandler(NotificationSettingsStackLayout control)
         {
-            for(int i = 0, b = 0; i< control.ItemsSource?.Count; i++)
+            for(int i = 0, boxIndex = 0; i< control.ItemsSource?.Count; i++)
             {
                 if (control.ItemsSource[i] == null)
                     continue;
-                var box = control.ItemsCheckBox[b++];
+                var box = control.ItemsCheckBox[boxIndex++];
                 //if unchanged - no action
                 if ((control.ItemsSource[i].NtfPush == 1) == box.IsChecked)
                     continue;

@@ -16,16 +16,16 @@ namespace Cyvito.UserControls
 
         private static void ValueChangedHandler(BindableObject bindable, object oldValue, object newValue)
         {
-            TestControl currentEntrySwitch = bindable as TestControl;
+            TestControl control = bindable as TestControl;
 
             string newValueStr = (string)newValue;
             // Skipping an unchanged text stops the entry's TextChanged from feeding the same value
             // back into Value in a loop.
-            if (currentEntrySwitch.Entry1.Text == newValueStr)
+            if (control.Entry1.Text == newValueStr)
             {
                 return;
             }
-            currentEntrySwitch.Entry1.Text = newValueStr;
+            control.Entry1.Text = newValueStr;
         }
 
         public string Value
