@@ -35,7 +35,7 @@ namespace Cyvito.Cards.Parser
         // Unpredictable number.
         const uint UNPREDICTABLE_NUMBER_0x9f37 = 0x9f37;
         // Unpredictable Number Numeric.
-        const uint UNPREDICTABLE_NUMBER_NUMERIC0_x9f6a = 0x9f6a;
+        const uint UNPREDICTABLE_NUMBER_NUMERIC_0x9f6a = 0x9f6a;
 
         // Тэг верхнего уровня
         const uint TAG_TOPLEVEL = 0xffff;
@@ -249,7 +249,7 @@ namespace Cyvito.Cards.Parser
                 {
                     // A declared length longer than the remaining bytes stops the parse with an
                     // error.
-                    if ((long)index + valLen > valueLen)
+                    if (index + valLen > valueLen)
                     {
                         result = false;
                         break;
@@ -292,8 +292,7 @@ namespace Cyvito.Cards.Parser
             // Format X2 sets a minimum of two digits, so multibyte tags print in full, such as
             // 9F66.
             sb.AppendFormat("[{0}] ", _mTag.ToString("X2"));
-            byte[] v = Value;
-            foreach (byte b in v)
+            foreach (byte b in Value)
                 sb.Append(b.ToString("X2"));
             sb.AppendFormat(" (valid = {0} )", _bValid);
             sb.AppendLine();

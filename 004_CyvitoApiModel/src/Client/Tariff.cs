@@ -26,7 +26,7 @@ namespace Cyvito.ApiModel.Client
         /// find it.
         /// </summary>
         [JsonProperty(PropertyName = "choseDate")]
-        public int СhoseDate { get; set; }
+        public int ChoseDate { get; set; }
 
         /// <summary>
         /// Non-nullable; a missing value becomes DateTime.MinValue.

@@ -19,12 +19,12 @@ namespace Cyvito.Droid.Services
         // own id and a new one never replaces an earlier one.
         static int notificationCounter = 1;
         string TAG = "MyFirebaseMessagingService";
-        public override void OnNewToken(string s)
+        public override void OnNewToken(string token)
         {
-            Log.Debug(TAG, "OnNewToken:[" + s + "]");
+            Log.Debug(TAG, "OnNewToken:[" + token + "]");
 
             // Stores the registration token so the shared app can send it to its backend.
-            App.Settings.Handle = s;
+            App.Settings.Handle = token;
         }
 
         public override void OnMessageReceived(RemoteMessage message)

@@ -55,20 +55,20 @@ namespace Cyvito.Droid.Services
             float newHeight = 0;
             float newWidth = 0;
 
-            int height0 = originalImage.Height;
-            int width0 = originalImage.Width;
+            int originalHeight = originalImage.Height;
+            int originalWidth = originalImage.Width;
             // Square images take the width branch.
-            if (height0 > width0)
+            if (originalHeight > originalWidth)
             {
                 newHeight = height;
-                float ratio = height0 / height;
-                newWidth = width0 / ratio;
+                float ratio = originalHeight / height;
+                newWidth = originalWidth / ratio;
             }
             else
             {
                 newWidth = width;
-                float ratio = width0 / width;
-                newHeight = height0 / ratio;
+                float ratio = originalWidth / width;
+                newHeight = originalHeight / ratio;
             }
 
             Bitmap resizedImage = Bitmap.CreateScaledBitmap(originalImage, (int)newWidth, (int)newHeight, true);

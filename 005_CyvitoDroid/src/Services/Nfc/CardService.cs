@@ -56,13 +56,13 @@ namespace Cyvito.Droid.Services.Nfc
         private static readonly byte[] SELECT_OK_SW = new byte[]
         {
             // SW1 = 0x90, SW2 = 0x00 - Normal processing. 
-            (byte)0x90, 0x00
+            0x90, 0x00
         };
 
         private static readonly byte[] AID_WRONG = new byte[]
         {
             // SW1 = 0x6A, SW2 = 0x82 - File not found 
-            (byte)0x6A, (byte)0x82
+            0x6A, 0x82
         };
 
         // Returned for any command that is unrecognised or that throws.
@@ -77,7 +77,7 @@ namespace Cyvito.Droid.Services.Nfc
         };
 
         // Version byte, placed in the last byte of the padded SELECT response.
-        private const int VerProt = 2;
+        private const int ProtocolVersion = 2;
         // Static, so the selection state lasts across commands until an unexpected command clears
         // it.
         private static bool IsAidSelected = false;
@@ -127,7 +127,7 @@ namespace Cyvito.Droid.Services.Nfc
                                     var blankData = new byte[lengthRequested];
                                     Array.Fill(blankData, (byte)0x00);
 
-                                    blankData[lengthRequested - 1] = VerProt;
+                                    blankData[lengthRequested - 1] = ProtocolVersion;
 
                                     return blankData.Concat(SELECT_OK_SW).ToArray();
                                 }

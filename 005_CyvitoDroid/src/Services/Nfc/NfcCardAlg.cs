@@ -119,8 +119,8 @@ namespace Cyvito.Droid.Services.Nfc
             }
 
             byte[] token = tag.GetId();
-            byte[] prf = { protocol };
-            byte[] ssak = { (byte)sak };
+            byte[] protocolPrefix = { protocol };
+            byte[] sakBytes = { (byte)sak };
 
             // A 4-byte UID gets three zero bytes in front. It then has the same 7-byte length as a
             // 7-byte UID, so every NfcA/NfcB token is 9 bytes: prefix, UID, SAK.
@@ -129,8 +129,8 @@ namespace Cyvito.Droid.Services.Nfc
                 token = Cyvito.Helpers.ByteArrayHelper.ConcatArrays(new byte[][] { new byte[3], Arrays.CopyOf(token, token.Length) });
             }
 
-            byte[] utoken = Cyvito.Helpers.ByteArrayHelper.ConcatArrays(new byte[][] { Arrays.CopyOf(prf, prf.Length), Arrays.CopyOf(token, token.Length) });
-            byte[] fullToken = Cyvito.Helpers.ByteArrayHelper.ConcatArrays(new byte[][] { utoken, Arrays.CopyOf(ssak, ssak.Length) });
+            byte[] prefixedUid = Cyvito.Helpers.ByteArrayHelper.ConcatArrays(new byte[][] { Arrays.CopyOf(protocolPrefix, protocolPrefix.Length), Arrays.CopyOf(token, token.Length) });
+            byte[] fullToken = Cyvito.Helpers.ByteArrayHelper.ConcatArrays(new byte[][] { prefixedUid, Arrays.CopyOf(sakBytes, sakBytes.Length) });
 
             return fullToken;
         }
@@ -232,7 +232,7 @@ namespace Cyvito.Droid.Services.Nfc
                 {
                     throw new Cyvito.Models.TagLostException(ex.Message);
                 }
-                catch (System.Exception exx)
+                catch (System.Exception)
                 {
                     mediumInfo.MediumType = (int)DoorMediumType.UnknownType;
                 }
