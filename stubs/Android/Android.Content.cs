@@ -111,8 +111,8 @@ namespace Android.Content
         }
 
         public override string ToString() =>
-            "Intent { " + string.Join(" ", new[] { ("act", Action), ("typ", Type), ("cmp", ComponentType?.FullName), ("dat", Data?.ToString()) }
-                .Where(field => field.Item2 != null).Select(field => $"{field.Item1}={field.Item2}")) + " }";
+            "Intent { " + string.Join(" ", new (string Name, string Value)[] { ("act", Action), ("typ", Type), ("cmp", ComponentType?.FullName), ("dat", Data?.ToString()) }
+                .Where(field => field.Value != null).Select(field => $"{field.Name}={field.Value}")) + " }";
     }
 
     public class ContentResolver : Java.Lang.Object

@@ -153,18 +153,18 @@ namespace AndroidHost
         // Completes with the page (or popup) once one of that type name is current.
         public async Task<VisualElement> WaitForPage(string typeName, int timeoutSeconds = 30)
         {
-            var waiter = (typeName, new TaskCompletionSource<VisualElement>(TaskCreationOptions.RunContinuationsAsynchronously));
+            var waiter = (TypeName: typeName, Found: new TaskCompletionSource<VisualElement>(TaskCreationOptions.RunContinuationsAsynchronously));
             lock (waiters)
             {
                 if (CurrentPage?.GetType().Name == typeName)
                     return CurrentPage;
                 waiters.Add(waiter);
             }
-            await Task.WhenAny(waiter.Item2.Task, exited.Task, Task.Delay(TimeSpan.FromSeconds(timeoutSeconds)));
+            await Task.WhenAny(waiter.Found.Task, exited.Task, Task.Delay(TimeSpan.FromSeconds(timeoutSeconds)));
             lock (waiters)
                 waiters.Remove(waiter);
-            if (waiter.Item2.Task.IsCompleted)
-                return waiter.Item2.Task.Result;
+            if (waiter.Found.Task.IsCompleted)
+                return waiter.Found.Task.Result;
             throw new TimeoutException($"No {typeName} became current; pages: {string.Join(", ", Pages)}.", Crash);
         }
 

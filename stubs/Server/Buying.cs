@@ -43,8 +43,8 @@ namespace Cyvito.Server
                 basket.Coupon = FreeCoupon(request.CpnNo);
                 total -= Discount(basket.Coupon, total);
             }
-            basket.Parts.AddRange(new[] { (request.SrcId1, request.PayId1, request.Amount1), (request.SrcId2, request.PayId2, request.Amount2) }
-                .Where(x => x.Item1 != null).Select(x => new Part(x.Item1.Value, x.Item2, x.Item3 ?? 0)));
+            basket.Parts.AddRange(new[] { (Src: request.SrcId1, PayId: request.PayId1, Amount: request.Amount1), (Src: request.SrcId2, PayId: request.PayId2, Amount: request.Amount2) }
+                .Where(x => x.Src != null).Select(x => new Part(x.Src.Value, x.PayId, x.Amount ?? 0)));
             if (basket.Parts.Sum(x => x.Amount) != total)
                 throw new ApiError(400, "ERR_BAD_PARAMS", $"The payments don't add up to the basket's price of {total:0.00}");
             CheckFunds(account, basket.Parts, total);

@@ -54,7 +54,7 @@ namespace Cyvito.Server
             var uid = Plain(request.MediumUidHex).ToUpperInvariant();
             if (uid.Length == 0 || uid.Length % 2 == 1 || !uid.All(Uri.IsHexDigit) || string.IsNullOrWhiteSpace(request.MediumName))
                 throw new ApiError(400, "ERR_MEDIUM_NUMBER", "A card name and its UID in hex are required");
-            return Add(account, new Medium { TypeId = 998, DisplayNumber = uid, Name = request.MediumName }, request.Dependant);
+            return Add(account, new Medium { TypeId = MediumType.MEDIUM_BRELOK, DisplayNumber = uid, Name = request.MediumName }, request.Dependant);
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Cyvito.ApiModel.Client;
 using Android.Nfc;
 using Xunit;
 
@@ -35,7 +36,7 @@ namespace Cyvito.Tests
             Assert.Equal((12, 2028), (await s.Get<int>("ValidThruMo"), await s.Get<int>("ValidThruYear")));
             await s.Run("Save");
             await s.WaitFor("IdentifiersPage");
-            var card = Assert.Single(account.Mediums, m => m.TypeId == 2);
+            var card = Assert.Single(account.Mediums, m => m.TypeId == MediumType.MEDIUM_EMV);
             Assert.Equal(("5555444433331111", new DateTime(2028, 12, 1)), (card.DisplayNumber, card.ValidTo));
         }
 
@@ -62,7 +63,7 @@ namespace Cyvito.Tests
             await s.WaitFor("AddIdentifierPage");
             await s.Run("Save");
             await s.WaitFor("IdentifiersPage");
-            var fob = Assert.Single(account.Mediums, m => m.TypeId == 998);
+            var fob = Assert.Single(account.Mediums, m => m.TypeId == MediumType.MEDIUM_BRELOK);
             Assert.Equal(("Gate fob", "41000000AABBCCDD08"), (fob.Name, fob.DisplayNumber));
         }
 
