@@ -1,4 +1,4 @@
-// Stand-in for the Android.App types of Mono.Android that 005 and its MainActivity use. An
+// Stand-in for the Android.App types of Mono.Android that Cyvito.Droid and its MainActivity use. An
 // activity's lifecycle is run by ActivityThread (ActivityThread.cs); notifications are printed
 // and kept in NotificationManager.Shown.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the Android.Content types of Mono.Android that 005 and its MainActivity use.
+// Stand-in for the Android.Content types of Mono.Android that Cyvito.Droid and its MainActivity use.
 // Starting an activity goes to ActivityThread (ActivityThread.cs), which records the intent.
 using System;
 using System.IO;

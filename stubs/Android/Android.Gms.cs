@@ -1,5 +1,5 @@
 // Stand-in for the Google Play services (Android.Gms.*), Firebase.Messaging, AndroidX and
-// Xamarin.Android.Net bindings that 005 uses. Once the app starts the SMS retriever (or the
+// Xamarin.Android.Net bindings that Cyvito.Droid uses. Once the app starts the SMS retriever (or the
 // user-consent API), an SMS that reaches the phone (SmsRetriever.Receive, from a test) is
 // broadcast to the app's SMS_RETRIEVED receiver, and the consent screen it opens lets the app
 // read it (the user allows); Firebase Cloud Messaging hands a new token or a message that

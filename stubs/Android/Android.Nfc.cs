@@ -1,4 +1,4 @@
-// Stand-in for the Android.Nfc types of Mono.Android that 005 uses: the phone's NFC adapter
+// Stand-in for the Android.Nfc types of Mono.Android that Cyvito.Droid uses: the phone's NFC adapter
 // (present or absent, on or off: NfcSettings), whose reader mode hands the reader callback the tag
 // of each card held to the phone (NfcSettings.Tap). The tag's techs answer from the card's image
 // file (NfcCard.cs, which describes the format).

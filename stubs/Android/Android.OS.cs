@@ -1,4 +1,4 @@
-// Stand-in for the Android.OS types of Mono.Android that 005 uses (Looper is in Looper.cs).
+// Stand-in for the Android.OS types of Mono.Android that Cyvito.Droid uses (Looper is in Looper.cs).
 using System.Collections.Generic;
 
 namespace Android.OS

@@ -1,5 +1,5 @@
 // Stand-in for the Android.Views, Android.Widget, Android.Graphics, Android.Util, Android.Provider,
-// Android.Runtime and Android.Media types of Mono.Android that 005 uses. Nothing is drawn on the
+// Android.Runtime and Android.Media types of Mono.Android that Cyvito.Droid uses. Nothing is drawn on the
 // headless host: a toast is printed, the status bar colour is only kept, and bitmaps are
 // decoded, scaled and encoded by SkiaSharp.
 using System;
@@ -156,7 +156,7 @@ namespace Android.Runtime
 
 namespace Android.Media
 {
-    // 005 only imports this namespace (MyFirebaseMessagingService.cs).
+    // Cyvito.Droid only imports this namespace (MyFirebaseMessagingService.cs).
     public static class RingtoneManager
     {
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Java.* bindings of Mono.Android that 005 uses.
+// Stand-in for the Java.* bindings of Mono.Android that Cyvito.Droid uses.
 namespace Java.Lang
 {
     public class Object : System.IDisposable
@@ -42,7 +42,7 @@ namespace Java.Util
 
 namespace Java.Interop
 {
-    // 005 only imports this namespace (NfcReader.cs).
+    // Cyvito.Droid only imports this namespace (NfcReader.cs).
     public static class JavaObjectExtensions
     {
     }

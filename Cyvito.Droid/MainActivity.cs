@@ -16,7 +16,7 @@ using Xamarin.Forms;
 namespace Cyvito.Droid
 {
     /// <summary>
-    /// Hosts the shared Xamarin.Forms app, registers the Android services 002 resolves through
+    /// Hosts the shared Xamarin.Forms app, registers the Android services Cyvito resolves through
     /// DependencyService, and completes the activity results the picture picker and the SMS
     /// consent flow wait for.
     /// </summary>
