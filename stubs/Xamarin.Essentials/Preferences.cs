@@ -28,7 +28,7 @@ namespace Xamarin.Essentials
 
         public static bool ContainsKey(string key) => Read().ContainsKey(key);
 
-        public static void Remove(string key) => Update(values => values.Remove(key));
+        public static void Remove(string key) => Remove(key, null);
 
         internal static bool Remove(string key, string sharedName)
         {
