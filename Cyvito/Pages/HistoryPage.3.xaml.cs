@@ -15,8 +15,6 @@ namespace Cyvito.Pages
     /// <summary>
     /// Page to view the History of visits of the current client
     /// </summary>
-    [Auth]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HistoryPage : MainTemplatePage
     {
         /// <summary>

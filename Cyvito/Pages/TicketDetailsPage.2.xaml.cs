@@ -7,8 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Cyvito.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    [Auth]
     public partial class TicketDetailsPage : MainTemplatePage
     {
     }

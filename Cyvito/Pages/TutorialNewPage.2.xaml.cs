@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Cyvito.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TutorialNewPage : MainTemplatePage
     {
     }
